@@ -1,0 +1,16 @@
+using Syncfusion.DataSource.Helper;
+using System.Runtime.CompilerServices;
+using Syncfusion.DataSource;
+using Xamarin.Forms;
+namespace ZenlaNor.Models.Entities
+{
+    /// <summary>
+    /// Pairs a profile picture's file name with its path on the device.
+    /// </summary>
+    public class ProfilePicFile
+    {
+        public string FileName { get; set; }
+        public string LocalFilePath { get; set; }
+
+    }
+}

@@ -1,0 +1,43 @@
+using Microsoft.AppCenter.Crashes;
+using ZenlaNor.Interfaces;
+using System;
+using Xamarin.Forms;
+
+namespace ZenlaNor.ViewModels.Payroll
+{
+    public class EmployeePayrollViewModel : BaseViewModel
+    {
+        private readonly ISignOnShortcutService _signOnShortcutService;
+        private string _employeePayrollWebViewSource;
+        public string EmployeePayrollWebViewSource
+        {
+            get => _employeePayrollWebViewSource;
+            set
+            {
+                _employeePayrollWebViewSource = value;
+                OnPropertyChanged();
+            }
+        }
+
+        public EmployeePayrollViewModel() : base(null)
+        {
+            _signOnShortcutService = DependencyService.Get<ISignOnShortcutService>();
+        }
+
+        public async void SetEmployeePayrollWebViewSource()
+        {
+            try
+            {
+                EmployeePayrollWebViewSource = await _signOnShortcutService.GetEmployeeSiteSignOnShortCutUrlAsync("EmployeePayrollUrl");
+                
+            }
+            catch (Exception ex) 
+            {
+                Crashes.TrackError(ex);
+                EmployeePayrollWebViewSource = "https://www.zenlanor.example/";
+            }
+        }
+
+        
+    }
+}

@@ -1,0 +1,13 @@
+using ZenlaNor.ViewModels;
+using ZenlaNor.Views.Core;
+
+namespace ZenlaNor.Views
+{
+    /// <summary>
+    /// Non-generic abstract base binding the page to DepartmentSettingViewModel, so XAML can derive
+    /// from it.
+    /// </summary>
+    public abstract class DepartmentSettingPageXaml : ModelBoundContentPage<DepartmentSettingViewModel>
+    {
+    }
+}

@@ -1,0 +1,24 @@
+using ZenlaNor.Views;
+using ZenlaNor.Interfaces;
+using ZenlaNor.ViewModels;
+using Syncfusion.SfBusyIndicator.XForms;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using ZenlaNor.Extensions;
+using ZenlaNor.Models;
+
+namespace ZenlaNor.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class EmployeePunchScreen : EmployeePunchScreenXaml, IContentPageTabView
+    {
+    }
+
+    /// <summary>
+    /// Closes the generic base over EmployeePunchScreenModel so the XAML root, which cannot name a
+    /// generic type, can derive from a plain class.
+    /// </summary>
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public abstract class EmployeePunchScreenXaml : Core.ModelBoundContentPage<EmployeePunchScreenModel> { }
+}

@@ -1,0 +1,28 @@
+using ZenlaNor.Enums;
+using ZenlaNor.ViewModels;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ZenlaNor.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ManagerSettingPage : ManagerSettingPageXaml
+    {
+        public ManagerSettingPage()
+        {
+            InitializeComponent();
+        }
+    }
+
+    /// <summary>
+    /// XAML cannot name a generic base type, so the page derives through this non-generic class
+    /// bound to ManagerSettingViewModel.
+    /// </summary>
+    public abstract class ManagerSettingPageXaml : Core.ModelBoundContentPage<ManagerSettingViewModel>
+    {
+        protected ManagerSettingPageXaml()
+        {
+        }
+    }
+}

@@ -1,0 +1,53 @@
+using Microsoft.AppCenter.Crashes;
+using System;
+using Syncfusion.SfBusyIndicator.XForms;
+using Xamarin.Forms.Xaml;
+using ZenlaNor.ViewModels.Payroll;
+
+namespace ZenlaNor.Views.Payroll
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class EmployeePayrollPage : EmployeePayrollPageXaml
+    {
+        private bool _isPageInitialed = false;
+        public EmployeePayrollPage()
+        {
+            InitializeComponent();
+        }
+
+        public void OnContentAppearing()
+        {
+            OnAppearing();
+        }
+
+        public void OnContentDisappearing()
+        {
+            OnDisappearing();
+        }
+
+        protected override void OnAppearing()
+        {
+            try
+            {
+                var vm = ((EmployeePayrollViewModel)Content.BindingContext);
+                if(vm != null && !_isPageInitialed)
+                {
+                    vm.SetEmployeePayrollWebViewSource();
+                    _isPageInitialed = true;
+                }
+                
+            }
+            catch (Exception e)
+            {
+                Crashes.TrackError(e);
+            }
+
+            base.OnAppearing();
+        }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+        }
+    }
+}

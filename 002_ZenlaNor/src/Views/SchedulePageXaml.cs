@@ -1,0 +1,29 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using Syncfusion.SfBusyIndicator.XForms;
+using Syncfusion.Core.XForms;
+using Syncfusion.SfListView.XForms;
+using Syncfusion.SfComboBox.XForms;
+using ZXing.Net.Mobile.Forms;
+using Xamarin.CommunityToolkit.Converters;
+using Syncfusion.SfNavigationDrawer.XForms;
+
+using ZenlaNor.Views.Core;
+using ZenlaNor.ViewModels;
+
+namespace ZenlaNor.Views
+{
+    /// <summary>
+    /// Abstract, so only a concrete schedule layout is created; the generic argument binds the page
+    /// to ScheduleViewModel as its model.
+    /// </summary>
+    public abstract class SchedulePageXaml: ModelBoundContentPage<ScheduleViewModel>
+    {
+        /// <summary>
+        /// Protected so only subclasses can build it.
+        /// </summary>
+        protected SchedulePageXaml()
+        {
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace ZenlaNor.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class UserTypeSelectionPage : UserTypeSelectionPageXaml
+    {
+		public UserTypeSelectionPage ()
+		{
+			InitializeComponent ();
+		}
+    }
+}
