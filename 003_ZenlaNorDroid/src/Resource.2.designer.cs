@@ -7,7 +7,6 @@ namespace ZenlaNor.Droid {
     ///  Auxiliary class added by Android resource system incremental build
     ///  as a wrapper for constants from project's Resources.
     /// </summary>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.2.120")]
     public partial class Resource {
         public partial class Xml {
             // aapt resource value: 0x7f100000
