@@ -1,0 +1,28 @@
+using System;
+using Android.Runtime;
+
+namespace Bindings.AnswersKit {
+
+	// Metadata.xml XPath class reference: path="/api/package[@name='com.crashlytics.android.answers']/class[@name='LoginEvent']"
+	[global::Android.Runtime.Register ("com/crashlytics/android/answers/LoginEvent", DoNotGenerateAcw=true)]
+	public partial class LoginEvent : global::Java.Lang.Object {
+
+		internal static IntPtr java_class_handle;
+		internal static IntPtr class_ref {
+			get {
+				return JNIEnv.FindClass ("com/crashlytics/android/answers/LoginEvent", ref java_class_handle);
+			}
+		}
+
+		protected override IntPtr ThresholdClass {
+			get { return class_ref; }
+		}
+
+		protected override global::System.Type ThresholdType {
+			get { return typeof (LoginEvent); }
+		}
+
+		protected LoginEvent (IntPtr javaReference, JniHandleOwnership transfer) : base (javaReference, transfer) {}
+
+	}
+}

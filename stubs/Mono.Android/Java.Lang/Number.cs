@@ -1,0 +1,14 @@
+// Stand-in for Mono.Android's Java.Lang.Number: the base of the bound Java number classes (BigDecimal).
+using System;
+using Android.Runtime;
+
+namespace Java.Lang
+{
+    [Register("java/lang/Number", DoNotGenerateAcw = true)]
+    public abstract class Number : Object
+    {
+        protected Number(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+        }
+    }
+}
