@@ -4,6 +4,7 @@
 // page gets Appearing when the started activity shows it, and Disappearing when another main page replaces it;
 // a page pushed on a shown NavigationPage, or pushed as a modal, appears and the page it covers disappears,
 // and the other way round on a pop.
+// An app link (a VIEW intent with a URI) is handed to Application.OnAppLinkRequestReceived.
 // Back goes to the top modal page, else the main page (a NavigationPage pops), else finishes the activity.
 using System;
 using System.ComponentModel;
@@ -37,6 +38,22 @@ namespace Xamarin.Forms.Platform.Android
             HookNavigationPages(application);
             if (_started)
                 ShowMainPage();
+            CheckForAppLink(Intent);
+        }
+
+        protected override void OnNewIntent(global::Android.Content.Intent? intent)
+        {
+            base.OnNewIntent(intent);
+            CheckForAppLink(intent);
+        }
+
+        // An app link arrives as a VIEW intent with a URI: the platform hands it to the application.
+        void CheckForAppLink(global::Android.Content.Intent? intent)
+        {
+            if (_application == null || intent?.Action != global::Android.Content.Intent.ActionView || intent.DataString == null)
+                return;
+            if (Uri.TryCreate(intent.DataString, UriKind.Absolute, out var uri))
+                _application.SendOnAppLinkRequestReceived(uri);
         }
 
         protected override void OnStart()
