@@ -20,11 +20,9 @@ using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using Plugin.Connectivity;
-using Syncfusion.SfListView.XForms.Helpers;
 
 namespace ZenlaNor
 {
-    [XamlFilePath("App.xaml")]
     public partial class App : Application
     {
         private readonly IEventLog _eventLogService;
@@ -197,7 +195,7 @@ namespace ZenlaNor
                     string emailVerificationToken = HttpUtility.ParseQueryString(uri.Query)["signup-token"];
                     if (!string.IsNullOrEmpty(emailVerificationToken))
                     {
-                        MainPage = new NavigationPage(new SignupLoginPage(isFromNotification: false, true) { BindingContext = new SignupLoginViewModel(isInitialSigninPage: false, isFromPushNotification: false, onlySignIn: false, isAddAccount: false, loginDetails: null, isVerifiedEmail: true, emailVerificationToken: emailVerificationToken) });
+                        MainPage = new NavigationPage(new SignupLoginPage(false, true) { BindingContext = new SignupLoginViewModel(false, false, false, false, null, isFromEmailVerificationLink: true, signupToken: emailVerificationToken) });
                         Analytics.TrackEvent("App Opened from Email Verification email link.");
                     }
                 }
@@ -212,7 +210,7 @@ namespace ZenlaNor
                         if (!string.IsNullOrEmpty(resetToken))
                         {
                             PushModalPage(new ForgotPasswordPage(),
-                                new ForgotPasswordViewModel(isForgotPasswordPageFromLink: true, passwordResetToken: resetToken));
+                                new ForgotPasswordViewModel(isFromResetVerificationLink: true, resetToken: resetToken));
                             Analytics.TrackEvent("App Opened from Password Reset link.");
                         }
                     }
@@ -299,17 +297,70 @@ namespace ZenlaNor
             };
         }
 
-        public static void PushModalPage(Page page, IViewModel viewModel, bool animated = true, bool exitable = true)
+        public static void PushModalPage(Page page, IViewModel viewModel = null, bool animated = true, bool exitable = true,
+            bool removePreviousPage = false, bool pushToStack = false, bool clearStack = false, bool modal = true,
+            bool isBindingContext = true, bool hasNavBar = false)
         {
+            var navigation = App.Current.MainPage.Navigation;
             if (viewModel != null)
             {
-                viewModel.Navigation = App.Current.MainPage.Navigation;
-                page.BindingContext = viewModel;
+                viewModel.Navigation = navigation;
+                if (isBindingContext)
+                {
+                    page.BindingContext = viewModel;
+                }
+            }
+            NavigationPage.SetHasNavigationBar(page, hasNavBar);
+
+            // clearStack: the pages under the new one are dropped, so Back cannot return to them;
+            // removePreviousPage: only the page on top is replaced.
+            var pagesToRemove = clearStack ? navigation.ModalStack.Count : removePreviousPage ? Math.Min(1, navigation.ModalStack.Count) : 0;
+            if (modal || pushToStack)
+            {
+                RemoveModalPagesThenPush(navigation, pagesToRemove, page, animated);
+            }
+            else
+            {
+                navigation.PushAsync(page, animated);
             }
 
-            App.Current.MainPage.Navigation.PushModalAsync(page, animated);
-
             viewModel?.OnInitialize();
+        }
+
+        private static async void RemoveModalPagesThenPush(INavigation navigation, int pagesToRemove, Page page, bool animated)
+        {
+            try
+            {
+                for (var i = 0; i < pagesToRemove; i++)
+                {
+                    await navigation.PopModalAsync(false);
+                }
+                await navigation.PushModalAsync(page, animated);
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+
+        /// <summary>
+        /// The page actually shown inside a container page (navigation, tabbed, flyout...).
+        /// </summary>
+        public static Page GetOnNavigatedToTargetFromChild(Page page)
+        {
+            switch (page)
+            {
+                case NavigationPage navigationPage when navigationPage.CurrentPage != null:
+                    return GetOnNavigatedToTargetFromChild(navigationPage.CurrentPage);
+                case TabbedPage tabbedPage when tabbedPage.CurrentPage != null:
+                    return GetOnNavigatedToTargetFromChild(tabbedPage.CurrentPage);
+                case CarouselPage carouselPage when carouselPage.CurrentPage != null:
+                    return GetOnNavigatedToTargetFromChild(carouselPage.CurrentPage);
+                case FlyoutPage flyoutPage when flyoutPage.Detail != null:
+                    return GetOnNavigatedToTargetFromChild(flyoutPage.Detail);
+                default:
+                    return page;
+            }
         }
 
         public static async Task PushModalPageAsync(Page page, IViewModel viewModel, bool animated = true)

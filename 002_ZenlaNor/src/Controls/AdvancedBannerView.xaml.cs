@@ -5,7 +5,7 @@ using Microsoft.AppCenter.Crashes;
 using ZenlaNor.Interfaces.Entities;
 using ZenlaNor.Models.Entities;
 using ZenlaNor.Views.Popups;
-using SELLATIX.Base.Enums;
+using static SELLATIX.Base.Enums;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -161,7 +161,7 @@ namespace ZenlaNor.Controls
 			await Launcher.OpenAsync(new Uri(url));
 			// The click is recorded against the BannerElements current at tap time, and only after
 			// the launcher call returns.
-			await _bannerService.SaveInteractionAsync(BannerElements.BannerPID, InteractionType.CLICK, url);
+			await _bannerService.SaveInteractionAsync(BannerElements.BannerPID, InteractionType.Url, url);
 		}
 	}
 }

@@ -1,4 +1,3 @@
-using ZenlaNor.Views;
 using Plugin.Controls.ExtendedEntry.Enumerations;
 using System;
 using System.Globalization;

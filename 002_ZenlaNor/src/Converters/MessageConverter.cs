@@ -2,7 +2,6 @@ using Microsoft.AppCenter.Crashes;
 using ZenlaNor.Helpers;
 using ZenlaNor.Models.Entities;
 using ZenlaNor.ViewModels.Messaging;
-using ZenlaNor.Views.Employees;
 using ZenlaNor.Views.Messaging;
 using Syncfusion.XForms.Chat;
 using System;

@@ -12,7 +12,7 @@ namespace ZenlaNor.Helpers
         /// Returns true only when location permission is granted and GPS is supported, available
         /// and enabled. Alerts are shown only when alertUnavailable is set.
         /// </summary>
-        public static async Task<bool> CheckAvailable(bool requestPermission, bool alertUnavailable)
+        public static async Task<bool> CheckAvailable(bool requestPermission, bool alertUnavailable = false)
         {
             var status = await CrossPermissions.Current.CheckPermissionStatusAsync<LocationPermission>();
 

@@ -200,7 +200,7 @@ namespace ZenlaNor.Helpers
             return result;
         }
 
-        public static Int64 ToInt64(string input, Int64 defaultValue = 0)
+        public static Int64 ToInt64(this string input, Int64 defaultValue = 0)
         {
             long result = defaultValue;
             if (input != null)

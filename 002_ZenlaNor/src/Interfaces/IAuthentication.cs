@@ -15,7 +15,7 @@ namespace ZenlaNor.Interfaces
         /// </summary>
         Task<bool> AuthenticateAsync(string email, string password, bool isReAuthorizing);
         Task<LoginResponse> AuthenticateAsync(string email, string password, bool isReAuthorizing, long selectedAccountId, bool checkMutliAccount, bool shouldLogAppOpened);
-        Task<bool> CheckAccountExists(string email, long accountid);
+        Task<bool> CheckAccountExists(string email, long accountid = 0);
         Task<bool> CheckAdministratorPasswordExists(long accountid, string accountkey, string password);
         /// <summary>
         /// Fifteen strings and one bool, all passed by position. Two same-type arguments swapped

@@ -5,7 +5,7 @@ namespace ZenlaNor.Interfaces
 {
     public interface IEmployee
     {
-        Task<Employees> GetAllEmployeesAsync(long accountID, string accountKey, long managerID, bool showDeleted, bool isRequestFromDashboard);
+        Task<Employees> GetAllEmployeesAsync(long accountID, string accountKey, long managerID, bool showDeleted = false, bool isRequestFromDashboard = false);
         /// <summary>
         /// Besides the manager ID, this lookup also takes the current user's email, role and
         /// support ID.

@@ -8,6 +8,17 @@ namespace ZenlaNor.Interfaces
     public enum LaunchEventKey
     {
         ExpenseSingle,
+        ViewPTOCalendar,
+        RenewPTO,
+        AddHolidays,
+        EnableJobCosting,
+        AddMileageMore,
+        CreateShifts,
+        BuildSchedule,
+        MoreBreaksOptions,
+        UpdateBillingInfo,
+        CreateEmployeeGroups,
+        CloseAccount,
     }
 
     /// <summary>

@@ -1,3 +1,5 @@
+using ZenlaNor.Interfaces;
+
 namespace ZenlaNor.Models
 {
 	/// <summary>

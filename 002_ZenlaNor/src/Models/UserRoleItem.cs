@@ -1,5 +1,4 @@
 using ZenlaNor.Models.Entities;
-using ZenlaNor.ReusableAbstracts.Base;
 using Xamarin.Forms;
 
 namespace ZenlaNor.Models

@@ -1,4 +1,3 @@
-using ZenlaNor.ReusableAbstracts.Base;
 using System.Collections.ObjectModel;
 
 namespace ZenlaNor.Models

@@ -1,5 +1,6 @@
 using ZenlaNor.Api;
 using ZenlaNor.Constants;
+using Global = ZenlaNor.Helpers.Global;
 using ZenlaNor.Helpers;
 using ZenlaNor.Interfaces;
 using ZenlaNor.Models.Entities;
@@ -7,6 +8,8 @@ using Microsoft.AppCenter.Crashes;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
+
+[assembly: Xamarin.Forms.Dependency(typeof(ZenlaNor.Services.AppSettingService))]
 
 namespace ZenlaNor.Services
 {

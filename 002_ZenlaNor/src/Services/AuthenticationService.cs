@@ -12,6 +12,8 @@ using ZenlaNor.Views;
 using Xamarin.Forms;
 using ZenlaNor.Enums;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ZenlaNor.Services.AuthenticationService))]
+
 namespace ZenlaNor.Services
 {
     public class AuthenticationService : BaseApi, IAuthentication

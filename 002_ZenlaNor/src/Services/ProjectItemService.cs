@@ -9,6 +9,9 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using ZenlaNor.Constants;
+using Global = ZenlaNor.Helpers.Global;
+
+[assembly: Xamarin.Forms.Dependency(typeof(ZenlaNor.Services.ProjectItemService))]
 
 namespace ZenlaNor.Services
 {

@@ -12,6 +12,8 @@ using ZenlaNor.Helpers;
 using System.Collections.Generic;
 using ZenlaNor.Models;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ZenlaNor.Services.SignOnShortcutService))]
+
 namespace ZenlaNor.Services
 {
     /// <summary>

@@ -158,7 +158,7 @@ namespace ZenlaNor.ViewModels
         {
             try
             {
-                await App.PushModalPageAsync(new SignupLoginPage(), new SignupLoginViewModel(loginAsEmployee: loginAsEmployee), animated: true);
+                await App.PushModalPageAsync(new SignupLoginPage(), new SignupLoginViewModel(true, isFirstTimeEmployee: loginAsEmployee), animated: true);
             }
             catch (Exception ex)
             {

@@ -1,8 +1,6 @@
 using ZenlaNor.Enums;
 using ZenlaNor.Models;
 using ZenlaNor.Models.Entities;
-using ZenlaNor.Pages;
-using ZenlaNor.Services.Interfaces;
 using ZenlaNor.ViewModels;
 using ZenlaNor.Views;
 using System;

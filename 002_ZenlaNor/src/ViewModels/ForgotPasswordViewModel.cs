@@ -317,7 +317,7 @@ namespace ZenlaNor.ViewModels
                         var response = await _authenticationService.AuthenticateAsync(PasswordResetResponse.EmailAddress, NewPassword.Value, false, 0L, true, true);
 
                         //Login Successfully
-                        if (response.LoginResult == LoginResult.Valid)
+                        if (response.LoginResult == LoginResult.LoginSuccessful)
                         {
                             // Saved only after a valid login, so a failed sign-in never changes
                             // the remembered email or logged-in flags.

@@ -1,7 +1,5 @@
-using ZenlaNor.Base;
 using ZenlaNor.Enums;
 using ZenlaNor.Helpers;
-using ZenlaNor.Models.CoreEntities;
 using ZenlaNor.Models.Entities;
 using ZenlaNor.RulesEngine.Rules;
 using ZenlaNor.ViewModels.Core;

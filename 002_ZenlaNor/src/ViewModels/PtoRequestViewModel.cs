@@ -3,7 +3,6 @@ using ZenlaNor.Helpers;
 using ZenlaNor.Interfaces;
 using ZenlaNor.Models.Entities;
 using ZenlaNor.Views;
-using Syncfusion.Data.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -417,7 +416,7 @@ namespace ZenlaNor.ViewModels
             {
                 if (value != null)
                 {
-                    App.PushModalPage(new PTOEditPage(), new PtoEditViewModel(value), true);
+                    App.PushModalPage(new PTOEditPage(), new PtoEditViewModel(value, null), true);
                 }
                 return;
             }

@@ -117,7 +117,7 @@ namespace ZenlaNor.ViewModels
             }
         }
 
-        public PunchMapViewModel(string empID, string filterDate, bool isMainTabItem, bool showFilterButton = true)
+        public PunchMapViewModel(string empID = null, string filterDate = null, bool isMainTabItem = false, bool showFilterButton = true)
         {
             IsNavBarVisible = !isMainTabItem;
             IsLoading = true;

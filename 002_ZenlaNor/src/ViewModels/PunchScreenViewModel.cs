@@ -7,7 +7,6 @@ using System;
 using ZenlaNor.Views.Custom;
 using Xamarin.Forms;
 using System.Threading.Tasks;
-using Rg.Plugins.Popup.Extensions;
 using Plugin.Permissions.Abstractions;
 using Plugin.Media;
 using Plugin.Media.Abstractions;

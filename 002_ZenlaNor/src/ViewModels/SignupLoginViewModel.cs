@@ -640,7 +640,7 @@ namespace ZenlaNor.ViewModels
         long _selectedAccountId;
         public event EventHandler<EventArgs> OtherRolesLoaded;
 
-        public SignupLoginViewModel(bool isLoginPage, bool isCreateAccount, bool isFirstTimeEmployee, bool isEmployeeJoining, AccountInviteInfo accountInviteInfo, bool isFromEmailVerificationLink = false, string signupToken = "")
+        public SignupLoginViewModel(bool isLoginPage, bool isCreateAccount = false, bool isFirstTimeEmployee = false, bool isEmployeeJoining = false, AccountInviteInfo accountInviteInfo = null, bool isFromEmailVerificationLink = false, string signupToken = "")
         {
             _employeeService = DependencyService.Get<IEmployee>();
             AuthenticationService = DependencyService.Get<IAuthentication>();
@@ -913,7 +913,7 @@ namespace ZenlaNor.ViewModels
                             IsBusy = true;
                             LogInCommand.ChangeCanExecute();
                             LoginResponse result = await Authenticate(false);
-                            if (result.LoginResult == LoginResult.SuccessfulLogin)
+                            if (result.LoginResult == LoginResult.LoginSuccessful)
                             {
                                 Microsoft.AppCenter.Analytics.Analytics.TrackEvent("Login clicked (on Login page)");
                                 SettingHelper.RememberEmail = Email.Value;
@@ -1503,7 +1503,7 @@ namespace ZenlaNor.ViewModels
             {
                 _selectedAccountId = accountId;
                 var loginResult = await Authenticate(true);
-                if (loginResult.LoginResult == LoginResult.SuccessfulLogin)
+                if (loginResult.LoginResult == LoginResult.LoginSuccessful)
                 {
                     DependencyService.Get<ICustomToast>().ShortAlert("You've successfully joined.");
                     Microsoft.AppCenter.Analytics.Analytics.TrackEvent("Join clicked (on Join As Employee page)");
@@ -1602,7 +1602,7 @@ namespace ZenlaNor.ViewModels
                     {
                         LoginResponse loginResult = await Authenticate(false, SettingHelper.RegistrationEmail, SettingHelper.RegistrationPassword);
 
-                        if (loginResult.LoginResult == LoginResult.SuccessfulLogin)
+                        if (loginResult.LoginResult == LoginResult.LoginSuccessful)
                         {
                             Microsoft.AppCenter.Analytics.Analytics.TrackEvent("Registration Completed - (Email Verified)");
                             SettingHelper.RememberEmail = Email.Value;

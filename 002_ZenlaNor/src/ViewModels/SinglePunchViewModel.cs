@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using ZenlaNor.Classes;
 using ZenlaNor.Enums;
 using ZenlaNor.Helpers;
 using ZenlaNor.Interfaces.Entities;

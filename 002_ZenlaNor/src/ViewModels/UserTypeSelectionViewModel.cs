@@ -94,7 +94,7 @@ namespace ZenlaNor.ViewModels
             {
                 // Only the setup-business flag is set, so the remaining constructor parameters
                 // keep their defaults.
-                await App.PushModalPageAsync(new SignupLoginPage(false), new SignupLoginViewModel(isForSetupBusiness: true), true);
+                await App.PushModalPageAsync(new SignupLoginPage(false), new SignupLoginViewModel(false, isCreateAccount: true), true);
             }
             catch (Exception ex)
             {

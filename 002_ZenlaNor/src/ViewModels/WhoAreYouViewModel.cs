@@ -126,7 +126,7 @@ namespace ZenlaNor.ViewModels
                 IsQRScanSuccessVisible = false;
                 // Hands over the invite fetched by the last successful scan. It is null if no
                 // lookup has succeeded.
-                await App.PushModalPageAsync(new SignupLoginPage(false), new SignupLoginViewModel(isFromScannedCode: true, accountInviteInfo: AccountInviteInfo), true);
+                await App.PushModalPageAsync(new SignupLoginPage(false), new SignupLoginViewModel(false, isEmployeeJoining: true, accountInviteInfo: AccountInviteInfo), true);
             }
             catch (Exception ex)
             {

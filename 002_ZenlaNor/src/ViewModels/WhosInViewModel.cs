@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using ZenlaNor.Classes;
 using ZenlaNor.Enums;
 using ZenlaNor.Helpers;
 using ZenlaNor.Models.Entities;
@@ -146,7 +145,7 @@ namespace ZenlaNor.ViewModels
         #endregion Services
 
         #region Constructor
-        public WhosInViewModel(bool isMainTabItem) : base(null)
+        public WhosInViewModel(bool isMainTabItem = false) : base(null)
         {
             // A main tab has its own navigation, so the nav bar is shown only when the page is
             // pushed.

@@ -11,7 +11,6 @@ namespace ZenlaNor.Views
 	// A lower level of inheritence is required for the Xaml
 	public abstract class AccountSettingsPageXaml : ModelBoundContentPage<AccountSettingsViewModel> { }
 
-	[XamlFilePath("Views\\ManageSetting\\AccountSettingsPage.xaml")]
 	public partial class AccountSettingsPage : AccountSettingsPageXaml
 	{
 	}

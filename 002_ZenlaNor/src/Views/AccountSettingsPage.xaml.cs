@@ -1,6 +1,5 @@
 using ZenlaNor.Extensions;
 using ZenlaNor.Helpers;
-using ZenlaNor.Resources;
 using ZenlaNor.ViewModels;
 using Syncfusion.SfBusyIndicator.XForms;
 using Syncfusion.XForms.TextInputLayout;

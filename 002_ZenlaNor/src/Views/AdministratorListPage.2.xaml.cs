@@ -3,7 +3,6 @@ using ZenlaNor.ViewModels;
 using ZenlaNor.Views.Core;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Syncfusion.SfListView.XForms;
 using Xamarin.Forms.PlatformConfiguration.AndroidSpecific;
 
 namespace ZenlaNor.Views

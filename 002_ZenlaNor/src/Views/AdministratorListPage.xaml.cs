@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml.Diagnostics;
 
 namespace ZenlaNor.Views
 {
-    [XamlFilePath("Views\\ManageSetting\\AdministratorListPage.xaml")]
         public partial class AdministratorListPage : AdministratorListPageXaml
     {
         public AdministratorListPage()

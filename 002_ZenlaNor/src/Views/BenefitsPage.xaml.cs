@@ -1,9 +1,9 @@
 using ZenlaNor.Interfaces;
 using ZenlaNor.ViewModels.Account;
-using ZenlaNor.ViewModels.Credentials;
 using ZenlaNor.Views.Payroll;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 
 namespace ZenlaNor.Views
@@ -42,6 +42,4 @@ namespace ZenlaNor.Views
             base.OnDisappearing();
         }
     }
-
-    public class BenefitsPageXaml : BasePageView<BenefitsViewModel> { }
 }

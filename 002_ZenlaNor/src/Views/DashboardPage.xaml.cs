@@ -10,24 +10,31 @@ using ZenlaNor.Services;
 using ZenlaNor.Helpers;
 using Syncfusion.ListView.XForms;
 using Rg.Plugins.Popup.Services;
-using ZenlaNor.Popups;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Syncfusion.XForms.AvatarView;
 using Syncfusion.XForms.BadgeView;
-using Syncfusion.SfChat.XForms;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
 using Microsoft.AppCenter.Analytics;
 using AppResources = ZenlaNor.Resx.AppResources;
 using Xamarin.CommunityToolkit.UI.Views;
-using ZenlaNor.Helper;
 using Syncfusion.XForms.ComboBox;
 
 namespace ZenlaNor.Views
 {
 	public partial class DashboardPage : DashboardPageXaml
 	{
+		private SfNavigationDrawer navigationDrawer;
+		private Grid mainContentView;
+		private SfBadgeView flyoutButton;
+		private SfAvatarView avatarView;
+		private ImageButton backButton;
+		private Label headerLabel;
+		private StackLayout mainNavActionItems;
+		private SfTabView dashTabView;
+		private SfListView flyoutMenuView;
+
 		private DataTemplate CreateFlyoutMenuItemTemplate()
 		{
 			// The factory runs once per realized row, so each menu entry gets its own controls and

@@ -10,7 +10,6 @@ using System.ComponentModel;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
-using static ZenlaNor.Services.Payroll.PayrollService;
 using CancelEventArgs = System.ComponentModel.CancelEventArgs;
 
 namespace ZenlaNor.Views

@@ -1,3 +1,5 @@
+using Xamarin.Forms;
+using ZenlaNor.Helpers;
 using ZenlaNor.Views.Core;
 using ZenlaNor.ViewModels;
 
@@ -10,6 +12,29 @@ namespace ZenlaNor.Views
     {
         protected DepartmentsListPageXaml()
         {
+        }
+    }
+
+    public partial class DepartmentsListPage : DepartmentsListPageXaml
+    {
+        public DepartmentsListPage()
+        {
+            InitializeComponent();
+        }
+
+        private void Entry_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            ((DepartmentsListViewModel)Content.BindingContext).EntryChanged.Execute(e.NewTextValue);
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // The opener and the settings page set the flag when the list must be read again.
+            if (SettingHelper.RefreshListItem == "True")
+            {
+                ((DepartmentsListViewModel)Content.BindingContext).LoadDepartmentsAsync();
+            }
         }
     }
 }

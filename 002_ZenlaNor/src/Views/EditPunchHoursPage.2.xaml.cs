@@ -4,7 +4,6 @@ using ZenlaNor.Extensions;
 using ZenlaNor.Helpers;
 using ZenlaNor.Interfaces;
 using ZenlaNor.Models;
-using ZenlaNor.Popups;
 using ZenlaNor.Services;
 using ZXing;
 using ZXing.Net.Mobile.Forms;

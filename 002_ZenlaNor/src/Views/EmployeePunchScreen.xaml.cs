@@ -13,6 +13,20 @@ namespace ZenlaNor.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EmployeePunchScreen : EmployeePunchScreenXaml, IContentPageTabView
     {
+        public EmployeePunchScreen()
+        {
+            InitializeComponent();
+        }
+
+        public void OnContentAppearing()
+        {
+            OnAppearing();
+        }
+
+        public void OnContentDisappearing()
+        {
+            OnDisappearing();
+        }
     }
 
     /// <summary>

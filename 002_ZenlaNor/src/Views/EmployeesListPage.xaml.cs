@@ -1,8 +1,5 @@
-using ZenlaNor.CustomCell;
-using ZenlaNor.CustomClasses;
 using ZenlaNor.EntryEffects;
 using ZenlaNor.Models;
-using ZenlaNor.MultiColumnListView;
 using ZenlaNor.ViewModels;
 using Plugin.Settings;
 using Syncfusion.ListView.XForms;
@@ -10,13 +7,12 @@ using Syncfusion.SfBusyIndicator.XForms;
 using Syncfusion.XForms.Border;
 
 using System.Linq;
-using Xamarin.CommunityToolkit;
 using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using ZXing.Net.Mobile.Forms;
 
-using static ZenlaNor.Views.DataModel.LaunchEventKey;
+using static ZenlaNor.Interfaces.LaunchEventKey;
 using Expander = Xamarin.CommunityToolkit.UI.Views.Expander;
 
 namespace ZenlaNor.Views
@@ -24,6 +20,97 @@ namespace ZenlaNor.Views
     public partial class EmployeesListPage : EmployeesListPageXaml
     {
         private const string BoldFont = "proximanova-bold";
+
+        private Switch inactiveSwitch;
+        private ZXingBarcodeImageView qrCode;
+        private SfBusyIndicator busyindicator;
+        private ContentView loading2;
+
+        public EmployeesListPage()
+        {
+            InitializeComponent();
+        }
+
+        private EmployeesListViewModel PageViewModel => (EmployeesListViewModel)Content.BindingContext;
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // The opener and the settings page set the flag when the list must be read again.
+            if (Helpers.SettingHelper.RefreshListItem == "True")
+            {
+                PageViewModel.LoadEmployeesAsync();
+            }
+        }
+
+        private void Entry_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            PageViewModel.EntryChanged.Execute(e.NewTextValue);
+        }
+
+        private void Active_Tapped(object sender, System.EventArgs e)
+        {
+            inactiveSwitch.IsToggled = false;
+        }
+
+        private void Inactive_Tapped(object sender, System.EventArgs e)
+        {
+            inactiveSwitch.IsToggled = true;
+        }
+
+        private void Switch_Toggled(object sender, ToggledEventArgs e)
+        {
+            // The list is read again with or without the inactive employees.
+            PageViewModel.ShowInactive = e.Value;
+            PageViewModel.LoadEmployeesAsync();
+        }
+
+        /// <summary>
+        /// One employee row: the name and an arrow, as on the other settings lists.
+        /// </summary>
+        private sealed class EmployeeItemTemplate
+        {
+            internal EmployeesListPage root;
+
+            internal object LoadDataTemplate()
+            {
+                var nameLabel = new Label
+                {
+                    HorizontalOptions = LayoutOptions.Start,
+                    VerticalOptions = LayoutOptions.Center,
+                    Style = GetResource<Style>("LabelTirtiary"),
+                    TextColor = Color.Black,
+                    Margin = new Thickness(20, 0, 0, 0)
+                };
+                nameLabel.SetBinding(Label.TextProperty, "EmployeeName");
+
+                var grid = new Grid
+                {
+                    Children =
+                    {
+                        nameLabel,
+                        new Image
+                        {
+                            Source = "arrow_right_ff621a",
+                            HorizontalOptions = LayoutOptions.End,
+                            VerticalOptions = LayoutOptions.Center,
+                            Aspect = Aspect.AspectFit,
+                            HeightRequest = 15,
+                            WidthRequest = 15,
+                            Margin = new Thickness(0, 0, 20, 0)
+                        },
+                        new BoxView
+                        {
+                            HeightRequest = 0.8,
+                            HorizontalOptions = LayoutOptions.FillAndExpand,
+                            VerticalOptions = LayoutOptions.End,
+                            Color = Color.FromHex("#F0F0F0")
+                        }
+                    }
+                };
+                return new Extensions.ExtendedViewCell { View = grid, SelectedBackgroundColor = Color.FromHex("#F0F0F0") };
+            }
+        }
 
         /// <summary>
         /// Builds the page in code. Children added later to the root AbsoluteLayout draw on top, so

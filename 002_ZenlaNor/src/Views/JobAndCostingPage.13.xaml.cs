@@ -1,7 +1,6 @@
 using ZenlaNor.Constants;
 using ZenlaNor.Models;
 using ZenlaNor.TriggerActions;
-using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Services;
 using Syncfusion.XForms.TextInputLayout;
 using Xamarin.CommunityToolkit.UI.Views;
@@ -11,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ZenlaNor.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class JobAndCostingPage : JobAndCostingPageXaml
     {
         /// <summary>

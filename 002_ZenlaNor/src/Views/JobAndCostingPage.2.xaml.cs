@@ -6,10 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ZenlaNor.Views
 {
-	public partial class JobAndCostingPageXaml : ContentPage
-	{
-	}
-
 	public partial class JobAndCostingPage : JobAndCostingPageXaml
 	{
 		private void AddSubProjectPlaceholder(ProjectItem willThisWork)

@@ -8,7 +8,6 @@ using Expander = Xamarin.CommunityToolkit.UI.Views.Expander;
 
 namespace ZenlaNor.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class JobAndCostingPage : JobAndCostingPageXaml
 	{
 		/// <summary>
@@ -273,7 +272,7 @@ namespace ZenlaNor.Views
 			// measured to its actual content height.
 			projectSubitemList.ItemSize = 90;
 			projectSubitemList.AutoFitMode = Syncfusion.ListView.XForms.AutoFitMode.DynamicHeight;
-			projectSubitemList.ItemTemplate = new DataTemplate(CreateProjectSubItem);
+			projectSubitemList.ItemTemplate = new DataTemplate(CreateSubProjectTaskView);
 			listLayout.Children.Add(projectSubitemList);
 
 			subProjectsLayout.Children.Add(listLayout);

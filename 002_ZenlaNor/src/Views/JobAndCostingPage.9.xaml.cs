@@ -7,16 +7,13 @@ using Expander = Xamarin.CommunityToolkit.UI.Views.Expander;
 
 namespace ZenlaNor.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class JobAndCostingPage : JobAndCostingPageXaml
     {
-        public JobAndCostingPage()
-        {
-            InitializeComponent();
-        }
-
         private sealed partial class ProjectTemplate
         {
+            internal object[] parentValues;
+            internal JobAndCostingPage root;
+
             internal object LoadDataTemplate()
             {
                 // Builds the visual tree for one project row. The project layout is shown when
@@ -228,8 +225,7 @@ namespace ZenlaNor.Views
                 subItemList.AutoFitMode = AutoFitMode.DynamicHeight;
                 // The sub-item template gets the same root, so its controls can reach the page's
                 // resources and handlers.
-                var subItemTemplate = new SubItemTemplate { root = root };
-                subItemList.ItemTemplate = new DataTemplate(subItemTemplate.LoadDataTemplate);
+                subItemList.ItemTemplate = new DataTemplate(root.CreateSubProjectTaskView);
                 listHolder.Children.Add(subItemList);
                 subTasksContent.Children.Add(listHolder);
                 subTasksFrame.Content = subTasksContent;

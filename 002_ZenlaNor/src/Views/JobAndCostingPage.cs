@@ -5,10 +5,10 @@ using Syncfusion.XForms.TextInputLayout;
 using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using ZenlaNor.Interfaces;
 
 namespace ZenlaNor.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class JobAndCostingPage : JobAndCostingPageXaml
     {
         #region Fields
@@ -20,10 +20,6 @@ namespace ZenlaNor.Views
         private SfBusyIndicator busyindicator;
         #endregion
 
-        public JobAndCostingPage()
-        {
-            this.InitializeComponent();
-        }
 
         private void InitializeComponent()
         {
@@ -190,11 +186,7 @@ namespace ZenlaNor.Views
             var customerScroll = new ScrollView { Content = customerStack };
             CustomerList = CreateProjectItemList("CustomerProjectItems");
             var customerTemplate = new DataTemplate();
-            ((Xamarin.Forms.Internals.IDataTemplate)customerTemplate).LoadTemplate = new CustomerItemTemplate
-            {
-                parentValues = new object[] { customerTemplate, CustomerList, customerStack, customerScroll, customerTab, tabView, mainStack, rootLayout, this },
-                root = this
-            }.LoadDataTemplate;
+            ((Xamarin.Forms.Internals.IDataTemplate)customerTemplate).LoadTemplate = CreateCustomerItem;
             CustomerList.ItemTemplate = customerTemplate;
             customerStack.Children.Add(CustomerList);
             customerTab.Content = customerScroll;
@@ -205,7 +197,7 @@ namespace ZenlaNor.Views
             var projectScroll = new ScrollView { Content = projectStack };
             ProjectList = CreateProjectItemList("ProjectProjectItems");
             var projectTemplate = new DataTemplate();
-            ((Xamarin.Forms.Internals.IDataTemplate)projectTemplate).LoadTemplate = new ProjectItemTemplate
+            ((Xamarin.Forms.Internals.IDataTemplate)projectTemplate).LoadTemplate = new ProjectTemplate
             {
                 parentValues = new object[] { projectTemplate, ProjectList, projectStack, projectScroll, projectTab, tabView, mainStack, rootLayout, this },
                 root = this
@@ -220,11 +212,7 @@ namespace ZenlaNor.Views
             var taskScroll = new ScrollView { Content = taskStack };
             TaskList = CreateProjectItemList("TaskProjectItems");
             var taskTemplate = new DataTemplate();
-            ((Xamarin.Forms.Internals.IDataTemplate)taskTemplate).LoadTemplate = new TaskItemTemplate
-            {
-                parentValues = new object[] { taskTemplate, TaskList, taskStack, taskScroll, taskTab, tabView, mainStack, rootLayout, this },
-                root = this
-            }.LoadDataTemplate;
+            ((Xamarin.Forms.Internals.IDataTemplate)taskTemplate).LoadTemplate = CreateTaskItemView;
             TaskList.ItemTemplate = taskTemplate;
             taskStack.Children.Add(TaskList);
             taskTab.Content = taskScroll;
@@ -475,7 +463,4 @@ namespace ZenlaNor.Views
         }
     }
 
-    public class JobAndCostingPageXaml : BaseContentPage<ZenlaNor.ViewModels.ManageSetting.JobAndCostingViewModel>
-    {
-    }
 }

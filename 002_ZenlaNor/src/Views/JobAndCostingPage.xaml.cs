@@ -1,6 +1,4 @@
 using ZenlaNor.Models;
-using ZenlaNor.Validation;
-using ZenlaNor.Validation.Rules;
 using ZenlaNor.ViewModels.ManageSetting;
 using System;
 using Xamarin.Essentials;
@@ -43,12 +41,13 @@ namespace ZenlaNor.Views
         {
             
             ProjectItem willThisWork = (ProjectItem)((TappedEventArgs)e).Parameter;
+            AddSubProjectPlaceholder(willThisWork);
 
            Device.BeginInvokeOnMainThread(() => {
                // Clearing ItemsSource first forces the list to rebind even though the same
                // collection instance is assigned again.
                this.ProjectList.ItemsSource = null;
-                this.ProjectList.ItemsSource = ((JobAndCostingViewModel)Content.BindingContext).DisplyedProjects;  
+                this.ProjectList.ItemsSource = ((JobAndCostingViewModel)Content.BindingContext).ProjectProjectItems;  
             });
 
             

@@ -1,5 +1,4 @@
 using ZenlaNor.Models;
-using ZenlaNor.Utilities;
 using ZenlaNor.ViewModels;
 using ZenlaNor.Views.Core;
 using Xamarin.Forms;

@@ -1,10 +1,8 @@
-using Syncfusion.SfChat.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ZenlaNor.ViewModels;
 using ZenlaNor.Interfaces;
 using ZenlaNor.Models;
-using ZenlaNor.Messages;
 using ZenlaNor.Extensions;
 using Plugin.Settings;
 using Plugin.Connectivity;

@@ -1,14 +1,10 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ZenlaNor.Models.Data;
 using ZenlaNor.ViewModels;
-using ZenlaNor.Views.Dialogs;
 using Syncfusion.SfBusyIndicator.XForms;
-using Syncfusion.SfBusyIndicator.XForms.Internals;
 
 namespace ZenlaNor.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LocationEditPage : LocationEditPageXaml
     {
         public LocationEditPage ()

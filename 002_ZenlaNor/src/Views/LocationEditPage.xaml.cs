@@ -1,4 +1,3 @@
-using ZenlaNor.Engines;
 using ZenlaNor.ViewModels;
 using System;
 using System.Linq;

@@ -6,12 +6,16 @@ using Syncfusion.SfBusyIndicator.XForms;
 using Syncfusion.XForms.TextInputLayout;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static ZenlaNor.Helpers.AppEnum;
 
 namespace ZenlaNor.Views
 {
     public partial class LoginPage : LoginPageXaml
     {
+        private SfTextInputLayout emailInput;
+        private SfTextInputLayout passwordInput;
+        private SfBusyIndicator busyindicator;
+        private ContentView loading2;
+
         /// <summary>
         /// Later children of an AbsoluteLayout draw on top, so the loading overlay must be added
         /// after the form to cover it.

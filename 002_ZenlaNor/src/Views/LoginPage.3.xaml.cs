@@ -1,15 +1,9 @@
-using ZenlaNor.Core;
 using ZenlaNor.ViewModels;
 using ZenlaNor.Views.Core;
 using Syncfusion.XForms.TextInputLayout;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Rg.Plugins.Popup.Extensions;
-using ZenlaNor.Popups;
-using ZenlaNor.Events;
-using ZenlaNor.Common;
-using ZenlaNor.Core.Services;
 
 namespace ZenlaNor.Views
 {

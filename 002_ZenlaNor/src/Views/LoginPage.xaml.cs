@@ -109,7 +109,7 @@ namespace ZenlaNor.Views
                 var previousStateData = SettingHelper.StateData;
                 if (previousSessionData != null && !string.IsNullOrWhiteSpace(previousSessionData.AccountID))
                 {
-                    var isAuthenticated = await dd.AuthenticationService.AuthenticateAsync(previousSessionData.Email, previousSessionData.Password, enablePopup: true);
+                    var isAuthenticated = await dd.AuthenticationService.AuthenticateAsync(previousSessionData.Email, previousSessionData.Password, true);
                     if (isAuthenticated)
                     {
                         // Goes to the group clock-in screen only when the saved state has

@@ -1,5 +1,4 @@
 using ZenlaNor.Services;
-using ZenlaNor.ViewModels.ManageSettings;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;

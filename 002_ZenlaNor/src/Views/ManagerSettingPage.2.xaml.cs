@@ -6,14 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ZenlaNor.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class ManagerSettingPage : ManagerSettingPageXaml
-    {
-        public ManagerSettingPage()
-        {
-            InitializeComponent();
-        }
-    }
 
     /// <summary>
     /// XAML cannot name a generic base type, so the page derives through this non-generic class

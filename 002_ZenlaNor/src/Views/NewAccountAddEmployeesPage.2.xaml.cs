@@ -5,18 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace ZenlaNor.Views
 {
-    //Part of the New Account creation process. This page creates the add employees page
-    [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class NewAccountAddEmployeesPage: NewAccountAddEmployeesPageXaml
-    {
-        #region Constructor
-        public NewAccountAddEmployeesPage()
-        {
-            // Must run first, so the named controls exist before any code touches them.
-            InitializeComponent();
-        }
-        #endregion
-    }
 
     #region XAML Helpers
     /// <summary>

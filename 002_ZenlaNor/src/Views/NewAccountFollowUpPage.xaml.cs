@@ -134,6 +134,4 @@ namespace ZenlaNor.Views
             }
         }
     }
-
-    public abstract class NewAccountFollowUpPageXaml : ContentPage { }
 }

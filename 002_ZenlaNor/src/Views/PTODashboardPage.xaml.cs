@@ -12,7 +12,23 @@ namespace ZenlaNor.Views
 {
     public partial class PTODashboardPage : PTODashboardPageXaml, IContentPageTabView
 	{
-        protected override void LoadDataTemplate() 
+        public PTODashboardPage()
+        {
+            InitializeComponent();
+            LoadDataTemplate();
+        }
+
+        public void OnContentAppearing()
+        {
+            OnAppearing();
+        }
+
+        public void OnContentDisappearing()
+        {
+            OnDisappearing();
+        }
+
+        protected void LoadDataTemplate() 
         {
             // The factory runs once per realized row, so each cell gets its own grid, labels and
             // definitions; the row and column definitions can't be shared between cells.

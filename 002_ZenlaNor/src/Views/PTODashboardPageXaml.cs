@@ -1,7 +1,6 @@
 using ZenlaNor;
 using ZenlaNor.Views;
 using ZenlaNor.ViewModels;
-using ZenlaNor.Utility;
 using ZenlaNor.Views.Core;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -2,9 +2,6 @@ using ZenlaNor.Models;
 using ZenlaNor.ViewModels;
 using Xamarin.Forms;
 using System.Runtime.CompilerServices;
-using ZenlaNor.CustomControls;
-using ZenlaNor.Pages;
-using ZenlaNor.CustomControls.CustomControls.Popups;
 
 namespace ZenlaNor.Views
 {

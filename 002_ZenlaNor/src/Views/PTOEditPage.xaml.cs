@@ -7,9 +7,28 @@ namespace ZenlaNor.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PTOEditPage : PTOEditPageXaml
-    {        
+    {
+        public PTOEditPage()
+        {
+            InitializeComponent();
+            listViewn.ItemTemplate = new DataTemplate(new hn { root = this }.LoadDataTemplate);
+        }
+
+        /// <summary>
+        /// A typed day total recomputes the request's total hours.
+        /// </summary>
+        private void Entry_TextChanged(object sender, TextChangedEventArgs e)
+        {
+            if (ViewModel != null)
+            {
+                ViewModel.NewValue = e.NewTextValue;
+            }
+        }
+
         private sealed partial class hn
         {
+            internal PTOEditPage root;
+
             /// <summary>
             /// Builds one PTO day row: date label, hours entry and clear control laid over a
             /// rounded background frame spanning all three columns.

@@ -3,12 +3,6 @@ using System.Net.Http;
 using Xamarin.Forms;
 using Newtonsoft.Json;
 using Syncfusion.ListView.XForms;
-using ZenlaNor.Views.CustomMasterPages;
-using Plugin.Media;
-using Amazon.S3;
-using Amazon.CognitoIdentity;
-using Amazon;
-using ZenlaNor.Views.VisualComponents;
 using ZenlaNor.Views;
 using ZenlaNor.Services;
 
@@ -16,11 +10,6 @@ namespace ZenlaNor.Views
 {
     public partial class PTORequestPage : PTORequestPageXaml
     {
-        public PTORequestPage()
-        {
-            InitializeComponent();
-        }
-
         private DataTemplate CreateEmployeeTemplate()
         {
             // The factory runs once for each realized row, so every row gets its own label and

@@ -10,5 +10,13 @@ namespace ZenlaNor.Views
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// Reloads the requests after one was edited; "Dashboard" keeps the date filter of a list opened from the dashboard.
+        /// </summary>
+        public void RefreshList(string source)
+        {
+            ViewModel?.LoadPTOAsync(ViewModel.PTOObject, ViewModel.EmployeeID, ViewModel.Status, source == "Dashboard" && ViewModel.IsDateFiltersVisible);
+        }
     }
 }

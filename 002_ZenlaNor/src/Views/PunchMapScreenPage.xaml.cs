@@ -1,6 +1,5 @@
 using ZenlaNor.Helpers;
 using ZenlaNor.Interfaces;
-using ZenlaNor.Renderers;
 using ZenlaNor.ViewModels;
 using ZenlaNor.Views.Custom;
 using SELLATIX.Base;

@@ -1,9 +1,4 @@
-using SELLATIX.API.Location;
-using SELLATIX.API.Users;
-using SELLATIX.API.WorkCodes;
-using SELLATIX.Base.Helpers;
 using ZenlaNor.Constants;
-using ZenlaNor.Factory;
 using ZenlaNor.Interfaces;
 using ZenlaNor.Models;
 using ZenlaNor.Views;
@@ -15,14 +10,10 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Essentials;
-using ZenlaNor.Resources;
-using SELLATIX.API.Schedule;
 using Newtonsoft.Json;
-using SELLATIX.API.BaseClasses;
 using ZXing.Mobile;
 using System.Net.Http;
 using Plugin.DeviceInfo;
-using SELLATIX.API.Cache;
 
 namespace ZenlaNor.Views
     {
@@ -49,12 +40,12 @@ namespace ZenlaNor.Views
                     // card in the star column takes almost all of the width left after the day
                     // column.
                     grid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(1) });
-                    Label dayOfMonthLabel = new Label { Style = (Style)(GetAppResources.GetResourceValue("LabelSecondary")), LineBreakMode = LineBreakMode.NoWrap ,HorizontalOptions = LayoutOptions.Center , FontSize = double.Parse("14")};
+                    Label dayOfMonthLabel = new Label { Style = (Style)(Application.Current.Resources["LabelSecondary"]), LineBreakMode = LineBreakMode.NoWrap ,HorizontalOptions = LayoutOptions.Center , FontSize = double.Parse("14")};
                     dayOfMonthLabel.SetBinding(Label.TextProperty, "DayOfMonth");
                     StackLayout stackLayoutDayOfMonthWeekday = new StackLayout { VerticalOptions = LayoutOptions.Center, Children = { dayOfMonthLabel }, Orientation = StackOrientation.Vertical, WidthRequest = 40, Margin = new Thickness(10, 0, 0, 0), HorizontalOptions = LayoutOptions.Start };
                     // The negative top margin pulls the weekday up under the day of the month so
                     // the two read as one block.
-                    Label dayLabel = new Label { Style = (Style)(GetAppResources.GetResourceValue("LabelTirtiary")), LineBreakMode = LineBreakMode.NoWrap, FontFamily = "proximanova-bold" , HorizontalOptions = LayoutOptions.Center, Margin = new Thickness(0, -5, 0, 0), FontSize = double.Parse("14") };
+                    Label dayLabel = new Label { Style = (Style)(Application.Current.Resources["LabelTirtiary"]), LineBreakMode = LineBreakMode.NoWrap, FontFamily = "proximanova-bold" , HorizontalOptions = LayoutOptions.Center, Margin = new Thickness(0, -5, 0, 0), FontSize = double.Parse("14") };
                     dayLabel.SetBinding(Label.TextProperty, "DayCustom");
                     stackLayoutDayOfMonthWeekday.Children.Add(dayLabel);
                     // No row or column is set, so this goes into row 0, column 0.
@@ -69,13 +60,13 @@ namespace ZenlaNor.Views
                     // the default Frame padding of 20.
                     StackLayout stackLayoutColor = new StackLayout { Orientation = StackOrientation.Horizontal, Margin = new Thickness(-20, -20, 0, -20), Children = { colorBar } };
                     StackLayout stackLayoutInfo = new StackLayout { VerticalOptions = LayoutOptions.Center , Margin = new Thickness(10, 0, 0, 0) };
-                    Label startTimeLabel = new Label { Style = (Style)(GetAppResources.GetResourceValue("LabelPrimary")), LineBreakMode = LineBreakMode.NoWrap, Margin = new Thickness(0, 0, 0, 0), FontSize = double.Parse("15") };
+                    Label startTimeLabel = new Label { Style = (Style)(Application.Current.Resources["LabelPrimary"]), LineBreakMode = LineBreakMode.NoWrap, Margin = new Thickness(0, 0, 0, 0), FontSize = double.Parse("15") };
                     startTimeLabel.SetBinding(Label.TextProperty, "StartTime");
-                    Label endTimeLabel = new Label { Style = (Style)(GetAppResources.GetResourceValue("LabelPrimary")), LineBreakMode = LineBreakMode.NoWrap, Margin = new Thickness(0, 0, 0, 0), FontSize = double.Parse("15") };
+                    Label endTimeLabel = new Label { Style = (Style)(Application.Current.Resources["LabelPrimary"]), LineBreakMode = LineBreakMode.NoWrap, Margin = new Thickness(0, 0, 0, 0), FontSize = double.Parse("15") };
                     endTimeLabel.SetBinding(Label.TextProperty, "EndTime");
                     // A literal hyphen label sits between the two bound times, e.g. "08:00 -
                     // 16:30".
-                    StackLayout startEndWeek = new StackLayout { Orientation = StackOrientation.Horizontal, Margin = new Thickness(0, 10, 0, 0), Children = { startTimeLabel, new Label { Style = (Style)(GetAppResources.GetResourceValue("LabelPrimary")), Text = "-", LineBreakMode = LineBreakMode.NoWrap, Margin = new Thickness(0, 0, 0, 0), FontSize = double.Parse("15") }, endTimeLabel } };
+                    StackLayout startEndWeek = new StackLayout { Orientation = StackOrientation.Horizontal, Margin = new Thickness(0, 10, 0, 0), Children = { startTimeLabel, new Label { Style = (Style)(Application.Current.Resources["LabelPrimary"]), Text = "-", LineBreakMode = LineBreakMode.NoWrap, Margin = new Thickness(0, 0, 0, 0), FontSize = double.Parse("15") }, endTimeLabel } };
                     stackLayoutInfo.Children.Add(startEndWeek);
                     // These values are cast straight from Application.Current.Resources, so a
                     // missing key throws and a value of the wrong type fails the cast.

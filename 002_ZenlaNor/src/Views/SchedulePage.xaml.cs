@@ -24,6 +24,21 @@ namespace ZenlaNor.Views
         private ContentView loading2;
         private SfBusyIndicator busyindicator;
 
+        public SchedulePage()
+        {
+            InitializeComponent();
+        }
+
+        public void OnContentAppearing()
+        {
+            OnAppearing();
+        }
+
+        public void OnContentDisappearing()
+        {
+            OnDisappearing();
+        }
+
         /// <summary>
         /// Page resources win over application resources; a key missing from both throws, and a
         /// value of another type fails the cast.
@@ -294,7 +309,7 @@ namespace ZenlaNor.Views
                 Margin = Device.RuntimePlatform == Device.Android || Device.RuntimePlatform == Device.iOS
                     ? new Thickness(0, 10, 0, 0)
                     : new Thickness(0),
-                ItemTemplate = new DataTemplate(LoadScheduleItemTemplate)
+                ItemTemplate = new DataTemplate(typeof(TemplateViewCellExt))
             };
             scheduleListView.SetBinding(ListView.ItemsSourceProperty, "ScheduleList");
             mainLayout.Children.Add(scheduleListView);

@@ -1,11 +1,7 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Syncfusion.SfBusyIndicator.XForms;
-using Syncfusion.Core.XForms;
-using Syncfusion.SfListView.XForms;
-using Syncfusion.SfComboBox.XForms;
 using ZXing.Net.Mobile.Forms;
-using Xamarin.CommunityToolkit.Converters;
 using Syncfusion.SfNavigationDrawer.XForms;
 
 using ZenlaNor.Views.Core;

@@ -1,5 +1,3 @@
-using ZenlaNor.Core.Services;
-using ZenlaNor.Views.Account.Step1;
 using ZenlaNor.Views.Core;
 using Syncfusion.XForms.Border;
 using Xamarin.Forms;
@@ -8,7 +6,6 @@ using Xamarin.Forms.Xaml;
 namespace ZenlaNor.Views
 {
 	public abstract class SignUpPageXaml : ModelBoundContentPage<ViewModels.SignOnViewModel> { }
-	[XamlFilePath("Views\\Account\\SignUpPage.xaml")]
 	public partial class SignUpPage : SignUpPageXaml
 	{
 		/// <summary>
@@ -18,19 +15,6 @@ namespace ZenlaNor.Views
 		private DataTemplate ChipTemplate => CreateChipTemplate(55);
 
 		private DataTemplate TallChipTemplate => CreateChipTemplate(60);
-
-		protected override void OnAppearing()
-		{
-			base.OnAppearing();
-
-			// Setting IsNewUser false right after the push keeps the registration flow from being
-			// pushed again when this page reappears, e.g. after popping back from it.
-			if (Settings.IsNewUser == true)
-            {
-				Navigation.PushAsync(new RegistrationPage());
-				Settings.IsNewUser = false;
-			}
-		}
 
 		private DataTemplate CreateChipTemplate(double heightRequest)
 		{

@@ -11,12 +11,12 @@ using Xamarin.Forms.Xaml;
 
 namespace ZenlaNor.Views
 {
-    [XamlFilePath("Views\\Account\\SignUpPage.xaml")]
     public partial class SignUpPage : SignUpPageXaml
     {
         public SignUpPage()
         {
             InitializeComponent();
+            hearAboutUsListView.ItemTemplate = ChipTemplate;
             // The subscription is tied to this page instance. Each string sent by a
             // SignupReasonViewModel becomes the view model's sign-up reason.
             MessagingCenter.Subscribe<SignupReasonViewModel, string>(this, "", (sender, arg) => { MessageCenterSignupReasonHandlerAsync(arg); });
@@ -113,7 +113,7 @@ namespace ZenlaNor.Views
         }
 
 
-        private void PayrollProvider_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void PayrollProvider_SelectionChanged(object sender, Syncfusion.XForms.ComboBox.SelectionChangedEventArgs e)
         {
             try
             {
@@ -133,7 +133,7 @@ namespace ZenlaNor.Views
             }
         }
 
-        private void Industry_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        private void Industry_SelectionChanged(object sender, Syncfusion.XForms.ComboBox.SelectionChangedEventArgs e)
         {
             try
             {

@@ -5,7 +5,6 @@ namespace ZenlaNor.Views
     using Xamarin.Forms;
     using Xamarin.Forms.Xaml;
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class SignupLoginPage : SignupLoginPageXaml
     {
         private DataTemplate CreateChipTemplate()

@@ -27,7 +27,7 @@ namespace ZenlaNor.Views
         /// isLoginPage decides whether OnAppearing tries to log in with the stored session.
         /// isFromPushNotifcation is passed on to the dashboard view model.
         /// </summary>
-        public SignupLoginPage(bool isFromPushNotifcation, bool isLoginPage)
+        public SignupLoginPage(bool isFromPushNotifcation = false, bool isLoginPage = false)
         {
 
             _isFromPushNotification = isFromPushNotifcation;
@@ -40,6 +40,9 @@ namespace ZenlaNor.Views
             SettingHelper.OneTimeRefresh = false;
 
             InitializeComponent();
+
+            appPurposeSelector.ItemTemplate = CreateTallChipTemplate();
+            empCountListView.ItemTemplate = workTypeListView.ItemTemplate = hearAboutUsListView.ItemTemplate = CreateChipTemplate();
 
             Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.SetUseSafeArea(this, true);
         }

@@ -1,9 +1,5 @@
 using Xamarin.Forms;
 using ZenlaNor.Views.Core;
-using ZenlaNor.Core;
-using ZenlaNor.Resources;
-using static ZenlaNor.Core.Constants;
-using Syncfusion.XForms.Buttons;
 using ZenlaNor.ViewModels;
 
 namespace ZenlaNor.Views
@@ -11,7 +7,7 @@ namespace ZenlaNor.Views
     /// <summary>
     /// Abstract, so only derived punch screens are instantiated; binds pages to WhosInViewModel.
     /// </summary>
-    public abstract class SinglePunchPageXaml : ModelBoundContentPage<WhosInViewModel>
+    public abstract class SinglePunchPageXaml : ModelBoundContentPage<SinglePunchViewModel>
     {
         /// <summary>
         /// Protected so only derived pages can call this constructor.

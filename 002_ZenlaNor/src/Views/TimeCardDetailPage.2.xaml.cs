@@ -17,7 +17,7 @@ namespace ZenlaNor.Views
 		/// object so it can serve as a DataTemplate factory; every call creates fresh views, so
 		/// rows never share controls.
 		/// </summary>
-		private static object LoadDataTemplate()
+		private static object LoadItemTemplate()
 		{
             var frame = new Frame{
                 CornerRadius= 10,

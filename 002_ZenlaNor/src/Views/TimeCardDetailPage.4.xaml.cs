@@ -2,11 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ZenlaNor.Helpers;
 using Syncfusion.SfBusyIndicator.XForms;
-using ZenlaNor.Services.Webservice;
-using ZenlaNor.Model;
-using ZenlaNor.Views.Common;
-using ZenlaNor.Views.Generics;
-using ZenlaNor.Services.Db;
 using Xamarin.CommunityToolkit.Extensions;
 
 namespace ZenlaNor.Views
@@ -15,6 +10,8 @@ namespace ZenlaNor.Views
     {
         private sealed partial class EmployeeHeaderTemplate
         {
+            internal object[] parentValues;
+
             /// <summary>
             /// Builds a fresh cell on every call, so cells never share view instances.
             /// </summary>

@@ -145,7 +145,7 @@ namespace ZenlaNor.Views
                 HasUnevenRows = true,
                 IsGroupingEnabled = true,
                 ItemTemplate = timeCardDetailDataTemplateSelector,
-                GroupHeaderTemplate = new DataTemplate(LoadGroupHeaderTemplate)
+                GroupHeaderTemplate = new DataTemplate(new EmployeeHeaderTemplate().LoadDataTemplate)
             };
             listView.SetBinding(ListView.ItemsSourceProperty, "GroupListDataList");
             listView.SetBinding(ListView.SelectedItemProperty, new Binding("TimeCardSelectedItem", BindingMode.TwoWay));

@@ -1,7 +1,4 @@
 using ZenlaNor.Constants;
-using ZenlaNor.Utilities;
-using ZenlaNor.Entities;
-using ZenlaNor.Resources;
 using ZenlaNor.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -11,6 +8,12 @@ namespace ZenlaNor.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TimeCardEditPage : TimeCardEditPageXaml
     {
+        public TimeCardEditPage()
+        {
+            InitializeComponent();
+            punchListView.ItemTemplate = new DataTemplate(CreateTimeRecordCell);
+        }
+
         /// <summary>
         /// Builds one punch row: a rounded grey frame holding a four-column grid, with every label
         /// bound to the cell's binding context.

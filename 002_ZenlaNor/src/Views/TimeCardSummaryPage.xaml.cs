@@ -1,6 +1,5 @@
 using ZenlaNor.Extensions;
 using ZenlaNor.Interfaces;
-using ZenlaNor.PCLHelpers;
 using ZenlaNor.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -11,11 +10,35 @@ namespace ZenlaNor.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TimeCardSummaryPage : TimeCardSummaryPageXaml, IContentPageTabView
     {
+        public TimeCardSummaryPage()
+        {
+            InitializeComponent();
+            summaryListView.ItemTemplate = new DataTemplate(CreateSummaryItemCell);
+        }
+
+        public void OnContentAppearing()
+        {
+            OnAppearing();
+        }
+
+        public void OnContentDisappearing()
+        {
+            OnDisappearing();
+        }
+
         /// <summary>
         /// Builds one summary row: approval marker, name, four hour columns and a detail arrow.
         /// Bindings are by property name, so the row's binding context must expose IsApproved,
         /// LongName, RegularSum, OverTimeSum, OtherSum and TotalSum.
         /// </summary>
+        private void PayPeriodPicker_SelectedIndexChanged(object sender, System.EventArgs e)
+        {
+            if (payPeriodPicker.SelectedItem is Models.Entities.ListItem payPeriod && ViewModel != null)
+            {
+                ViewModel.SelectedPayPeriodID = payPeriod.ID;
+            }
+        }
+
         private ExtendedViewCell CreateSummaryItemCell()
         {
             var cell = new ExtendedViewCell();

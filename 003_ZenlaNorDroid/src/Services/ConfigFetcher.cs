@@ -6,6 +6,7 @@ using ZenlaNor.Droid.Services;
 using ZenlaNor.Interfaces;
 using Xamarin.Forms;
 
+[assembly: Dependency(typeof(ConfigFetcher))]
 namespace ZenlaNor.Droid.Services
 {
     public class ConfigFetcher : IConfigFetcher

@@ -1,4 +1,4 @@
-using SELLATIX.Base.Enums;
+using static SELLATIX.Base.Enums;
 using System.Threading.Tasks;
 
 namespace ZenlaNor.Interfaces.Entities

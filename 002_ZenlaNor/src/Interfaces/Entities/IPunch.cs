@@ -14,13 +14,13 @@ namespace ZenlaNor.Interfaces.Entities
         /// switches jobs instead of starting a new shift.
         /// </summary>
         Task<PunchResponse> PunchInAsync(long accountId, string accountKey, long employeeID, string department, string job, string punchNote, double latitude,
-            double longitude, long gpsAccuracy, int platform, long customerID, long projectID, long taskID, string punchTimeOverride, decimal unitsOfWorkAmount, bool isJobSwitching);
+            double longitude, long gpsAccuracy, int platform, long customerID, long projectID, long taskID, string punchTimeOverride, decimal unitsOfWorkAmount = 0, bool isJobSwitching = false);
 
         /// <summary>
         /// Punch-out also carries tip, bonus, commission and units of work.
         /// </summary>
         Task<PunchResponse> PunchOutAsync(long accountId, string accountKey, long employeeID, string department, string job, string punchNote, double latitude,
-            double longitude, long gpsAccuracy, int platform, string punchTimeOverride, decimal tipAmount, decimal bonusAmount, decimal commissionAmount, decimal unitsOfWorkAmount);
+            double longitude, long gpsAccuracy, int platform, string punchTimeOverride, decimal tipAmount = 0, decimal bonusAmount = 0, decimal commissionAmount = 0, decimal unitsOfWorkAmount = 0);
 
 
         /// <summary>
@@ -73,6 +73,6 @@ namespace ZenlaNor.Interfaces.Entities
         /// <summary>
         /// Lists the employees who are currently punched in, for a manager.
         /// </summary>
-        Task<List<WhosInItem>> GetWhosInList(long accountId, string accountKey, long managerId, bool isRequestFromDashboard);
+        Task<List<WhosInItem>> GetWhosInList(long accountId, string accountKey, long managerId, bool isRequestFromDashboard = false);
     }
 }

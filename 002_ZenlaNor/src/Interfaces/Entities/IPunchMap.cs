@@ -1,5 +1,4 @@
 using ZenlaNor.Models.Entities;
-using ZenlaNor.Services.Entities;
 using System.Threading.Tasks;
 
 namespace ZenlaNor.Interfaces.Entities
@@ -17,7 +16,7 @@ namespace ZenlaNor.Interfaces.Entities
         /// <summary>
         /// The date range and the time card entry or punch log narrow the map points.
         /// </summary>
-        Task<PunchMaps> GetPunchMapLocationList(long accountId, string accountKey, long managerID, long employeeID, string fromDate, string thruDate, long timecardentryID, long punchlogID);
+        Task<PunchMaps> GetPunchMapLocationList(long accountId, string accountKey, long managerID, long employeeID, string fromDate, string thruDate, long timecardentryID = 0, long punchlogID = 0);
 
         /// <summary>
         /// Saves one punch location for the account.

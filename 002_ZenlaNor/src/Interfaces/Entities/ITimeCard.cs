@@ -13,7 +13,7 @@ namespace ZenlaNor.Interfaces.Entities
         /// <summary>
         /// The logEvent flag decides whether an event is logged for this request.
         /// </summary>
-        Task<TimeCard> GetTimeSummaryList(long accountID, string accountKey, string fromDate, string thruDate, long adminid, long managerid, long employeeid, bool logEvent, bool isRequestFromDashboard);
+        Task<TimeCard> GetTimeSummaryList(long accountID, string accountKey, string fromDate, string thruDate, long adminid, long managerid, long employeeid, bool logEvent = false, bool isRequestFromDashboard = false);
 
         /// <summary>
         /// Gets the hours-worked totals shown on the dashboard.

@@ -1,6 +1,4 @@
-using Syncfusion.DataSource.Helper;
 using System.Runtime.CompilerServices;
-using Syncfusion.DataSource;
 using Xamarin.Forms;
 namespace ZenlaNor.Models.Entities
 {

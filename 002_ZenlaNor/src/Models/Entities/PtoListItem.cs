@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using ZenlaNor.Helpers;
-using Syncfusion.DataSource.Helper;
 using Xamarin.Forms;
 
 namespace ZenlaNor.Models.Entities

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using ZenlaNor.Enums;
+using ZenlaNor.Helpers;
 
 namespace ZenlaNor.Models.Entities
 {

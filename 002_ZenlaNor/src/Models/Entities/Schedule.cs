@@ -1,5 +1,4 @@
 using ZenlaNor.Helpers;
-using Syncfusion.DataSource;
 using Xamarin.Forms;
 
 namespace ZenlaNor.Models.Entities

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using ZenlaNor.Enums;
 using RulesEngine.Base;
-using RulesEngine.Interfaces;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ZenlaNor.Helpers;
-using Syncfusion.DataSource;
 using Xamarin.Forms;
 
 namespace ZenlaNor.Models.Entities

@@ -1,6 +1,6 @@
 using ZenlaNor.Api;
 using ZenlaNor.Enums;
-using SELLATIX.Base.Enums;
+using static SELLATIX.Base.Enums;
 using ZenlaNor.Helpers;
 using ZenlaNor.Interfaces;
 using ZenlaNor.Interfaces.Entities;
@@ -9,6 +9,8 @@ using System;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+
+[assembly: Xamarin.Forms.Dependency(typeof(ZenlaNor.Services.Entities.BannerInteractionService))]
 
 namespace ZenlaNor.Services.Entities
 {

@@ -7,6 +7,8 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Microsoft.AppCenter.Crashes;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ZenlaNor.Services.Entities.DataService))]
+
 namespace ZenlaNor.Services.Entities
 {
 	public class DataService : BaseApi, IDepartment

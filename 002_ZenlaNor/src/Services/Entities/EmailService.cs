@@ -6,6 +6,8 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Microsoft.AppCenter.Crashes;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ZenlaNor.Services.Entities.EmailService))]
+
 namespace ZenlaNor.Services.Entities
 {
     public class EmailService : BaseApi, IEmail

@@ -7,7 +7,8 @@ using ZenlaNor.Models.Entities;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using static Syncfusion.SfBusyIndicator.XForms.SfBusyIndicator;
+
+[assembly: Xamarin.Forms.Dependency(typeof(ZenlaNor.Services.Entities.EmployeeService))]
 
 namespace ZenlaNor.Services.Entities
 {

@@ -8,6 +8,8 @@ using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ZenlaNor.Services.Entities.EventLogService))]
+
 namespace ZenlaNor.Services.Entities
 {
     /// <summary>

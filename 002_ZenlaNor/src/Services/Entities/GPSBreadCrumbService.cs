@@ -5,13 +5,14 @@ using ZenlaNor.Helpers;
 using ZenlaNor.Interfaces;
 using ZenlaNor.Interfaces.Entities;
 using ZenlaNor.Models.Entities;
-using ZenlaNor.Models.Entities.GPSBreadCrumb;
-using ZenlaNor.Models.Entities.Requests;
+using static ZenlaNor.Models.Entities.GPSBreadCrumb;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Xamarin.Forms;
+
+[assembly: Xamarin.Forms.Dependency(typeof(ZenlaNor.Services.Entities.GPSBreadCrumbService))]
 
 namespace ZenlaNor.Services.Entities
 {

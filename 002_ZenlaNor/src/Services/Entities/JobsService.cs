@@ -7,6 +7,8 @@ using ZenlaNor.Interfaces;
 using ZenlaNor.Models.Entities;
 using Xamarin.Forms;
 
+[assembly: Xamarin.Forms.Dependency(typeof(ZenlaNor.Services.Entities.JobsService))]
+
 namespace ZenlaNor.Services.Entities
 {
     public class JobsService : BaseApi, IJob

@@ -3,7 +3,6 @@ namespace ZenlaNor.ViewModels.Popups
     using System;
     using System.Collections.Generic;
     using System.Threading.Tasks;
-    using ZenlaNor.LocationService;
     using ZenlaNor.Helpers;
     using Rg.Plugins.Popup.Pages;
     using Rg.Plugins.Popup.Services;

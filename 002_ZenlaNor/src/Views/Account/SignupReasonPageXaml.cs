@@ -1,6 +1,5 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Xamarin.CommunityToolkit.Converters;
 using Xamarin.CommunityToolkit.Behaviors;
 using Xamarin.CommunityToolkit.Helpers;
 

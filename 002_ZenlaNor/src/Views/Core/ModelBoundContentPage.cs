@@ -32,6 +32,13 @@ namespace ZenlaNor.Views.Core
         }
 
         /// <summary>
+        /// Builds the page's item templates; pages that make them in code override it.
+        /// </summary>
+        protected virtual void LoadDataTemplate()
+        {
+        }
+
+        /// <summary>
         /// Handles the clicking the back button to send an event
         /// </summary>
         /// <returns>Whether the command was able to be sent</returns>

@@ -3,20 +3,18 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ZenlaNor.Interfaces;
 using ZenlaNor.Models;
-using ZenlaNor.Functionality;
 using Syncfusion.SfChart.XForms;
 using Syncfusion.SfBusyIndicator.XForms;
 using Syncfusion.XForms.Border;
 using ZenlaNor.Services;
-using ZenlaNor.Providers;
 namespace ZenlaNor.Views.Dashboard
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DashPage : DashPageXaml, IContentPageTabView
     {
-        public DashPage()
+        // The rating picker stands in for the chip group: a pick is handled like a chip selection.
+        private void NPSPicker_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-            InitializeComponent();
+            choiceType_SelectionChanged(sender, new Syncfusion.Buttons.XForms.SfChip.SelectionChangedEventArgs { AddedItem = ((Picker)sender).SelectedItem });
         }
 
         private DataTemplate CreateDepartmentHoursTemplate()

@@ -5,12 +5,10 @@ using ZenlaNor.Views.Core;
 using ZenlaNor.Interfaces;
 using ZenlaNor.ViewModels.Dashboard;
 using ZenlaNor.Models;
-using ZenlaNor.Views.Master;
 using ZenlaNor.Controls;
 
 namespace ZenlaNor.Views.Dashboard
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class DashPage : DashPageXaml, IContentPageTabView
     {
         /// <summary>

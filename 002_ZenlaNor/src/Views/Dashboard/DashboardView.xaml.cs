@@ -2,7 +2,6 @@ using ZenlaNor.Interfaces;
 using ZenlaNor.Views.Dashboard;
 using Syncfusion.SfChart.XForms;
 using Syncfusion.ListView.XForms;
-using Syncfusion.DataSource;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ZenlaNor.Helpers;
 using Rg.Plugins.Popup.Pages;
 using Syncfusion.ListView.XForms;
-using Xamarin.CommunityToolkit.Effects;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static ZenlaNor.Helpers.CommonEnums;
 
 namespace ZenlaNor.Views.Popups
 {

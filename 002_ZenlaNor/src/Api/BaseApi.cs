@@ -1,0 +1,93 @@
+using System;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+using Xamarin.Forms;
+using ZenlaNor.Interfaces;
+
+namespace ZenlaNor.Api
+{
+    /// <summary>
+    /// Base of every REST service: the API root from the "BaseUrl" key of settings.xml, the client
+    /// the services post through, and the readers for a reply that did not bind to its type.
+    /// </summary>
+    public abstract class BaseApi
+    {
+        private static readonly ApiClient _client = new ApiClient();
+        private readonly Task<string> _baseUrlTask;
+
+        protected BaseApi()
+        {
+            var configFetcher = DependencyService.Get<IConfigFetcher>();
+            // Started here and not awaited, like the services' own paths; BaseUrl waits for it.
+            // Task.Run keeps the fetch off any captured context, so waiting on it cannot deadlock.
+            _baseUrlTask = configFetcher == null
+                ? Task.FromResult(string.Empty)
+                : Task.Run(() => configFetcher.GetAsync("BaseUrl", false));
+        }
+
+        /// <summary>
+        /// The API root. Empty when the key cannot be read, so a request then fails rather than
+        /// going anywhere else.
+        /// </summary>
+        protected string BaseUrl
+        {
+            get
+            {
+                try
+                {
+                    return _baseUrlTask.GetAwaiter().GetResult() ?? string.Empty;
+                }
+                catch (Exception)
+                {
+                    return string.Empty;
+                }
+            }
+        }
+
+        protected ApiClient GetClient()
+        {
+            return _client;
+        }
+
+        /// <summary>
+        /// Reads the top-level "Success" flag from a raw reply; false when there is none or the
+        /// text is not JSON.
+        /// </summary>
+        protected bool GetValueFromResponseSuccess(string content)
+        {
+            return ReadBool(content, "Success");
+        }
+
+        /// <summary>
+        /// Reads the boolean "Data" of a raw reply; false when there is none or the text is not
+        /// JSON.
+        /// </summary>
+        protected bool GetValuefromResponse(string content)
+        {
+            return ReadBool(content, "Data");
+        }
+
+        private static bool ReadBool(string content, string name)
+        {
+            if (string.IsNullOrWhiteSpace(content))
+                return false;
+
+            try
+            {
+                if (JToken.Parse(content) is JObject json)
+                {
+                    JToken token = json.GetValue(name, StringComparison.OrdinalIgnoreCase);
+                    if (token != null && (token.Type == JTokenType.Boolean || token.Type == JTokenType.String)
+                        && bool.TryParse(token.ToString(), out bool value))
+                    {
+                        return value;
+                    }
+                }
+            }
+            catch (Newtonsoft.Json.JsonException)
+            {
+            }
+            return false;
+        }
+    }
+}
