@@ -1,6 +1,7 @@
 using System;
 using System.Net.Http;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
@@ -20,6 +21,7 @@ namespace ZenlaNor.Api
         /// <summary>
         /// Field names are the C# member names as written. Models that are BindableObjects
         /// (Conversation, ConversationUser, Attachment) go without BindableObject's own members.
+        /// The SignalR connections of ChatService use the same settings.
         /// </summary>
         internal static readonly JsonSerializerSettings SerializerSettings = new JsonSerializerSettings
         {
@@ -64,6 +66,13 @@ namespace ZenlaNor.Api
                 if (member.DeclaringType == typeof(BindableObject))
                 {
                     property.Ignored = true;
+                }
+                else if (!property.Writable && !member.DeclaringType.IsDefined(typeof(CompilerGeneratedAttribute), false))
+                {
+                    // A model's computed members (Conversation.UsersSummary, ConversationUser.Initials...)
+                    // are the client's own and are not sent; some throw on a half-filled model.
+                    // Anonymous bodies, whose members are all read-only, are sent whole.
+                    property.ShouldSerialize = _ => false;
                 }
                 return property;
             }

@@ -239,7 +239,7 @@ namespace ZenlaNor.Helpers
         /// With no default given, failure returns DateTime.MinValue, which callers receive as an
         /// ordinary date.
         /// </summary>
-        public static DateTime ToDateTime(string input, DateTime defaultValue = default(DateTime))
+        public static DateTime ToDateTime(this string input, DateTime defaultValue = default(DateTime))
         {
             DateTime result = defaultValue;
             if (input != null)

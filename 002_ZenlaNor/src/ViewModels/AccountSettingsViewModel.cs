@@ -11,7 +11,6 @@ using ZenlaNor.Models.Entities;
 using ZenlaNor.Views;
 using ZenlaNor.Views.Popups;
 using RulesEngine.Base;
-using RulesEngine.Interfaces;
 using RulesEngine.Rules;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;

@@ -1,7 +1,6 @@
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using ZenlaNor.Enums;
-using ZenlaNor.FirebaseEvents;
 using ZenlaNor.Helpers;
 using ZenlaNor.Interfaces;
 using ZenlaNor.Models.Entities;

@@ -1,4 +1,3 @@
-using ZenlaNor.Host;
 using ZenlaNor.Helpers;
 using ZenlaNor.Interfaces;
 using ZenlaNor.Models.Entities;
@@ -12,9 +11,6 @@ using System.Linq;
 
 using Xamarin.Forms;
 
-using RulesEngine.Interfaces;
-using RulesEngine.Language;
-using RulesEngine.Models;
 using RulesEngine.Base;
 
 namespace ZenlaNor.ViewModels

@@ -1,5 +1,4 @@
 using ZenlaNor.Helpers;
-using ZenlaNor.Host;
 using ZenlaNor.Interfaces;
 using ZenlaNor.Models.Entities;
 using ZenlaNor.Services.Entities;

@@ -1,9 +1,7 @@
 using ZenlaNor.Helpers;
 using ZenlaNor.Interfaces;
 using ZenlaNor.Models.Entities;
-using ZenlaNor.Services.Core;
 using ZenlaNor.Views;
-using ZenlaNor.Views.Components;
 using ZenlaNor.Views.Popups;
 using Rg.Plugins.Popup.Services;
 using RulesEngine.Base;

@@ -1496,7 +1496,7 @@ namespace ZenlaNor.ViewModels
 
             IsLoading = true;
             
-            var resp = await _employeeService.SaveNewEmployeeFromInviteAsync(accountId, accountKey, employeeToCreate, localEmpId, managerId, additionalAdminId, inviterUserName, isUpdatingCurrentUser: false, isJoiningAsEmployee: false, accountInviteInfo: AccountInviteInfo);
+            var resp = await _employeeService.SaveNewEmployeeFromInviteAsync(accountId, accountKey, employeeToCreate, localEmpId, managerId, additionalAdminId, inviterUserName, shouldSendEmailInvite: false, shouldSendTextInvite: false, accountInviteInfo: AccountInviteInfo);
             IsLoading = false;
             
             if (resp)

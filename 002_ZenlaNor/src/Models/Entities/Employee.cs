@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace ZenlaNor.Models.Entities
 {
     /// <summary>
@@ -8,6 +10,18 @@ namespace ZenlaNor.Models.Entities
     {
         public string EmployeeID { get; set; }
         public string EmployeeName { get; set; }
+        /// <summary>
+        /// EmployeeName "Last, First" shown as "First Last"; a name without a comma is shown as it
+        /// stands.
+        /// </summary>
+        public string DisplayUserName
+        {
+            get
+            {
+                var parts = EmployeeName?.Split(',');
+                return parts != null && parts.Length > 1 ? parts[1].Trim() + " " + parts[0].Trim() : EmployeeName;
+            }
+        }
         public string FirstName { get; set; }
         public string LastName { get; set; }
         public string EmployeeNumber { get; set; }
@@ -21,6 +35,11 @@ namespace ZenlaNor.Models.Entities
         public string EmployeeDepartmentTransfering { get; set; }
         public bool IsSendEmailInviteChecked { get; set; }
         public bool IsSendTextInviteChecked { get; set; }
+        public bool AllowPersonalEdit { get; set; }
+        /// <summary>
+        /// Roles the same user holds in other accounts.
+        /// </summary>
+        public List<OtherRoleItem> OtherRoles { get; set; }
 
         public string EmployeeAutoDeductBreak { get; set; }
         public string EmployeeBreakDuration { get; set; }

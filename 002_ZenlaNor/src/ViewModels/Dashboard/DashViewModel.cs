@@ -68,7 +68,7 @@ namespace ZenlaNor.ViewModels.Dashboard
             IsManagerView = role.Contains(UserRoles.Admin.ToString().ToLower()) || role.Contains(UserRoles.Manager.ToString().ToLower());
             for (var rating = 0; rating <= 10; rating++)
             {
-                NPSChoices.Add(new NPSChoice { Rating = rating.ToString(), TextColor = (Color)Application.Current.Resources["OriginalPrimary"], ChipBorderColor = (Color)Application.Current.Resources["OriginalPrimary"] });
+                NPSChoices.Add(new NPSChoice { Rating = rating.ToString(), ChipCornerRadius = new Thickness(20) });
             }
         }
 

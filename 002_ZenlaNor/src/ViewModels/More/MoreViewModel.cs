@@ -373,7 +373,7 @@ namespace ZenlaNor.ViewModels.More
                             // GPS tracking and the push registration both need the account id and
                             // key. They must be handled before the auth data is cleared below.
                             var mainDashboardPage = App.GetCurrentPage(Application.Current.MainPage) as DashboardPage;
-                            var dashboardVM = (DashboardViewModel)((ContentPage)mainDashboardPage.Content).BindingContext;
+                            var dashboardVM = (DashboardViewModel)mainDashboardPage.Content.BindingContext;
 
                             // Stop the GPS tracking if running
                             if (dashboardVM.IsGPSBreadCrumbTrackingEnabled)
@@ -458,7 +458,7 @@ namespace ZenlaNor.ViewModels.More
             // This assumes the current page is a DashboardPage whose content is bound to a
             // DashboardViewModel. If it is not, a null reference or cast exception follows.
             DashboardPage mainDashboardPage = (App.GetCurrentPage(Application.Current.MainPage) as DashboardPage);
-            DashboardViewModel dashboardVM = (DashboardViewModel)((ContentPage)mainDashboardPage.Content).BindingContext;
+            DashboardViewModel dashboardVM = (DashboardViewModel)mainDashboardPage.Content.BindingContext;
 
             // A null setting makes ?. yield null, which never equals "OFF". A missing setting
             // therefore leaves its feature allowed.
@@ -805,7 +805,7 @@ namespace ZenlaNor.ViewModels.More
                 Analytics.TrackEvent($"{selectedItem.PageTitle} clicked (on More page)");
 
                 var mainDashboardPage = App.GetCurrentPage(Application.Current.MainPage) as DashboardPage;
-                var dashboardVM = (DashboardViewModel)((ContentPage)mainDashboardPage.Content).BindingContext;
+                var dashboardVM = (DashboardViewModel)mainDashboardPage.Content.BindingContext;
 
                 // For suspended, canceled or trial-expired accounts, only Timecards and Who's In
                 // are blocked. The check runs before tab switching, so it applies to them even

@@ -8,7 +8,7 @@ namespace ZenlaNor.Views.Messaging
     /// <summary>
     /// Non-generic base fixing the view model type, so the XAML page can derive from it.
     /// </summary>
-    public abstract class ConversationsPageXaml : ModelBoundContentPage<ViewModels.ConversationsViewModel>
+    public abstract class ConversationsPageXaml : ModelBoundContentPage<ZenlaNor.ViewModels.Messaging.ConversationsViewModel>
     {
     }
 }

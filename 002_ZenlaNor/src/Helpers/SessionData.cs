@@ -1,4 +1,4 @@
-namespace ZenlaNor.Models.Entities
+namespace ZenlaNor.Helpers
 {
     /// <summary>
     /// The signed-in user's session, saved as JSON in SELLATIXSession.dat so the app can sign in

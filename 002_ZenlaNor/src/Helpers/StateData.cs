@@ -1,4 +1,4 @@
-namespace ZenlaNor.Models.Entities
+namespace ZenlaNor.Helpers
 {
     /// <summary>
     /// App state kept across restarts in SELLATIXState.dat: whether the device was left in group
