@@ -53,7 +53,7 @@ namespace ZenlaNor.Api
         /// Reads the top-level "Success" flag from a raw reply; false when there is none or the
         /// text is not JSON.
         /// </summary>
-        protected bool GetValueFromResponseSuccess(string content)
+        public bool GetValueFromResponseSuccess(string content)
         {
             return ReadBool(content, "Success");
         }
@@ -62,9 +62,22 @@ namespace ZenlaNor.Api
         /// Reads the boolean "Data" of a raw reply; false when there is none or the text is not
         /// JSON.
         /// </summary>
-        protected bool GetValuefromResponse(string content)
+        public bool GetValuefromResponse(string content)
         {
             return ReadBool(content, "Data");
+        }
+
+        /// <summary>
+        /// The server's reason for a refusal, for the caller to show: its ErrorMessage, else its
+        /// Message, else a plain error text.
+        /// </summary>
+        protected static string GetRefusalMessage<T>(APIResponse<T> response)
+        {
+            if (!string.IsNullOrWhiteSpace(response?.ErrorMessage))
+                return response.ErrorMessage;
+            if (!string.IsNullOrWhiteSpace(response?.Message))
+                return response.Message;
+            return "An error occurred.";
         }
 
         private static bool ReadBool(string content, string name)

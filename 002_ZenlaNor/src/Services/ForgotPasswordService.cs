@@ -53,7 +53,7 @@ namespace ZenlaNor.Services
                 {
                     if (response.Value != null)
                     {
-                        return response.Value.Success ? response.Value.Data : response.Value.ErrorMessage ?? response.Value.Message ?? "An error occurred.";
+                        return response.Value.Success ? response.Value.Data : GetRefusalMessage(response.Value);
                     }
                     return "An error occurred.";
                 }

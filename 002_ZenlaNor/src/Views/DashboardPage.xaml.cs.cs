@@ -9,7 +9,6 @@ using System;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using CancelEventArgs = System.ComponentModel.CancelEventArgs;
 
 namespace ZenlaNor.Views

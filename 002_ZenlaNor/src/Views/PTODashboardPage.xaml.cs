@@ -28,7 +28,7 @@ namespace ZenlaNor.Views
             OnDisappearing();
         }
 
-        protected void LoadDataTemplate() 
+        protected override void LoadDataTemplate() 
         {
             // The factory runs once per realized row, so each cell gets its own grid, labels and
             // definitions; the row and column definitions can't be shared between cells.

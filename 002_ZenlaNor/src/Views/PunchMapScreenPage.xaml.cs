@@ -36,7 +36,7 @@ namespace ZenlaNor.Views
         {
             PunchMapViewModel viewModel = (PunchMapViewModel)Content.BindingContext;
             viewModel.IsLoading = true;
-            await employeePunchMapView.RefreshMap(values, isFirstTimeLoading: true);
+            await employeePunchMapView.RefreshMap(values, filter: true);
             employeePunchMapView.IsVisible = true;            
             viewModel.SelectedStartEndDate = values.StartEndDates;
             viewModel.SelectedEmpId = values.EmployeeId;

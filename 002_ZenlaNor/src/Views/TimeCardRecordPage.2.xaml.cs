@@ -14,7 +14,7 @@ namespace ZenlaNor.Views
         /// Builds one row cell, either a daily record or a footer; which parts are shown depends
         /// only on each item's IsFooter value.
         /// </summary>
-        private object LoadDataTemplate()
+        private object LoadTimeCardItemTemplate()
         {
             // The casts turn a missing key into a null converter or style rather than an
             // exception, because the lookup returns null when neither dictionary has the key.

@@ -133,7 +133,7 @@ namespace ZenlaNor.Services.Entities
                 {
                     if (response.Value != null)
                     {
-                        return response.Value.Data ?? new ArchiveLocationResponse { Success = response.Value.Success, Message = response.Value.ErrorMessage ?? response.Value.Message };
+                        return response.Value.Data ?? new ArchiveLocationResponse { Success = response.Value.Success, Message = response.Value.Success ? response.Value.Message : GetRefusalMessage(response.Value) };
                     }
                     // The body did not bind to its type, so there is no data to return.
                 }

@@ -309,7 +309,7 @@ namespace ZenlaNor.Services.Entities
             PunchResponse punchResponse = value.Data ?? new PunchResponse();
             if (string.IsNullOrEmpty(punchResponse.ErrorMessage))
             {
-                punchResponse.ErrorMessage = value.ErrorMessage ?? value.Message ?? "An error occurred.";
+                punchResponse.ErrorMessage = GetRefusalMessage(value);
             }
             return punchResponse;
         }

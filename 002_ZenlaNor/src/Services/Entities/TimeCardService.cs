@@ -285,7 +285,7 @@ namespace ZenlaNor.Services.Entities
             TimeCardEntry entry = value.Data ?? new TimeCardEntry();
             if (string.IsNullOrEmpty(entry.ErrorMessage))
             {
-                entry.ErrorMessage = value.ErrorMessage ?? value.Message ?? "An error occurred.";
+                entry.ErrorMessage = GetRefusalMessage(value);
             }
             return entry;
         }
