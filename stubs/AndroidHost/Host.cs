@@ -27,7 +27,11 @@ namespace AndroidHost
             {
                 var activity = new MainActivity { Intent = LaunchIntent(link, fromNotification) };
                 _instrumentation.CallActivityOnCreate(activity, null);
-                FormsApplication.Current.PageAppearing += (s, page) => PageShown?.Invoke(page);
+                FormsApplication.Current.PageAppearing += (s, page) =>
+                {
+                    if (!(page is NavigationPage))
+                        PageShown?.Invoke(page);
+                };
                 _instrumentation.CallActivityOnStart(activity);
                 _instrumentation.CallActivityOnResume(activity);
                 Activity = activity;

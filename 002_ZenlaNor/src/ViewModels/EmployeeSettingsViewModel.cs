@@ -1099,6 +1099,8 @@ namespace ZenlaNor.ViewModels
             {
                 long accountPID = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAccountPID);
                 string accountKey = SettingHelper.AccountAuthData[0].fldAccountKey;
+                // Filling the picker while loading is not an edit of the form.
+                IsLoading = true;
                 var result = await _departmentService.GetAllDepartmentsAsync(accountPID, accountKey);
                 Departments = result?.DepartmentList ?? new List<Department>();
                 SelectedDepartment = Departments.FirstOrDefault(d => d.DepartmentID == defaultDepartmentId);
@@ -1106,6 +1108,10 @@ namespace ZenlaNor.ViewModels
             catch (Exception ex)
             {
                 Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
+            }
+            finally
+            {
+                IsLoading = false;
             }
         }
 
