@@ -269,9 +269,8 @@ namespace ZenlaNor.ViewModels
             {
                 (_tabPages[tabItem] as IContentPageTabView)?.OnContentDisappearing();
             }
-            // The tab appears again when the dashboard comes back.
+            // The tab appears again when the dashboard comes back (LoadAppSettingsAsync, full refresh).
             CurrentPage = null;
-            ShowTab(SelectedTabIndex);
         }
 
         private void FlyoutMenuSelectionChanged(SfListView listView)
@@ -314,6 +313,13 @@ namespace ZenlaNor.ViewModels
             catch (Exception ex)
             {
                 Crashes.TrackError(ex);
+            }
+
+            if (ShouldFullRefreshDashboard || CurrentPage == null)
+            {
+                ShouldFullRefreshDashboard = false;
+                CurrentPage = null;
+                ShowTab(SelectedTabIndex);
             }
         }
 

@@ -126,11 +126,14 @@ namespace ZenlaNor.ViewModels
             try
             {
                 var authData = SettingHelper.AccountAuthData[0];
-                var attachments = await DependencyService.Get<IAttachment>().GetAttachments(Convert.ToInt64(authData.fldAccountPID), authData.fldAccountKey,
-                    AttachmentCategoryType.PunchIn, TryConvert.ToInt64(PunchLogData.PunchLogID, 0)) ?? new List<Attachment>();
-                foreach (var attachment in attachments)
+                foreach (var category in new[] { AttachmentCategoryType.PunchIn, AttachmentCategoryType.PunchOut })
                 {
-                    (attachment.CategoryType == AttachmentCategoryType.PunchOut ? PunchOutAttachments : PunchInAttachments).Add(attachment);
+                    var attachments = await DependencyService.Get<IAttachment>().GetAttachments(Convert.ToInt64(authData.fldAccountPID), authData.fldAccountKey,
+                        category, TryConvert.ToInt64(PunchLogData.PunchLogID, 0)) ?? new List<Attachment>();
+                    foreach (var attachment in attachments)
+                    {
+                        (category == AttachmentCategoryType.PunchOut ? PunchOutAttachments : PunchInAttachments).Add(attachment);
+                    }
                 }
             }
             catch (Exception ex)

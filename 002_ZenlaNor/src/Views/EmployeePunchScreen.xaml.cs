@@ -18,6 +18,19 @@ namespace ZenlaNor.Views
             InitializeComponent();
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // The view model sends today's punch map after loading the status and after each punch.
+            MessagingCenter.Subscribe<EmployeePunchScreenModel, Custom.EmployeePunchMapRefreshParameters>(this, "EmplyeePunchMap", async (sender, values) => await employeePunchMapView.RefreshMap(values));
+        }
+
+        protected override void OnDisappearing()
+        {
+            MessagingCenter.Unsubscribe<EmployeePunchScreenModel, Custom.EmployeePunchMapRefreshParameters>(this, "EmplyeePunchMap");
+            base.OnDisappearing();
+        }
+
         public void OnContentAppearing()
         {
             OnAppearing();

@@ -9,6 +9,7 @@ namespace ZenlaNor.Views
         public PTORequestPage()
         {
             InitializeComponent();
+            listViewn.GroupHeaderTemplate = CreateEmployeeTemplate();
         }
 
         /// <summary>

@@ -13,6 +13,19 @@ namespace ZenlaNor.Views
         {
             InitializeComponent();
         }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // The view model sends the employee's punch map after loading the status and after the punch.
+            MessagingCenter.Subscribe<PunchScreenViewModel, Custom.EmployeePunchMapRefreshParameters>(this, "EmplyeePunchMap", async (sender, values) => await employeePunchMapView.RefreshMap(values));
+        }
+
+        protected override void OnDisappearing()
+        {
+            MessagingCenter.Unsubscribe<PunchScreenViewModel, Custom.EmployeePunchMapRefreshParameters>(this, "EmplyeePunchMap");
+            base.OnDisappearing();
+        }
     }
     /// <summary>
     /// Non-generic base so the XAML partial class can derive from the generic ModelBoundContentPage

@@ -11,6 +11,13 @@ namespace ZenlaNor.Views
             InitializeComponent();
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // The list is loaded each time the page (or its dashboard tab) is shown.
+            ViewModel?.RefreshPage();
+        }
+
         public void OnContentAppearing()
         {
             OnAppearing();
