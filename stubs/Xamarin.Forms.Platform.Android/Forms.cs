@@ -2,7 +2,7 @@
 // the platform's part: Device.PlatformServices (main-thread dispatch on Android's main looper, timers, named
 // sizes and colors, RuntimePlatform "Android", assemblies, hashes, streams, opening URIs, quitting),
 // Device.Info, the idiom, the system styles (ISystemResourcesProvider), then the scan for [assembly: Dependency]
-// and [assembly: ExportFont]. All of it before the app makes its Application.
+// and [assembly: ExportFont], and the dialogs (Dialogs). All of it before the app makes its Application.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -38,6 +38,7 @@ namespace Xamarin.Forms
             Device.SetFlowDirection(FlowDirection.LeftToRight);
             DependencyService.Register<ISystemResourcesProvider, ResourcesProvider>();
             Registrar.RegisterAll(new[] { typeof(ExportFontAttribute) });
+            Dialogs.Subscribe();
             IsInitialized = true;
         }
 
