@@ -1,12 +1,13 @@
 // Stand-in for the Android system's part in starting the app: it makes the launcher activity
 // (ZenlaNor.Droid.MainActivity), runs its lifecycle on the main thread as Android does, hands it
-// app links as VIEW intents, and reports each page the app shows. Nothing is drawn.
+// app links as VIEW intents, gives it the push token Firebase would, and reports each page the app shows. Nothing is drawn.
 using System;
 using Android.App;
 using Android.Content;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using ZenlaNor.Droid;
+using ZenlaNor.Droid.Services;
 using FormsApplication = Xamarin.Forms.Application;
 
 namespace AndroidHost
@@ -35,8 +36,17 @@ namespace AndroidHost
                 _instrumentation.CallActivityOnStart(activity);
                 _instrumentation.CallActivityOnResume(activity);
                 Activity = activity;
+                // Firebase gives a fresh install its push token on the first start.
+                if (string.IsNullOrEmpty(ZenlaNor.Helpers.SettingHelper.PushToken))
+                    new PushMessagingService().OnNewToken("fcm-" + Guid.NewGuid().ToString("N"));
                 return activity;
             });
+        }
+
+        /// <summary>Firebase gives the device a new push token.</summary>
+        public static void NewPushToken(string token)
+        {
+            MainThread.Invoke(() => new PushMessagingService().OnNewToken(token));
         }
 
         /// <summary>Hands a running app a link, as Android does when the user opens one.</summary>

@@ -135,6 +135,7 @@ public static class EmployeeEndpoints
                 ["Originator"] = r.Long("Originator"), ["AdditionalPId"] = r.Long("AdditionalPId"), ["ManagerPId"] = r.Long("ManagerPId"),
                 ["EmployeePId"] = r.Long("EmployeePId"), ["BannerId"] = r.Long("BannerId"), ["InteractionType"] = r.Str("InteractionType"), ["Url"] = r.Str("Url"),
             });
+            Console.WriteLine($"[banner] account={a.Id} banner={r.Long("BannerId")} interaction={r.Str("InteractionType")} url={r.Str("Url")}");
             return Api.Ok(true);
         });
     }

@@ -56,11 +56,11 @@ public static class SettingsEndpoints
         var settings = new Dictionary<string, object>
         {
             ["GpsTracking"] = employee?.Get("GPSTracking") is { Length: > 0 } g ? g : F("GpsTracking", "Off"),
-            ["GpsTrackingUploadFrequency"] = "30",
-            ["GpsTrackingMinDistance"] = "200",
+            ["GpsTrackingUploadFrequency"] = F("GpsTrackingUploadFrequency", "30"),
+            ["GpsTrackingMinDistance"] = F("GpsTrackingMinDistance", "200"),
             ["GpsTrackingLastUpdated"] = "15",
             ["GpsTrackingAutoStopFilter"] = "9",
-            ["GpsTrackingMinAccuracy"] = "100",
+            ["GpsTrackingMinAccuracy"] = F("GpsTrackingMinAccuracy", "100"),
             ["GPSPunchStatusRecheckInterval"] = "5",
             ["PunchSiteSchedule"] = F("PunchSiteSchedule", "On"),
             ["TimeCardApproval"] = F("TimeCardApproval", "Off"),
@@ -97,20 +97,51 @@ public static class SettingsEndpoints
             ["RealTimeUpdatesMaxFrequency"] = "5",
             ["UserAccessCodeExpireMinutes"] = "10",
             ["UserAccessCodeRequestExpireMinutes"] = "2",
-            ["IsNPSSurveyEnabled"] = "False",
-            ["DidUserAlreadyTakeNPSSurvey"] = "False",
-            ["IsPayrollEnabled"] = false,
+            ["IsNPSSurveyEnabled"] = F("IsNPSSurveyEnabled", "Off") == "On" ? "True" : "False",
+            ["DidUserAlreadyTakeNPSSurvey"] = a.CustomerSurveyAnswers.Any(x => (string)x["Survey"] == "NPS" && (long)x["EmployeeId"] == r.Long("EmployeeId") && (long)x["ManagerId"] == r.Long("ManagerId")) ? "True" : "False",
+            ["IsPayrollEnabled"] = F("IsPayrollEnabled", "Off") == "On",
             ["AccountHasPayroll"] = false,
-            ["ShouldShowFreeAccountUpgradeDialog"] = overFreePlan,
+            ["ShouldShowFreeAccountUpgradeDialog"] = overFreePlan || F("ShouldShowFreeAccountUpgradeDialog", "Off") == "On",
             ["FreeAccountUpgradeDescription"] = $"The free version of ZenlaNor covers up to {FreePlanEmployeeSeats} active employees. Add a billing method to keep using every feature.",
             ["FreeAccountUpgradeNote"] = "Billing is managed on the web site.",
-            ["IsFreeAccountUpgradeDialogSkippable"] = true,
+            ["IsFreeAccountUpgradeDialogSkippable"] = F("IsFreeAccountUpgradeDialogSkippable", "On") == "On",
+            ["UserSummaryMergedUsers"] = r.Long("PrimaryAdminId") > 0 || r.Long("AdditionalAdminId") > 0 ? MergedUsers(store, a) : new List<object>(),
         };
         foreach (var key in new[] { "EmployeeAllowPunch", "EmployeeAllowCheckIn", "GroupPunchingEnabled", "PTOEnabled", "ManagerTimeCardPermission", "ManagerEmployeePermission", "EmployeeAllowManualTimeEntry", "EmployeeAllowChangingPassword" })
             settings[key] = F(key);
         foreach (var t in a.Titles)
             settings["TimecardTitle" + t.Key] = t.Value;
         return Api.Ok(settings);
+    }
+
+    /// <summary>
+    /// The users of the account whose login e-mail is also used, under another name, by other
+    /// roles: they share the one login (its name and password). Each lists the role holding the
+    /// login's name and the account's roles holding another.
+    /// </summary>
+    private static List<object> MergedUsers(Store store, Account a)
+    {
+        var emails = new[] { a.OwnerEmail }.Concat(a.Admins.Select(x => x.Email)).Concat(a.Managers.Select(x => x.Email))
+            .Concat(a.Employees.Where(x => x.Active).Select(x => x.Email)).Select(Store.Norm).Where(x => x.Length > 0).Distinct();
+        var report = new List<object>();
+        foreach (var email in emails)
+        {
+            var person = store.FindPerson(email);
+            string name = person == null ? "" : (person.FirstName + " " + person.LastName).Trim();
+            bool Same(string n) => string.Equals((n ?? "").Trim(), name, StringComparison.OrdinalIgnoreCase);
+            var holdings = Roles.Of(store, email);
+            var primary = holdings.FirstOrDefault(h => Same(h.Name)) ?? holdings.FirstOrDefault();
+            var merged = holdings.Where(h => h != primary && h.Account == a && !Same(h.Name)).ToList();
+            if (name.Length == 0 || merged.Count == 0)
+                continue;
+            object Item(RoleHolding h) => new
+            {
+                AccountId = h.Account.Id, UserName = email, OriginalName = h.Name, UpdatedName = name, SELLATIXRole = (int)h.Role,
+                RoleText = Roles.RoleText(h.Role), SupportFid = h.SupportId, IsCrossAccount = h.Account != a, IsPrimaryUserRole = h == primary,
+            };
+            report.Add(new { PrimaryUser = Item(primary), SecondaryUsers = merged.Select(Item).ToList() });
+        }
+        return report;
     }
 
     public static List<object> ListItems(IEnumerable<(string Id, string Name)> items, string selected)

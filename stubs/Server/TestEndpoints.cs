@@ -74,5 +74,11 @@ public static class TestEndpoints
             a.Banner = r.Str("Message").Length == 0 ? null : new BannerRec { BannerPID = store.NewId(), Message = r.Str("Message"), Url = r.Str("Url"), Hideable = !r.Has("Hideable") || r.Bool("Hideable"), Modified = DateTime.UtcNow };
             return Api.Ok(a.Banner?.BannerPID ?? 0);
         });
+        // {AccountID, AccountKey}: reads the mobile event log the app saved (SaveMobileEventLog).
+        Api.Post(app, store, "/test/event-log", r =>
+        {
+            var a = store.Auth(r);
+            return a == null ? Api.Fail("Invalid account.") : Api.Ok(a.EventLogs);
+        });
     }
 }

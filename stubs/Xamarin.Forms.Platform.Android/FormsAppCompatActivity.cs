@@ -6,6 +6,7 @@
 // and the other way round on a pop.
 // An app link (a VIEW intent with a URI) is handed to Application.OnAppLinkRequestReceived.
 // Back goes to the top modal page, else the main page (a NavigationPage pops), else finishes the activity.
+// A new main page drops the modal pages shown over the old one, as Android's new platform for it does.
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -20,6 +21,7 @@ namespace Xamarin.Forms.Platform.Android
         bool _started;
         bool _startSent;
         bool _stopped;
+        bool _droppingModals;
 
         protected void LoadApplication(global::Xamarin.Forms.Application application)
         {
@@ -107,8 +109,29 @@ namespace Xamarin.Forms.Platform.Android
 
         void OnApplicationPropertyChanged(object? sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(global::Xamarin.Forms.Application.MainPage) && _started)
+            if (e.PropertyName != nameof(global::Xamarin.Forms.Application.MainPage))
+                return;
+            DropModalPages();
+            if (_started)
                 ShowMainPage();
+        }
+
+        // Android makes a new platform for a new main page: the modal pages shown over the old one go with it.
+        void DropModalPages()
+        {
+            var navigation = _application?.MainPage?.Navigation;
+            var count = navigation?.ModalStack.Count ?? 0;
+            if (count == 0)
+                return;
+            if (_started)
+                navigation!.ModalStack[count - 1].SendDisappearing();
+            _droppingModals = true;
+            try {
+                for (var i = 0; i < count; i++)
+                    navigation!.PopModalAsync(false);
+            } finally {
+                _droppingModals = false;
+            }
         }
 
         void Unhook(global::Xamarin.Forms.Application application)
@@ -146,6 +169,7 @@ namespace Xamarin.Forms.Platform.Android
             var stack = navigationPage.Navigation.NavigationStack;
             if (stack.Count > 1)
                 stack[stack.Count - 2].SendDisappearing();
+            Enable(e.Page);
             e.Page.SendAppearing();
         }
 
@@ -177,12 +201,13 @@ namespace Xamarin.Forms.Platform.Android
             var modals = _application!.MainPage?.Navigation.ModalStack;
             var covered = modals != null && modals.Count > 1 ? modals[modals.Count - 2] : _application.MainPage;
             covered?.SendDisappearing();
+            Enable(e.Modal);
             e.Modal.SendAppearing();
         }
 
         void OnModalPopped(object? sender, ModalPoppedEventArgs e)
         {
-            if (!_started)
+            if (!_started || _droppingModals)
                 return;
             e.Modal.SendDisappearing();
             var modals = _application!.MainPage?.Navigation.ModalStack;
@@ -212,7 +237,19 @@ namespace Xamarin.Forms.Platform.Android
                 return;
             _shownPage?.SendDisappearing();
             _shownPage = page;
+            Enable(page);
             page?.SendAppearing();
+        }
+
+        // A renderer attached to the page makes it platform-enabled; only then does the page hand its
+        // alerts to the platform (before that Xamarin.Forms keeps them pending).
+        static readonly System.Reflection.PropertyInfo IsPlatformEnabled = typeof(VisualElement).GetProperty("IsPlatformEnabled",
+            System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)!;
+
+        static void Enable(Page? page)
+        {
+            if (page != null)
+                IsPlatformEnabled.SetValue(page, true);
         }
     }
 }

@@ -31,6 +31,9 @@ namespace ZenlaNor.Tests
             var folder = Path.Combine(Path.GetTempPath(), "zenlanor-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             Environment.SetEnvironmentVariable("ZENLANOR_DATA_DIR", folder);
+            // A fresh install is a new process: the app's copies of its session and state files start empty.
+            foreach (var name in new[] { "_sessionData", "_stateData" })
+                typeof(ZenlaNor.Helpers.SettingHelper).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             return folder;
         }
 

@@ -43,6 +43,7 @@ namespace ZenlaNor.Interfaces
             SELLATIXRole editedUserRole, long editedUserSupportId, string currentUserEmailAddress, SELLATIXRole currentUserRole,
             long currentUserSupportId, bool isUnlinking, bool isEmployeeJoining);
         Task RefreshAppSettings(string email, string password);
+        Task GetAppSettingsAsync();
         /// <summary>
         /// Takes the same parameters, in the same order, as GetSignOnShortCut.
         /// </summary>

@@ -1441,7 +1441,7 @@ namespace ZenlaNor.ViewModels
 
             AccountSetting accountSetting = await _accSettingService.SaveSettingAsync(ID, AccountKey,
                 LocalUTCOffsetId, PayPeriodType, PayPeriodFirstStartDay, PayPeriodSecondStartDay, PayPeriodStartDate,
-                StartDay, PunchRoundingId, "Off", Email.Value, Password.Value, "",
+                StartDay, PunchRoundingId, "Off", Email.Value, Password.Value, CompanyName,
                 employeeID, managerID, adminID, userName, IsPersonalFieldsEnabled, IsUnlinking, OldEmailAddress, "", "");
             if (accountSetting != null)
             {

@@ -345,8 +345,10 @@ namespace ZenlaNor.ViewModels
             {
                 // Account id and session token come from the first stored auth entry.
                 // Convert.ToInt64 throws on non-numeric text.
-                var accuontId = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAccountPID);
-                var sessionToken = SettingHelper.AccountAuthData[0].fldAccountKey;
+                // Before login (the crash alert's "Report Issue") there is no account to name.
+                var authData = SettingHelper.AccountAuthData?.FirstOrDefault();
+                var accuontId = authData == null ? 0 : Convert.ToInt64(authData.fldAccountPID);
+                var sessionToken = authData?.fldAccountKey ?? "";
                 
                 var response = await _contactService.SaveContactUSAsync(accuontId, sessionToken, Name.Value, Email.Value, Phone.Value, Subject.Value, Description.Value, IssueType.Value);
 

@@ -45,6 +45,7 @@ namespace ZenlaNor.ViewModels
         private AppSetting _appSettings = new AppSetting();
         private string _profilePicUrl;
         private bool _isDashboardRefreshTimerRunning;
+        private bool _appSettingsPromptsShown;
 
         public DashboardViewModel(bool isFromPushNotification = false, bool isNewAccount = false, bool punchTabSelected = false) : base(null)
         {
@@ -74,6 +75,9 @@ namespace ZenlaNor.ViewModels
 
             FlyoutMenuItems = new List<FlyoutMenuItem>();
             BuildTabs(punchTabSelected);
+
+            RegisterPushNotificationAsync();
+            MessagingCenter.Subscribe<object>(this, PushTokenRefreshedMessage, sender => RegisterPushNotificationAsync());
         }
 
         #region Properties
@@ -194,7 +198,7 @@ namespace ZenlaNor.ViewModels
             var punchAllowed = IsEmployee;
             AddTab("Dashboard", "dashboard_active.png", new DashPage(), new DashViewModel());
             if (punchAllowed)
-                AddTab("Punch", "Clock.png", new EmployeePunchScreen(), new EmployeePunchScreenModel(false));
+                AddTab("Punch", "Clock.png", new EmployeePunchScreen(), new EmployeePunchScreenModel(false) { IsNavBarVisible = false });
             if (IsAdmin || IsManager)
             {
                 AddTab("Timecards", "Summary_active.png", new TimeCardSummaryPage(), new TimeCardSummaryViewModel(true));
@@ -308,6 +312,17 @@ namespace ZenlaNor.ViewModels
                     AppSettings = settings;
                     ProfilePicUrl = settings.ProfilePicUrl;
                     ChatButtonIsVisible = !string.IsNullOrEmpty(settings.ChatHubUrl);
+                    // The first login learns the hub address here, after OnAppearing skipped the chat calls.
+                    bool isNewChatHubUrl = string.IsNullOrEmpty(SettingHelper.ChatHubUrl) && !string.IsNullOrEmpty(settings.ChatHubUrl);
+                    SettingHelper.ChatHubUrl = settings.ChatHubUrl;
+                    // Keeps the settings that other pages read from SettingHelper (schedule mode, time card approval, labels).
+                    await DependencyService.Get<IAuthentication>().GetAppSettingsAsync();
+                    if (isNewChatHubUrl)
+                    {
+                        await UpdateChatBadgeAsync();
+                        await RealtimeChatServiceInit();
+                    }
+                    await ShowAppSettingsPromptsAsync(settings);
                 }
             }
             catch (Exception ex)
@@ -321,6 +336,40 @@ namespace ZenlaNor.ViewModels
                 CurrentPage = null;
                 ShowTab(SelectedTabIndex);
             }
+            // The Dashboard tab's page only gets its content's appearing, so its data and banner load here.
+            if (CurrentPageTitle == "Dashboard")
+                LoadDashboardData();
+        }
+
+        /// <summary>
+        /// Keeps what the popups read and opens, once per dashboard, the first prompt the settings ask
+        /// for: the app update, the free-plan upgrade, or (for administrators who have not hidden it)
+        /// the merged-users report.
+        /// </summary>
+        private async Task ShowAppSettingsPromptsAsync(AppSetting settings)
+        {
+            SettingHelper.ForceAppUpdateStatus = settings.ForceAppUpdateStatus;
+            SettingHelper.AppUpdateTitle = settings.AppUpdateTitle;
+            SettingHelper.AppUpdateDescription = settings.AppUpdateDescription;
+            SettingHelper.IsPayrollEnabled = settings.IsPayrollEnabled;
+            SettingHelper.AccountHasPayroll = settings.AccountHasPayroll;
+            SettingHelper.ShouldShowFreeAccountUpgradeDialog = settings.ShouldShowFreeAccountUpgradeDialog;
+            SettingHelper.FreeAccountUpgradeDescription = settings.FreeAccountUpgradeDescription;
+            SettingHelper.FreeAccountUpgradeNote = settings.FreeAccountUpgradeNote;
+            SettingHelper.IsFreeAccountUpgradeDialogSkippable = settings.IsFreeAccountUpgradeDialogSkippable;
+
+            // Only while this dashboard is what the user sees.
+            var shownPage = App.GetCurrentPage(Application.Current.MainPage) as DashboardPage;
+            if (_appSettingsPromptsShown || shownPage?.Content?.BindingContext != this || PopupNavigation.Instance.PopupStack.Count > 0)
+                return;
+            _appSettingsPromptsShown = true;
+            var updateStatus = settings.ForceAppUpdateStatus?.ToLower();
+            if ((updateStatus == "required" || updateStatus == "recommended") && !string.IsNullOrWhiteSpace(settings.AppUpdateDescription))
+                await PopupNavigation.Instance.PushAsync(new UpdateAppPopup(), false);
+            else if (settings.ShouldShowFreeAccountUpgradeDialog)
+                await PopupNavigation.Instance.PushAsync(new FreeAccountUpgradePopup(), false);
+            else if (IsAdmin && settings.UserSummaryMergedUsers?.Count > 0 && SettingHelper.IsUserConsolidationHidden != "True" && !App.UserConsolidationSummarySkipped)
+                await PopupNavigation.Instance.PushAsync(new UserConsolidationReport(settings.UserSummaryMergedUsers, null), false);
         }
 
         public void LoadDashboardData()
@@ -330,6 +379,7 @@ namespace ZenlaNor.ViewModels
             {
                 dashViewModel.ShouldRunRefreshDashboardTask = true;
                 dashViewModel.LoadDashboardData();
+                dashViewModel.ConfigureCustomerBanner();
             }
         }
 
@@ -372,6 +422,46 @@ namespace ZenlaNor.ViewModels
             IsGPSTrackingRunning = false;
         }
 
+        /// <summary>
+        /// Sent by the platform when the device's push token (SettingHelper.PushToken) is new or changed.
+        /// </summary>
+        public const string PushTokenRefreshedMessage = "PushTokenRefreshed";
+
+        /// <summary>
+        /// Creates or updates this device's push registration for the signed-in user; none while in
+        /// kiosk mode or before the platform has given a token.
+        /// </summary>
+        public async Task RegisterPushNotificationAsync()
+        {
+            var pushNotificationService = DependencyService.Get<IPushNotification>();
+            string token = SettingHelper.PushToken;
+            if (pushNotificationService == null || string.IsNullOrWhiteSpace(token) || SettingHelper.AccountAuthData == null || SettingHelper.StateData?.GroupPunchOn == true)
+                return;
+
+            try
+            {
+                var authData = SettingHelper.AccountAuthData[0];
+                long accountId = Convert.ToInt64(authData.fldAccountPID);
+                var registration = await pushNotificationService.GetPushRegistrationIdOrRequestNewOne(accountId, authData.fldAccountKey, token);
+                if (string.IsNullOrEmpty(registration?.RegistrationID))
+                    return;
+
+                var tags = new List<string> { $"account:{accountId}" };
+                if (authData.fldEmployeePID > 0)
+                    tags.Add($"employee:{authData.fldEmployeePID}");
+                var device = new DeviceRegistration { Platform = "fcm", Handle = token, Tags = tags };
+                if (await pushNotificationService.CreateOrUpdatePushRegistration(accountId, authData.fldAccountKey, authData.UserRole, registration.RegistrationID,
+                    authData.fldAdditionalAdminPID, authData.fldManagerPID, authData.fldEmployeePID, device))
+                {
+                    SettingHelper.PushRegistrationId = registration.RegistrationID;
+                }
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+        }
+
         public void GoToConversationsListPage()
         {
             App.PushModalPage(new Views.Messaging.ConversationsPage(), new Messaging.ConversationsViewModel());
@@ -385,7 +475,7 @@ namespace ZenlaNor.ViewModels
             try
             {
                 var authData = SettingHelper.AccountAuthData[0];
-                var conversations = await _messagingService.GetConversations(Convert.ToInt64(authData.fldAccountPID), authData.fldAccountKey, 0,
+                var conversations = await _messagingService.GetConversations(Convert.ToInt64(authData.fldAccountPID), authData.fldAccountKey, authData.fldAdminPID,
                     authData.fldAdditionalAdminPID, authData.fldManagerPID, authData.fldEmployeePID);
                 UnreadMessagesCount = conversations?.Sum(x => x.RepliesSinceLastRead ?? 0) ?? 0;
             }
@@ -408,8 +498,15 @@ namespace ZenlaNor.ViewModels
                 _chatService = DependencyService.Get<IChat>();
                 if (_chatService == null)
                     return;
-                _chatService.ConversationUpdated += ChatService_ConversationUpdated;
-                await _chatService.CreateConversationUpdatesConnection();
+                // Kept locally: the dashboard may disappear (StopConversationHub) or the user log out while this runs.
+                var chatService = _chatService;
+                var authData = SettingHelper.AccountAuthData[0];
+                chatService.ConversationUpdated += ChatService_ConversationUpdated;
+                await chatService.CreateConversationUpdatesConnection();
+                var uniqueUserId = await _messagingService.GetUniqueUserId(Convert.ToInt64(authData.fldAccountPID), authData.fldAccountKey,
+                    authData.fldAdditionalAdminPID > 0 ? authData.fldAdditionalAdminPID : authData.fldAdminPID, authData.fldManagerPID, authData.fldEmployeePID);
+                if (!string.IsNullOrEmpty(uniqueUserId) && _chatService == chatService)
+                    await chatService.RegisterForConversationUpdates(uniqueUserId);
                 _isDashboardRefreshTimerRunning = true;
                 Device.StartTimer(TimeSpan.FromSeconds(Math.Max(TryConvert.ToInt64(SettingHelper.RealTimeUpdatesMaxFrequency, 60), 10)), () =>
                 {

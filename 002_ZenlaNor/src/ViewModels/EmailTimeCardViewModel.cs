@@ -47,6 +47,9 @@ namespace ZenlaNor.ViewModels
 
         public Command SendCommand => _sendCommand ?? (_sendCommand = new Command(async () => await SendCommandAssetCommandAsync()));
 
+        private Command _recipientTappedCommand;
+        public Command RecipientTappedCommand => _recipientTappedCommand ?? (_recipientTappedCommand = new Command<EmailItem>(RecipientTapped));
+
         public bool ShowDaily
 		{
 			get { return _showDaily; }
@@ -213,6 +216,19 @@ namespace ZenlaNor.ViewModels
         /// Toggles the options panel. The button caption names the action the next tap will take,
         /// so it reads "Less" while the panel is open.
         /// </summary>
+        /// <summary>
+        /// A tap checks or unchecks a recipient; the row is replaced so the list shows its new icon.
+        /// </summary>
+        private void RecipientTapped(EmailItem item)
+        {
+            var index = EmailTimeCardListSource?.IndexOf(item) ?? -1;
+            if (index < 0)
+                return;
+            item.CheckedIcon = item.CheckedIcon == "check_ff621a" ? "" : "check_ff621a";
+            EmailTimeCardListSource[index] = item;
+            RecipientCount = EmailTimeCardListSource.Count(e => e.CheckedIcon == "check_ff621a");
+        }
+
         private void MoreCommandAssetCommand()
 		{
 			if (!OptionVisible)

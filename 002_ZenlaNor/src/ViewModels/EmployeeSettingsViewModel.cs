@@ -83,6 +83,9 @@ namespace ZenlaNor.ViewModels
 
         public Command DeleteCommand => _deleteCommand ?? (_deleteCommand = new Command(async () => await DeleteCommandAssetCommandAsync()));
 
+        private Command _activateCommand;
+        public Command ActivateCommand => _activateCommand ?? (_activateCommand = new Command(async () => await ActivateCommandAssetCommandAsync()));
+
         public Command ChangePasswordCommand => _changePasswordCommand ?? (_changePasswordCommand = new Command(() => ChangePasswordClicked()));
 
         public Command CancelPasswordChangeCommand => _cancelPasswordChangeCommand ?? (_cancelPasswordChangeCommand = new Command(() => CancelPasswordChangeClicked()));
@@ -310,7 +313,17 @@ namespace ZenlaNor.ViewModels
         /// </summary>
         public bool IsPermissionEditable => !IsEditingSelf;
 
-        public bool IsDeactivateVisible => IsEditMode && !IsEditingSelf;
+        public bool IsDeactivateVisible => IsEditMode && !IsEditingSelf && _currentEmployee.IsActive;
+
+        public bool IsActivateVisible => IsEditMode && !IsEditingSelf && !_currentEmployee.IsActive;
+
+        /// <summary>
+        /// The record being edited: the punch, overtime, break, PTO and pay-rate fields bind to it
+        /// directly and are saved with it.
+        /// </summary>
+        public Employee CurrentEmployee => _currentEmployee;
+
+        public List<string> OnOffChoices { get; } = new List<string> { "Off", "On" };
 
         public long ManagerID
         {
@@ -624,6 +637,9 @@ namespace ZenlaNor.ViewModels
                 if (result != null)
                 {
                     _currentEmployee = result;
+                    OnPropertyChanged(nameof(CurrentEmployee));
+                    OnPropertyChanged(nameof(IsDeactivateVisible));
+                    OnPropertyChanged(nameof(IsActivateVisible));
                     EmployeeNumber.Value = result.EmployeeNumber;
                     OldEmailAddress = result.EmailAddress;
                     OldFirstName = result.FirstName;
@@ -1002,6 +1018,46 @@ namespace ZenlaNor.ViewModels
             finally
             {
                 IsLoading = false;
+            }
+        }
+
+        private async Task ActivateCommandAssetCommandAsync()
+        {
+            try
+            {
+                if (!App.IsConnected)
+                {
+                    await App.ShowNetworkConnectionAlert();
+                    return;
+                }
+
+                IsSaveEnabled = false;
+                IsLoading = true;
+                long accountPID = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAccountPID);
+                string accountKey = SettingHelper.AccountAuthData[0].fldAccountKey;
+                var result = await _employeeService.SetEmployeeActiveAsync(accountPID, accountKey, TryConvert.ToInt64(SelectedEmployeeID, -1),
+                    $"{LastName.Value}, {FirstName.Value}", SettingHelper.AccountAuthData[0].fldManagerPID,
+                    SettingHelper.AccountAuthData[0].fldAdditionalAdminPID, SettingHelper.AccountAuthData[0].UserName) != null;
+                IsLoading = false;
+                if (result)
+                {
+                    SettingHelper.RefreshListItem = "True";
+                    DependencyService.Get<ICustomToast>().ShortAlert("Employee is now active.");
+                    await Application.Current.MainPage.Navigation.PopModalAsync();
+                }
+                else
+                {
+                    await Application.Current.MainPage.DisplayAlert("", "Unable to make this employee active.", "Ok");
+                }
+            }
+            catch (Exception ex)
+            {
+                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
+            }
+            finally
+            {
+                IsLoading = false;
+                IsSaveEnabled = true;
             }
         }
 

@@ -108,7 +108,13 @@ namespace ZenlaNor.ViewModels
                     if (!_isEmployeeListLoaded && ptos.EmployeeList != null && ptos.EmployeeList.Count > 0)
                     {
                         EmployeeList = ptos.EmployeeList;
-                        SelectedEmployee = ptos.EmployeeList.FirstOrDefault(x => x.ID == ptos.EmployeeID) ?? ptos.EmployeeList.First();
+                        var requested = ptos.EmployeeList.FirstOrDefault(x => x.ID == ptos.EmployeeID);
+                        // A user who is not an employee starts on the first employee of the list, so the
+                        // balances are read again for that employee.
+                        _isEmployeeListLoaded = requested == null;
+                        SelectedEmployee = requested ?? ptos.EmployeeList.First();
+                        if (requested == null)
+                            return;
                     }
                     _isEmployeeListLoaded = true;
                     PTOSummaryList = ptos.PTOSummaryList ?? new List<Pto>();
@@ -131,9 +137,10 @@ namespace ZenlaNor.ViewModels
 
         private void OpenRequests(Pto pto)
         {
+            // The request list takes at most six months at a time: three before and three after today.
             var today = DateTime.Today;
             App.PushModalPage(new PTORequestPage(), new PtoRequestViewModel(pto, CurrentEmployeeId, CurrentEmployeeName, "",
-                new DateTime(today.Year, 1, 1).ToString("MM/dd/yyyy"), new DateTime(today.Year, 12, 31).ToString("MM/dd/yyyy"), pto == null));
+                today.AddDays(-90).ToString("MM/dd/yyyy"), today.AddDays(90).ToString("MM/dd/yyyy"), pto == null));
         }
 
         private void AddPTO()

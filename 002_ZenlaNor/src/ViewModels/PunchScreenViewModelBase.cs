@@ -50,10 +50,29 @@ namespace ZenlaNor.ViewModels
 
         public string CurrentEmployeeId { get; set; }
 
+        /// <summary>
+        /// False when the screen is a dashboard tab, which has its own top bar.
+        /// </summary>
+        public bool IsNavBarVisible { get; set; } = true;
         public bool IsCheckIn => _isCheckIn;
         public bool IsKiosk => _isKiosk;
         public string PageTitle => _isCheckIn ? "Check In" : "Punch";
-        public Punch Punch { get => _punch; private set { _punch = value; OnPropertyChanged(); } }
+        public Punch Punch
+        {
+            get => _punch;
+            private set
+            {
+                _punch = value;
+                OnPropertyChanged();
+                var costing = _punch?.ProjectCosting;
+                _selectedCustomer = costing?.CustomerList?.FirstOrDefault(x => x.SelectedValue);
+                _selectedProject = costing?.ProjectList?.FirstOrDefault(x => x.SelectedValue);
+                _selectedTask = costing?.TaskList?.FirstOrDefault(x => x.SelectedValue);
+                foreach (var name in new[] { nameof(IsJobSelectionVisible), nameof(IsJobSwitchVisible), nameof(IsCostingVisible), nameof(SelectedJobText), nameof(CustomerText), nameof(ProjectText), nameof(TaskText),
+                    nameof(IsTipVisible), nameof(IsBonusVisible), nameof(IsCommissionVisible), nameof(IsUnitsOfWorkVisible) })
+                    OnPropertyChanged(name);
+            }
+        }
         public string EmployeeName { get => _employeeName; set { _employeeName = value; OnPropertyChanged(); } }
         public string PunchNote { get => _punchNote; set { _punchNote = value; OnPropertyChanged(); } }
         public string Duration { get => _duration; set { _duration = value; OnPropertyChanged(); } }
@@ -71,6 +90,8 @@ namespace ZenlaNor.ViewModels
                 OnPropertyChanged(nameof(IsPunchedIn));
                 OnPropertyChanged(nameof(PunchButtonText));
                 OnPropertyChanged(nameof(PunchStatusText));
+                foreach (var name in new[] { nameof(IsJobSwitchVisible), nameof(IsTipVisible), nameof(IsBonusVisible), nameof(IsCommissionVisible), nameof(IsUnitsOfWorkVisible) })
+                    OnPropertyChanged(name);
             }
         }
 
@@ -82,6 +103,78 @@ namespace ZenlaNor.ViewModels
         public Command PunchCommand => _punchCommand ?? (_punchCommand = new Command(async () => await PunchAsync()));
         private Command _backCommand;
         public Command BackCommand => _backCommand ?? (_backCommand = new Command(async () => await BackCommandAssetCommand()));
+        private Command _jobSwitchCommand;
+        public Command JobSwitchCommand => _jobSwitchCommand ?? (_jobSwitchCommand = new Command(async () => await PunchAsync(true)));
+        private Command _jobCommand;
+        public Command JobCommand => _jobCommand ?? (_jobCommand = new Command(() =>
+            App.PushModalPage(new Views.DropDownMenu(), new DropDownMenuViewModel(Punch?.JobList ?? new List<ListItem>(), DropDownTypes.Job, null, Punch?.SelectedJob, true, item =>
+            {
+                Punch.SelectedJob = item.ID == int.MinValue.ToString() ? "" : item.DisplayValue;
+                OnPropertyChanged(nameof(SelectedJobText));
+            }))));
+        private Command _customerCommand;
+        public Command CustomerCommand => _customerCommand ?? (_customerCommand = new Command(() =>
+            PickCostingItem(Punch?.ProjectCosting?.CustomerList, null, DropDownTypes.Customer, SelectedCustomer, item => { SelectedCustomer = item; SelectedProject = null; SelectedTask = null; })));
+        private Command _projectCommand;
+        public Command ProjectCommand => _projectCommand ?? (_projectCommand = new Command(() =>
+            PickCostingItem(Punch?.ProjectCosting?.ProjectList, SelectedCustomer?.ID, DropDownTypes.Project, SelectedProject, item => { SelectedProject = item; SelectedTask = null; })));
+        private Command _taskCommand;
+        public Command TaskCommand => _taskCommand ?? (_taskCommand = new Command(() =>
+            PickCostingItem(Punch?.ProjectCosting?.TaskList, SelectedProject?.ID, DropDownTypes.Task, SelectedTask, item => SelectedTask = item)));
+
+        private ProjectCostingSubListItem _selectedCustomer;
+        private ProjectCostingSubListItem _selectedProject;
+        private ProjectCostingSubListItem _selectedTask;
+        private string _tipAmount;
+        private string _bonusAmount;
+        private string _commissionAmount;
+        private string _unitsOfWorkAmount;
+        public ProjectCostingSubListItem SelectedCustomer { get => _selectedCustomer; set { _selectedCustomer = value; OnPropertyChanged(); OnPropertyChanged(nameof(CustomerText)); } }
+        public ProjectCostingSubListItem SelectedProject { get => _selectedProject; set { _selectedProject = value; OnPropertyChanged(); OnPropertyChanged(nameof(ProjectText)); } }
+        public ProjectCostingSubListItem SelectedTask { get => _selectedTask; set { _selectedTask = value; OnPropertyChanged(); OnPropertyChanged(nameof(TaskText)); } }
+        public string CustomerText => $"{Punch?.ProjectCosting?.CustomerLabel ?? "Customer"}: {SelectedCustomer?.Name ?? "none"}";
+        public string ProjectText => $"{Punch?.ProjectCosting?.ProjectLabel ?? "Project"}: {SelectedProject?.Name ?? "none"}";
+        public string TaskText => $"{Punch?.ProjectCosting?.TaskLabel ?? "Task"}: {SelectedTask?.Name ?? "none"}";
+        public string SelectedJobText => $"Job: {(string.IsNullOrEmpty(Punch?.SelectedJob) ? "none" : Punch.SelectedJob)}";
+        public string TipAmount { get => _tipAmount; set { _tipAmount = value; OnPropertyChanged(); } }
+        public string BonusAmount { get => _bonusAmount; set { _bonusAmount = value; OnPropertyChanged(); } }
+        public string CommissionAmount { get => _commissionAmount; set { _commissionAmount = value; OnPropertyChanged(); } }
+        public string UnitsOfWorkAmount { get => _unitsOfWorkAmount; set { _unitsOfWorkAmount = value; OnPropertyChanged(); } }
+        public bool IsJobSelectionVisible => !_isCheckIn && (Punch?.JobList?.Count ?? 0) > 0 && (Punch?.AllowJobSwitching ?? "").ToUpper() == AppFeatureStatus.On.ToString().ToUpper();
+        public bool IsJobSwitchVisible => IsJobSelectionVisible && IsPunchedIn;
+        public bool IsCostingVisible => !_isCheckIn && (Punch?.AllowCustomerSelection ?? "").ToUpper() == AppFeatureStatus.On.ToString().ToUpper() && (Punch?.ProjectCosting?.CustomerList?.Count ?? 0) > 0;
+        public bool IsTipVisible => IsPunchedIn && (Punch?.AllowEnteringTips ?? false);
+        public bool IsBonusVisible => IsPunchedIn && (Punch?.AllowEnteringBonuses ?? false);
+        public bool IsCommissionVisible => IsPunchedIn && (Punch?.AllowEnteringCommission ?? false);
+        public bool IsUnitsOfWorkVisible => IsPunchedIn && (Punch?.AllowEnteringUnitsOfWork ?? false);
+
+        /// <summary>
+        /// Customer, project and task are picked one under the other: a project's parent is its customer,
+        /// a task's its project.
+        /// </summary>
+        private void PickCostingItem(List<ProjectCostingSubListItem> items, string parentId, DropDownTypes type, ProjectCostingSubListItem selected, Action<ProjectCostingSubListItem> set)
+        {
+            var choices = (items ?? new List<ProjectCostingSubListItem>()).Where(x => parentId == null || x.ParentID == parentId).ToList();
+            App.PushModalPage(new Views.DropDownMultipleEntity(), new DropDownMultipleEntityViewModel(choices, type, selected?.ID ?? "", null, true,
+                item => set(item.ID == int.MinValue.ToString() ? null : item)));
+        }
+
+        private Command _noteCommand;
+        public Command NoteCommand => _noteCommand ?? (_noteCommand = new Command(async () => await OpenPunchNoteAsync()));
+
+        /// <summary>
+        /// The note page sends its text back under "PunchInNote"; it goes with the next punch.
+        /// </summary>
+        private async Task OpenPunchNoteAsync()
+        {
+            MessagingCenter.Unsubscribe<PunchinNoteViewModel, string>(this, Constants.Global.DROP_PUNCH_IN_NOTE);
+            MessagingCenter.Subscribe<PunchinNoteViewModel, string>(this, Constants.Global.DROP_PUNCH_IN_NOTE, (sender, note) =>
+            {
+                MessagingCenter.Unsubscribe<PunchinNoteViewModel, string>(this, Constants.Global.DROP_PUNCH_IN_NOTE);
+                PunchNote = note;
+            });
+            await App.PushModalPageAsync(new Views.PunchinNotePage(), new PunchinNoteViewModel(IsPunchedIn ? "Punch Out Note" : "Punch In Note", PunchNote ?? ""));
+        }
 
         public override async Task<bool> BackCommandAssetCommand()
         {
@@ -177,7 +270,7 @@ namespace ZenlaNor.ViewModels
             return new EmployeePunchMapRefreshParameters { EmployeeId = CurrentEmployeeId, IsFromPunchMap = false, StartEndDates = startEndDates };
         }
 
-        private async Task PunchAsync()
+        private async Task PunchAsync(bool isJobSwitching = false)
         {
             if (!App.IsConnected)
             {
@@ -213,10 +306,12 @@ namespace ZenlaNor.ViewModels
                 PunchResponse response;
                 if (_isCheckIn)
                     response = await _punchService.CheckIn(accountId, authData.fldAccountKey, employeeId, department, job, PunchNote ?? "", latitude, longitude, accuracy, platform, 0, 0, 0);
-                else if (wasPunchedIn)
-                    response = await _punchService.PunchOutAsync(accountId, authData.fldAccountKey, employeeId, department, job, PunchNote ?? "", latitude, longitude, accuracy, platform, "");
+                else if (wasPunchedIn && !isJobSwitching)
+                    response = await _punchService.PunchOutAsync(accountId, authData.fldAccountKey, employeeId, department, job, PunchNote ?? "", latitude, longitude, accuracy, platform, "",
+                        TryConvert.ToDecimal(TipAmount, 0), TryConvert.ToDecimal(BonusAmount, 0), TryConvert.ToDecimal(CommissionAmount, 0), TryConvert.ToDecimal(UnitsOfWorkAmount, 0));
                 else
-                    response = await _punchService.PunchInAsync(accountId, authData.fldAccountKey, employeeId, department, job, PunchNote ?? "", latitude, longitude, accuracy, platform, 0, 0, 0, "");
+                    response = await _punchService.PunchInAsync(accountId, authData.fldAccountKey, employeeId, department, job, PunchNote ?? "", latitude, longitude, accuracy, platform,
+                        TryConvert.ToInt64(SelectedCustomer?.ID, 0), TryConvert.ToInt64(SelectedProject?.ID, 0), TryConvert.ToInt64(SelectedTask?.ID, 0), "", 0, isJobSwitching);
                 IsLoading = false;
 
                 if (response == null || !string.IsNullOrEmpty(response.ErrorMessage))
@@ -226,10 +321,13 @@ namespace ZenlaNor.ViewModels
                 }
 
                 PunchNote = "";
+                TipAmount = BonusAmount = CommissionAmount = UnitsOfWorkAmount = "";
                 PunchStatus = response.PunchStatus;
                 _punchInTime = IsPunchedIn ? (DateTime.TryParse(response.PunchTime, out var punchTime) ? punchTime : DateTime.Now) : (DateTime?)null;
                 DependencyService.Get<ICustomToast>()?.ShortAlert(string.IsNullOrEmpty(response.Message) ? PunchStatusText : response.Message);
                 UpdateMapLocation(DateTime.Today.ToString("MM/dd/yyyy") + " thru " + DateTime.Today.ToString("MM/dd/yyyy"), false);
+                if (!_isCheckIn && !_isKiosk)
+                    await UpdateGPSTrackingAsync(accountId, authData.fldAccountKey, employeeId, response.PunchInPunchLogId);
 
                 if (wasPunchedIn && !IsPunchedIn && _pendingSurveys.Count > 0)
                 {
@@ -253,6 +351,44 @@ namespace ZenlaNor.ViewModels
                 IsLoading = false;
                 IsPunchButtonEnabled = true;
             }
+        }
+
+        /// <summary>
+        /// GPS breadcrumbs follow the employee's own punches when the account's settings turn GPS
+        /// tracking on: after a punch in the location disclosure asks first, and tracking starts
+        /// only once "always" location is granted; a punch out stops it.
+        /// </summary>
+        private async Task UpdateGPSTrackingAsync(long accountId, string accountKey, long employeeId, long punchLogId)
+        {
+            var trackingService = DependencyService.Get<ILocationTrackingService>();
+            if (trackingService == null)
+                return;
+            if (!IsPunchedIn)
+            {
+                if (trackingService.IsLocationTrackingServiceRunning())
+                    trackingService.StopTracking();
+                return;
+            }
+            if (SettingHelper.GpsTracking?.ToUpper() != AppFeatureStatus.On.ToString().ToUpper() || !await Helpers.Location.CheckAvailableForTracking())
+                return;
+
+            var locationPermissions = new Dictionary<string, bool>();
+            await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new Views.Popups.LocationDisclosurePopup(() =>
+            {
+                if (!locationPermissions["HasAlwaysPermission"])
+                    return;
+                trackingService.AccountID = accountId;
+                trackingService.AccountKey = accountKey;
+                trackingService.EmployeeID = employeeId;
+                trackingService.PunchLogID = punchLogId;
+                trackingService.GpsTrackingUploadFrequency = TryConvert.ToDouble(SettingHelper.GpsTrackingUploadFrequency, 30);
+                trackingService.GpsTrackingMinDistance = TryConvert.ToDouble(SettingHelper.GpsTrackingMinDistance, 200);
+                trackingService.GpsTrackingLastUpdated = TryConvert.ToDouble(SettingHelper.GpsTrackingLastUpdated, 15);
+                trackingService.GpsTrackingAutoStopFilter = TryConvert.ToDouble(SettingHelper.GpsTrackingAutoStopFilter, 9);
+                trackingService.GpsTrackingMinAccuracy = TryConvert.ToDouble(SettingHelper.GpsTrackingMinAccuracy, 100);
+                trackingService.GPSPunchStatusRecheckInterval = TryConvert.ToDouble(SettingHelper.GPSPunchStatusRecheckInterval, 5);
+                trackingService.StartTracking();
+            }, locationPermissions));
         }
     }
 }

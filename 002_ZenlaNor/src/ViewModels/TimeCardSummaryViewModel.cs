@@ -1,14 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AppCenter.Crashes;
+using Rg.Plugins.Popup.Services;
 using ZenlaNor.Enums;
 using ZenlaNor.Helpers;
 using ZenlaNor.Interfaces.Entities;
 using ZenlaNor.Models.Entities;
 using ZenlaNor.Views;
+using ZenlaNor.Views.Popups;
 using Xamarin.Forms;
 
 namespace ZenlaNor.ViewModels
@@ -25,6 +28,7 @@ namespace ZenlaNor.ViewModels
         private GroupData _selectedSummaryItem;
         private bool _noData;
         private bool _isPayPeriodChanging;
+        private bool _isPeriodApproved;
 
         private Command _backCommand;
         public Command BackCommand => _backCommand ?? (_backCommand = new Command(async () => await BackCommandAssetCommand()));
@@ -34,6 +38,12 @@ namespace ZenlaNor.ViewModels
         public Command AddTimeCardEntryCommand => _addTimeCardEntryCommand ?? (_addTimeCardEntryCommand = new Command(AddTimeCardEntry));
         private Command _refreshCommand;
         public Command RefreshCommand => _refreshCommand ?? (_refreshCommand = new Command(async () => await LoadTimeCardSummaryAsync(FromDate, ThruDate)));
+        private Command _dailyDetailCommand;
+        public Command DailyDetailCommand => _dailyDetailCommand ?? (_dailyDetailCommand = new Command(() => App.PushModalPage(new TimeCardDetailPage(), new TimeCardDetailViewModel(FromDate, ThruDate, false))));
+        private Command _approveCommand;
+        public Command ApproveCommand => _approveCommand ?? (_approveCommand = new Command(async () => await PopupNavigation.Instance.PushAsync(new TimeCardApprovalPopup(this))));
+        private Command _undoApprovalCommand;
+        public Command UndoApprovalCommand => _undoApprovalCommand ?? (_undoApprovalCommand = new Command(async () => await UndoApprovalAsync()));
 
         public ObservableCollection<GroupData> SummaryList { get => _summaryList; set { _summaryList = value; OnPropertyChanged(); } }
         public List<ListItem> PayPeriodList { get => _payPeriodList; set { _payPeriodList = value; OnPropertyChanged(); } }
@@ -41,6 +51,12 @@ namespace ZenlaNor.ViewModels
         public string FromDate { get; private set; }
         public string ThruDate { get; private set; }
         public bool IsAddTimeCardEntryVisible { get; }
+
+        /// <summary>
+        /// An employee approves their own time card when the account asks for it.
+        /// </summary>
+        public bool IsApprovalVisible { get; }
+        public bool IsPeriodApproved { get => _isPeriodApproved; set { _isPeriodApproved = value; OnPropertyChanged(); } }
         public bool IsMainTabItem { get; }
 
         /// <summary>
@@ -85,6 +101,7 @@ namespace ZenlaNor.ViewModels
             _timecardService = DependencyService.Get<ITimeCard>();
             var role = SettingHelper.AccountAuthData[0].UserRole;
             IsAddTimeCardEntryVisible = role.Contains(UserRoles.Admin.ToString().ToLower()) || SettingHelper.ManualTimeCardEntry == AppFeatureStatus.On.ToString();
+            IsApprovalVisible = SettingHelper.EmployeeTimeCardApproval && !role.Contains(UserRoles.Admin.ToString().ToLower()) && !role.Contains(UserRoles.Manager.ToString().ToLower());
             LoadTimeCardSummaryAsync(null, null);
         }
 
@@ -145,6 +162,7 @@ namespace ZenlaNor.ViewModels
                 }
                 SummaryList = list;
                 NoData = list.Count == 0;
+                IsPeriodApproved = approvals.Any(a => a.EmployeeID == authData.fldEmployeePID);
             }
             catch (Exception ex)
             {
@@ -157,6 +175,29 @@ namespace ZenlaNor.ViewModels
         {
             var dates = payPeriod?.Split(new[] { " thru " }, StringSplitOptions.None);
             return dates?.Length == 2 ? dates : null;
+        }
+
+        private async Task UndoApprovalAsync()
+        {
+            try
+            {
+                var authData = SettingHelper.AccountAuthData[0];
+                IsLoading = true;
+                var undone = await _timecardService.DeleteTimeCardApprovals(Convert.ToInt64(authData.fldAccountPID), authData.fldAccountKey, new List<long> { authData.fldEmployeePID },
+                    DateTime.Parse(FromDate, CultureInfo.InvariantCulture), DateTime.Parse(ThruDate, CultureInfo.InvariantCulture), UserRoles.Employee.ToString());
+                IsLoading = false;
+                if (!undone)
+                {
+                    await Application.Current.MainPage.DisplayAlert("", "The approval could not be undone. Please try again.", "Ok");
+                    return;
+                }
+                await LoadTimeCardSummaryAsync(FromDate, ThruDate);
+            }
+            catch (Exception ex)
+            {
+                IsLoading = false;
+                Crashes.TrackError(ex);
+            }
         }
 
         private void EmailTimecard()

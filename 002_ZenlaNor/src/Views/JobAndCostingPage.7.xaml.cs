@@ -44,7 +44,7 @@ namespace ZenlaNor.Views
             // The command lives on the list's BindingContext, not the row's, so the binding
             // reaches out to the element named "CustomerList"; the row's own context would not
             // carry it.
-            deactivateButton.SetBinding(ImageButton.CommandProperty, new Binding("BindingContext.DeactivateCommand", source: this.FindByName<Element>("CustomerList")));
+            deactivateButton.SetBinding(ImageButton.CommandProperty, new Binding("BindingContext.DeactivateCommand", source: CustomerList));
             // Passes the row's task object as the parameter by reading the outer layout's context,
             // since the button's own context may differ once the template is applied.
             deactivateButton.SetBinding(ImageButton.CommandParameterProperty, new Binding("BindingContext", source: taskLayout));

@@ -12,6 +12,24 @@ namespace ZenlaNor.Views
         {
             InitializeComponent();
             listViewn.ItemTemplate = new DataTemplate(new hn { root = this }.LoadDataTemplate);
+
+            // The note screen sends the notes to the manager and to the employee under their own names.
+            MessagingCenter.Subscribe<ViewModels.PtoNoteViewModel, string>(this, Constants.Global.PTO_IN_NOTE_MAN, (sender, note) =>
+            {
+                if (ViewModel != null)
+                {
+                    ViewModel.NoteToManager = note;
+                    ViewModel.IsPTOEdit = true;
+                }
+            });
+            MessagingCenter.Subscribe<ViewModels.PtoNoteViewModel, string>(this, Constants.Global.PTO_IN_NOTE_EMP, (sender, note) =>
+            {
+                if (ViewModel != null)
+                {
+                    ViewModel.NoteToEmployee = note;
+                    ViewModel.IsPTOEdit = true;
+                }
+            });
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using ZenlaNor.Constants;
 using ZenlaNor.Extensions;
+using ZenlaNor.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -12,6 +13,27 @@ namespace ZenlaNor.Views
         {
             InitializeComponent();
             punchListView.ItemTemplate = new DataTemplate(CreateTimeRecordCell);
+
+            // The note screen sends the time card note under "timecardnote".
+            MessagingCenter.Subscribe<ViewModels.PtoNoteViewModel, string>(this, Constants.Global.TIME_CARD_NOTE, (sender, note) =>
+            {
+                if (ViewModel != null)
+                {
+                    ViewModel.Note = note;
+                    ViewModel.IsTimeCardEdit = true;
+                }
+            });
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // The punch editor sets the flag after saving or deleting a punch of this entry.
+            if (SettingHelper.RefreshTimeCard == "True" && ViewModel?.TimeCard != null)
+            {
+                SettingHelper.RefreshTimeCard = "False";
+                ViewModel.LoadTimeCardAsync(ViewModel.TimeCard);
+            }
         }
 
         /// <summary>

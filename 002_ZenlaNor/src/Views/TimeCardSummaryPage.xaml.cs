@@ -1,4 +1,5 @@
 using ZenlaNor.Extensions;
+using ZenlaNor.Helpers;
 using ZenlaNor.Interfaces;
 using ZenlaNor.ViewModels;
 using Xamarin.Forms;
@@ -19,6 +20,17 @@ namespace ZenlaNor.Views
         public void OnContentAppearing()
         {
             OnAppearing();
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // The time card editor sets the flag after saving or deleting an entry.
+            if (SettingHelper.RefreshListItem == "True" && ViewModel != null)
+            {
+                SettingHelper.RefreshListItem = "False";
+                ViewModel.RefreshCommand.Execute(null);
+            }
         }
 
         public void OnContentDisappearing()

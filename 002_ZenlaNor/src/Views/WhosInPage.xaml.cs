@@ -18,6 +18,12 @@ namespace ZenlaNor.Views
             ViewModel?.RefreshPage();
         }
 
+        private async void ListView_ItemTapped(object sender, Xamarin.Forms.ItemTappedEventArgs e)
+        {
+            // A tapped employee opens the punch page for them.
+            await ViewModel.OnListViewItemSelected(e.Item);
+        }
+
         public void OnContentAppearing()
         {
             OnAppearing();

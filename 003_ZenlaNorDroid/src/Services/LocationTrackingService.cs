@@ -17,7 +17,8 @@ namespace ZenlaNor.Droid.Services
     /// Background GPS breadcrumbs while the employee is punched in: every GpsTrackingMinTime seconds
     /// (at least one) it reads the device position, keeps a breadcrumb in the local repository when it
     /// is accurate enough and GpsTrackingMinDistance metres or more from the last one, and every
-    /// GpsTrackingUploadFrequency seconds uploads the kept ones and drops them locally.
+    /// GpsTrackingUploadFrequency seconds uploads the kept ones and drops them locally. A local copy of
+    /// each breadcrumb and a log line per upload stay on the device for the GPS tools pages.
     /// </summary>
     public class LocationTrackingService : ILocationTrackingService
     {
@@ -41,7 +42,8 @@ namespace ZenlaNor.Droid.Services
             if (IsLocationTrackingServiceRunning())
                 return;
             _tracking = new CancellationTokenSource();
-            Task.Run(() => TrackAsync(_tracking.Token));
+            var token = _tracking.Token;
+            Task.Run(() => TrackAsync(token));
         }
 
         public void StopTracking()
@@ -71,6 +73,7 @@ namespace ZenlaNor.Droid.Services
                         last = new GPSBreadCrumb(position.Latitude, position.Longitude, now, now, PunchLogID, AccountID, EmployeeID,
                             position.Accuracy, durationSinceLast: last == null ? 0 : (now - last.LocalDateTime).TotalSeconds, distanceSinceLast: distance);
                         await repository.SaveGPSBreadCrumbAsync(last);
+                        await repository.SaveGpsBcLocalCopyAsync(new GpsBcLocalCopy(last));
                     }
                     if ((DateTime.UtcNow - lastUpload).TotalSeconds >= GpsTrackingUploadFrequency)
                     {
@@ -106,11 +109,15 @@ namespace ZenlaNor.Droid.Services
                 GPSBreadCrumbList = kept
             });
             if (response == null)
+            {
+                await repository.SaveLocalLogEntryAsync(new LocalLogEntry { DateTime = DateTime.UtcNow, Message = $"Upload of {kept.Count} breadcrumbs failed; kept for the next upload." });
                 return;
+            }
             await repository.DeleteRange<GPSBreadCrumb>(kept.Min(x => x.Id), kept.Max(x => x.Id));
             var lastUpdated = new LastUpdatedGpsBC(response.LastGPSBreadCrumbID, kept.Last());
             await repository.InsertOrReplaceLastUpdatedGpsBc(lastUpdated);
             await service.SaveGpsBcLastUpdatedAsync(lastUpdated, AccountKey);
+            await repository.SaveLocalLogEntryAsync(new LocalLogEntry { DateTime = DateTime.UtcNow, Message = $"{kept.Count} breadcrumbs uploaded (last {response.LastGPSBreadCrumbID})." });
         }
     }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace ZenlaNor.Models.Entities
 {
     /// <summary>
@@ -74,5 +76,10 @@ namespace ZenlaNor.Models.Entities
         public string ManagerEmployeePermission { get; set; }
         public string EmployeeAllowManualTimeEntry { get; set; }
         public string EmployeeAllowChangingPassword { get; set; }
+
+        /// <summary>
+        /// Users merged because they share one e-mail address under different names (reported to administrators).
+        /// </summary>
+        public List<UserSummaryMergedUser> UserSummaryMergedUsers { get; set; }
     }
 }

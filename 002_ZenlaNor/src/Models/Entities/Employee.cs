@@ -36,6 +36,7 @@ namespace ZenlaNor.Models.Entities
         public bool IsSendEmailInviteChecked { get; set; }
         public bool IsSendTextInviteChecked { get; set; }
         public bool AllowPersonalEdit { get; set; }
+        public bool IsActive { get; set; } = true;
         /// <summary>
         /// Roles the same user holds in other accounts.
         /// </summary>

@@ -33,7 +33,7 @@ namespace ZenlaNor.ViewModels.Dashboard
         private string _npsFeedback;
 
         private Command _hideCustomerBannerClickedCommand;
-        public Command HideCustomerBannerClickedCommand => _hideCustomerBannerClickedCommand ?? (_hideCustomerBannerClickedCommand = new Command(() => IsCustomerBannerVisible = false));
+        public Command HideCustomerBannerClickedCommand => _hideCustomerBannerClickedCommand ?? (_hideCustomerBannerClickedCommand = new Command(async () => await HideCustomerBannerAsync()));
         private Command _submitNPSCommand;
         public Command SubmitNPSCommand => _submitNPSCommand ?? (_submitNPSCommand = new Command(async () => await SubmitNPSAsync()));
 
@@ -94,7 +94,7 @@ namespace ZenlaNor.ViewModels.Dashboard
                     return;
 
                 HoursWorkedTotals = totals;
-                WhosInCount = whosIn?.Count ?? 0;
+                WhosInCount = whosIn?.Count(x => x.PunchStatus != PunchStatusType.OUT.ToString()) ?? 0;
                 PTOSummary = ptoSummary;
                 TimeOffList = ptos?.PTOSummaryList ?? new List<Pto>();
                 IsNPSSurveyVisible = SettingHelper.IsNPSSurveyEnabled?.ToLower() == "true" && SettingHelper.DidUserAlreadyTakeNPSSurvey?.ToLower() != "true";
@@ -114,6 +114,20 @@ namespace ZenlaNor.ViewModels.Dashboard
             BannerElements = SettingHelper.BannerElements;
             IsCustomerBannerHideable = SettingHelper.IsCustomerBannerHideable?.ToLower() == "true";
             IsCustomerBannerVisible = BannerElements?.Elements != null && BannerElements.Elements.Count > 0;
+        }
+
+        private async Task HideCustomerBannerAsync()
+        {
+            IsCustomerBannerVisible = false;
+            try
+            {
+                if (BannerElements != null)
+                    await DependencyService.Get<IBannerInteraction>().SaveInteractionAsync(BannerElements.BannerPID, SELLATIX.Base.Enums.InteractionType.Dismiss, "");
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
         }
 
         private async Task SubmitNPSAsync()

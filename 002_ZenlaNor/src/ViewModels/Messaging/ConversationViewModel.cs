@@ -57,11 +57,11 @@ namespace ZenlaNor.ViewModels.Messaging
                 long conversationId = Conversation.Id ?? Conversation.ConversationPID;
                 if (Conversation.CurrentUser?.Id == null)
                 {
-                    Conversation.CurrentUser = await _messagingService.GetConversationUserDetails(accountId, authData.fldAccountKey, 0, authData.fldAdditionalAdminPID,
+                    Conversation.CurrentUser = await _messagingService.GetConversationUserDetails(accountId, authData.fldAccountKey, authData.fldAdminPID, authData.fldAdditionalAdminPID,
                         authData.fldManagerPID, authData.fldEmployeePID, conversationId) ?? Conversation.CurrentUser;
                 }
 
-                var messages = await _messagingService.GetConversationMessages(accountId, authData.fldAccountKey, conversationId, 0, authData.fldAdditionalAdminPID,
+                var messages = await _messagingService.GetConversationMessages(accountId, authData.fldAccountKey, conversationId, authData.fldAdminPID, authData.fldAdditionalAdminPID,
                     authData.fldManagerPID, authData.fldEmployeePID) ?? new List<ConversationMessage>();
                 Conversation.Messages.Clear();
                 foreach (var message in messages.OrderBy(m => m.CreatedOn))
@@ -69,7 +69,7 @@ namespace ZenlaNor.ViewModels.Messaging
                     AddMessage(message);
                 }
 
-                await _messagingService.UpdateConversationRead(accountId, authData.fldAccountKey, 0, authData.fldAdditionalAdminPID, authData.fldManagerPID,
+                await _messagingService.UpdateConversationRead(accountId, authData.fldAccountKey, authData.fldAdminPID, authData.fldAdditionalAdminPID, authData.fldManagerPID,
                     authData.fldEmployeePID, conversationId);
                 await ConnectAsync();
             }
@@ -116,6 +116,10 @@ namespace ZenlaNor.ViewModels.Messaging
             if (e.Message != null && e.Message.ConversationID == (Conversation.Id ?? Conversation.ConversationPID) && e.Message.UserID != Conversation.CurrentUser?.Id)
             {
                 Device.BeginInvokeOnMainThread(() => AddMessage(e.Message));
+                // Shown on the open page, so it is read.
+                var authData = SettingHelper.AccountAuthData[0];
+                _messagingService.UpdateConversationRead(Convert.ToInt64(authData.fldAccountPID), authData.fldAccountKey, authData.fldAdminPID, authData.fldAdditionalAdminPID,
+                    authData.fldManagerPID, authData.fldEmployeePID, e.Message.ConversationID);
             }
         }
 
@@ -130,7 +134,7 @@ namespace ZenlaNor.ViewModels.Messaging
                 var authData = SettingHelper.AccountAuthData[0];
                 long conversationId = Conversation.Id ?? Conversation.ConversationPID;
                 var users = Conversation.Users?.ToList() ?? new List<ConversationUser>();
-                var saved = await _messagingService.SaveConversationMessage(Convert.ToInt64(authData.fldAccountPID), authData.fldAccountKey, 0, authData.fldAdditionalAdminPID,
+                var saved = await _messagingService.SaveConversationMessage(Convert.ToInt64(authData.fldAccountPID), authData.fldAccountKey, authData.fldAdminPID, authData.fldAdditionalAdminPID,
                     authData.fldManagerPID, authData.fldEmployeePID, conversationId, text, Conversation.CurrentUser?.UniqueUserID, users,
                     Conversation.Subject, $"{authData.UserName}: {text}");
                 if (!saved)

@@ -65,7 +65,7 @@ namespace ZenlaNor.ViewModels.Messaging
             {
                 IsLoading = true;
                 var authData = SettingHelper.AccountAuthData[0];
-                var conversations = await _messagingService.GetConversations(Convert.ToInt64(authData.fldAccountPID), authData.fldAccountKey, 0,
+                var conversations = await _messagingService.GetConversations(Convert.ToInt64(authData.fldAccountPID), authData.fldAccountKey, authData.fldAdminPID,
                     authData.fldAdditionalAdminPID, authData.fldManagerPID, authData.fldEmployeePID);
                 Conversations = new ObservableCollection<Conversation>((conversations ?? Enumerable.Empty<Conversation>()).OrderByDescending(c => c.UpdatedOn ?? c.CreatedOn));
                 NoData = Conversations.Count == 0;

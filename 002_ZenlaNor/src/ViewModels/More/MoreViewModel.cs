@@ -560,6 +560,12 @@ namespace ZenlaNor.ViewModels.More
                 gridItems.RemoveAll(x => x.PageTitle == "Help");
             }
 
+            // Payroll accounts reach the employee site's payroll page.
+            if (dashboardVM.AppSettings.IsPayrollEnabled)
+            {
+                gridItems.Add(new MoreMenuItem { ItemImageSource = "Summary_active.png", PageTitle = "Payroll", ItemTitleLine1 = "Payroll", BackgroundColor = Color.FromHex("#f3f3f3") });
+            }
+
             // A role string matching none of the three roles yields an empty menu.
             if (!isEmployee && !isManager && !isAdmin)
             {
@@ -942,6 +948,10 @@ namespace ZenlaNor.ViewModels.More
                     else if (item.PageTitle == "Chat")
                     {
                         await App.PushModalPageAsync(new ConversationsPage(), new Messaging.ConversationsViewModel());
+                    }
+                    else if (item.PageTitle == "Payroll")
+                    {
+                        await App.PushModalPageAsync(new Views.Payroll.EmployeePayrollPage(), new Payroll.EmployeePayrollViewModel());
                     }
                 }
             }

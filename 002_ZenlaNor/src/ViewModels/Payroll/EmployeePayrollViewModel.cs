@@ -19,6 +19,9 @@ namespace ZenlaNor.ViewModels.Payroll
             }
         }
 
+        private Command _backCommand;
+        public Command BackCommand => _backCommand ?? (_backCommand = new Command(async () => await BackCommandAssetCommand()));
+
         public EmployeePayrollViewModel() : base(null)
         {
             _signOnShortcutService = DependencyService.Get<ISignOnShortcutService>();

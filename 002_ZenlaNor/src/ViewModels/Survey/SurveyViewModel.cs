@@ -26,6 +26,9 @@ namespace ZenlaNor.ViewModels.Survey
             Title = surveys.FirstOrDefault()?.Title ?? "Survey";
             foreach (var question in surveys.SelectMany(s => s.Questions ?? new List<SurveyQuestion>()).OrderBy(q => q.SortOrder))
             {
+                // The numbered display text is built when QuestionText is set, which the JSON reader
+                // may do before SortOrder; setting it again numbers it right.
+                question.QuestionText = question.QuestionText;
                 Questions.Add(question);
             }
         }

@@ -14,7 +14,10 @@ namespace ZenlaNor.Views.Dashboard
         // The rating picker stands in for the chip group: a pick is handled like a chip selection.
         private void NPSPicker_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-            choiceType_SelectionChanged(sender, new Syncfusion.Buttons.XForms.SfChip.SelectionChangedEventArgs { AddedItem = ((Picker)sender).SelectedItem });
+            // The tab holds this page's content, not the page, so the view model is the picker's.
+            collapsedSection.IsVisible = true;
+            if (((Picker)sender).BindingContext is ViewModels.Dashboard.DashViewModel vm && ((Picker)sender).SelectedItem is ViewModels.Popups.NPSChoice choice)
+                vm.NPSScore = choice.Rating;
         }
 
         private DataTemplate CreateDepartmentHoursTemplate()

@@ -43,9 +43,10 @@ namespace ZenlaNor.Views.Popups
         protected override bool OnBackgroundClicked()
         {
             var viewModel = (FreeAccountUpgradePopupViewModel)Content.BindingContext;
-            // Same rule as the back button: outside taps are swallowed unless skipping is allowed.
+            // Same rule as the back button: outside taps are swallowed unless skipping is allowed
+            // (the popup closes when this returns true).
             if (!viewModel.IsSkipEnabled)
-                return true;
+                return false;
             viewModel.ClosePopup();
             return base.OnBackgroundClicked();
         }

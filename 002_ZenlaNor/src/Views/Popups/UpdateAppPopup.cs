@@ -28,8 +28,9 @@ namespace ZenlaNor.Views.Popups
         protected override bool OnBackgroundClicked()
         {
             UpdateAppPopupViewModel context = (UpdateAppPopupViewModel) Content.BindingContext;
-            // Same rule for taps outside the border: returning true keeps a mandatory popup open.
-            if (context.UpdateRequired) return true;
+            // Same rule for taps outside the border: the popup closes when this returns true, so a
+            // mandatory one returns false.
+            if (context.UpdateRequired) return false;
             context.ClosePopup();
             return base.OnBackgroundClicked();
         }
