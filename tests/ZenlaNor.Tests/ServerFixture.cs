@@ -26,6 +26,20 @@ namespace ZenlaNor.Tests
 
         public ServerFixture()
         {
+            // Another run may hold the port for a while: wait for it, since the app only knows this one.
+            var until = DateTime.UtcNow.AddMinutes(15);
+            while ((_process = StartServer()) == null)
+            {
+                if (DateTime.UtcNow > until)
+                    throw new InvalidOperationException("The server replacement could not listen on " + BaseUrl);
+                Thread.Sleep(1000);
+            }
+            AppPlatform.EnsureStarted();
+        }
+
+        // Our own server, once it says it listens; null when it could not (the port is taken).
+        private Process StartServer()
+        {
             var start = new ProcessStartInfo("dotnet")
             {
                 RedirectStandardOutput = true,
@@ -35,25 +49,24 @@ namespace ZenlaNor.Tests
             start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "ZenlaNor.Server.dll"));
             start.ArgumentList.Add("--urls");
             start.ArgumentList.Add(BaseUrl.TrimEnd('/'));
-            _process = Process.Start(start);
-            _process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (_lines) _lines.Add(e.Data); };
-            _process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (_lines) _lines.Add(e.Data); };
-            _process.BeginOutputReadLine();
-            _process.BeginErrorReadLine();
-
-            for (var tries = 0; ; tries++)
+            lock (_lines)
+                _lines.Clear();
+            var process = Process.Start(start);
+            process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (_lines) _lines.Add(e.Data); };
+            process.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (_lines) _lines.Add(e.Data); };
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+            while (!process.HasExited)
             {
-                try
+                lock (_lines)
                 {
-                    _http.PostAsync("", new StringContent("{}")).Result.EnsureSuccessStatusCode();
-                    break;
+                    if (_lines.Any(l => l.Contains("Now listening on")))
+                        return process;
                 }
-                catch (Exception) when (tries < 150 && !_process.HasExited)
-                {
-                    Thread.Sleep(200);
-                }
+                Thread.Sleep(100);
             }
-            AppPlatform.EnsureStarted();
+            process.Dispose();
+            return null;
         }
 
         /// <summary>Waits for a line the server wrote after <paramref name="since"/> lines, and returns it.</summary>
