@@ -67,6 +67,9 @@ public static class LocationEndpoints
         return Api.Ok(true);
     }
 
+    // The app reads "0.0" as "no position" (no pin for that side of the punch).
+    private static string Coordinate(double degrees) => degrees == 0 ? "0.0" : degrees.ToString(Api.Inv);
+
     private static Reply PunchMap(Store store, Req r)
     {
         var a = store.Auth(r);
@@ -98,11 +101,11 @@ public static class LocationEndpoints
                 PunchNotes = p.Note,
                 PunchLogInIPAddress = p.InIP,
                 PunchLogOutIPAddress = p.OutIP,
-                InLongitude = p.InLong.ToString(Api.Inv),
-                InLatitude = p.InLat.ToString(Api.Inv),
+                InLongitude = Coordinate(p.InLong),
+                InLatitude = Coordinate(p.InLat),
                 InAccuracy = p.InAccuracy.ToString(Api.Inv),
-                OutLongitude = p.Out.HasValue ? p.OutLong.ToString(Api.Inv) : "",
-                OutLatitude = p.Out.HasValue ? p.OutLat.ToString(Api.Inv) : "",
+                OutLongitude = p.Out.HasValue ? Coordinate(p.OutLong) : "0.0",
+                OutLatitude = p.Out.HasValue ? Coordinate(p.OutLat) : "0.0",
                 OutAccuracy = p.Out.HasValue ? p.OutAccuracy.ToString(Api.Inv) : "",
             }).ToList();
         return Api.Ok(new

@@ -73,7 +73,7 @@ public static class SettingsEndpoints
             ["AwsS3CustomerLogosBucketName"] = "zenlanor-customer-logos",
             ["AwsS3TeamProfilePicsBucketName"] = "zenlanor-team-profile-pics",
             ["AwsS3CMSImagesBucketName"] = "zenlanor-cms-images",
-            ["ProfilePicUrl"] = baseUrl + "storage/zenlanor-team-profile-pics/",
+            ["ProfilePicUrl"] = employee?.Get("ProfilePicUrl") ?? "",
             ["AccountDisplayID"] = a.Id.ToString(Api.Inv),
             ["MobileStatusLoggingEnabled"] = F("MobileStatusLoggingEnabled", "Off"),
             ["EmployeeLocalGMT"] = employee?.Get("LocalGMT") is { Length: > 0 } gmt ? gmt : a.LocalUTCOffset,

@@ -64,7 +64,11 @@ public static class StorageEndpoints
         string bucket = r.Str("BucketName") is { Length: > 0 } b ? b : defaultBucket;
         string key = profile ? $"{a.Id}/{r.Long("EmployeeID")}/{name}" : name;
         store.Files[bucket + "/" + key] = (data, ContentType(name));
-        return Api.Ok(new { TeamProfilePicUrl = profile ? $"{store.BaseUrl}storage/{bucket}/{key}" : "", Message = "Stored.", ErrorMessage = "" });
+        string url = profile ? $"{store.BaseUrl}storage/{bucket}/{key}" : "";
+        // The employee's picture is what the app settings give as ProfilePicUrl from now on.
+        if (profile && a.Employees.FirstOrDefault(e => e.Id == r.Long("EmployeeID")) is EmployeeRec employee)
+            employee.Fields["ProfilePicUrl"] = url;
+        return Api.Ok(new { TeamProfilePicUrl = url, Message = "Stored.", ErrorMessage = "" });
     }
 
     public static void Remove(Store store, string awsKey)

@@ -36,6 +36,10 @@ public static class TimeMath
         return date.Date.AddDays(-diff);
     }
 
+    /// <summary>A pay period start day as the app sends it: "16" or "16th" (of the month).</summary>
+    private static int StartDay(string text, int fallback) =>
+        int.TryParse(new string((text ?? "").Trim().TakeWhile(char.IsDigit).ToArray()), out var day) ? day : fallback;
+
     /// <summary>The pay period holding the date, by the account's pay period type.</summary>
     public static (DateTime From, DateTime Thru) PayPeriod(Account a, DateTime date)
     {
@@ -44,8 +48,8 @@ public static class TimeMath
         {
             case "Semi-Monthly":
             {
-                int first = Math.Clamp((int)Api.ParseDouble(a.PayPeriodFirstStartDay, 1), 1, 28);
-                int second = Math.Clamp((int)Api.ParseDouble(a.PayPeriodSecondStartDay, 16), first + 1, 28);
+                int first = Math.Clamp(StartDay(a.PayPeriodFirstStartDay, 1), 1, 28);
+                int second = Math.Clamp(StartDay(a.PayPeriodSecondStartDay, 16), first + 1, 28);
                 var monthStart = new DateTime(date.Year, date.Month, 1);
                 var s1 = monthStart.AddDays(first - 1);
                 var s2 = monthStart.AddDays(second - 1);
@@ -55,7 +59,7 @@ public static class TimeMath
             }
             case "Monthly":
             {
-                int first = Math.Clamp((int)Api.ParseDouble(a.PayPeriodFirstStartDay, 1), 1, 28);
+                int first = Math.Clamp(StartDay(a.PayPeriodFirstStartDay, 1), 1, 28);
                 var start = new DateTime(date.Year, date.Month, 1).AddDays(first - 1);
                 if (date < start) start = start.AddMonths(-1);
                 return (start, start.AddMonths(1).AddDays(-1));

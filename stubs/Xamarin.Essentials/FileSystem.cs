@@ -1,6 +1,6 @@
 // Stand-in for Xamarin.Essentials (reference build only for this target): only the members the app calls.
 // The app's data folder is $ZENLANOR_DATA_DIR if set, else LocalApplicationData/ZenlaNor (as the other stand-ins use);
-// CacheDirectory is its cache/ folder, created on first use.
+// AppDataDirectory is that folder; CacheDirectory is its cache/ folder, created on first use.
 using System;
 using System.IO;
 
@@ -18,7 +18,7 @@ namespace Xamarin.Essentials
             }
         }
 
-        static string AppDataDirectory
+        public static string AppDataDirectory
         {
             get
             {

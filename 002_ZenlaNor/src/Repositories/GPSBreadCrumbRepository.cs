@@ -23,7 +23,7 @@ namespace ZenlaNor.Repositories
         private readonly Lazy<Task> _createTables;
 
         public GPSBreadCrumbRepository()
-            : this(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), DatabaseFileName))
+            : this(Path.Combine(Xamarin.Essentials.FileSystem.AppDataDirectory, DatabaseFileName))
         {
         }
 

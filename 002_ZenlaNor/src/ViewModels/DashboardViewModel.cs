@@ -317,7 +317,8 @@ namespace ZenlaNor.ViewModels
                     SettingHelper.ChatHubUrl = settings.ChatHubUrl;
                     // Keeps the settings that other pages read from SettingHelper (schedule mode, time card approval, labels).
                     await DependencyService.Get<IAuthentication>().GetAppSettingsAsync();
-                    if (isNewChatHubUrl)
+                    GetGPSBreadCrumbStatus();
+                    if (isNewChatHubUrl && App.GetCurrentPage(Application.Current.MainPage) is DashboardPage)
                     {
                         await UpdateChatBadgeAsync();
                         await RealtimeChatServiceInit();
@@ -442,18 +443,21 @@ namespace ZenlaNor.ViewModels
             {
                 var authData = SettingHelper.AccountAuthData[0];
                 long accountId = Convert.ToInt64(authData.fldAccountPID);
-                var registration = await pushNotificationService.GetPushRegistrationIdOrRequestNewOne(accountId, authData.fldAccountKey, token);
-                if (string.IsNullOrEmpty(registration?.RegistrationID))
+                // A registration this device already has is updated with the (maybe new) token.
+                string registrationId = SettingHelper.PushRegistrationId;
+                if (string.IsNullOrWhiteSpace(registrationId))
+                    registrationId = (await pushNotificationService.GetPushRegistrationIdOrRequestNewOne(accountId, authData.fldAccountKey, token))?.RegistrationID;
+                if (string.IsNullOrEmpty(registrationId))
                     return;
 
                 var tags = new List<string> { $"account:{accountId}" };
                 if (authData.fldEmployeePID > 0)
                     tags.Add($"employee:{authData.fldEmployeePID}");
                 var device = new DeviceRegistration { Platform = "fcm", Handle = token, Tags = tags };
-                if (await pushNotificationService.CreateOrUpdatePushRegistration(accountId, authData.fldAccountKey, authData.UserRole, registration.RegistrationID,
+                if (await pushNotificationService.CreateOrUpdatePushRegistration(accountId, authData.fldAccountKey, authData.UserRole, registrationId,
                     authData.fldAdditionalAdminPID, authData.fldManagerPID, authData.fldEmployeePID, device))
                 {
-                    SettingHelper.PushRegistrationId = registration.RegistrationID;
+                    SettingHelper.PushRegistrationId = registrationId;
                 }
             }
             catch (Exception ex)

@@ -249,8 +249,9 @@ namespace ZenlaNor.ViewModels
                                 EmployeeName,
                                 false, (value) =>
                                 {
-                                    EmployeeName = value.DisplayValue;
+                                    // The ID first: the name's TextChanged recounts the punches for the selected ID.
                                     SelectedEmployeeID = value.ID;
+                                    EmployeeName = value.DisplayValue;
                                 }),
                             true,
                             false);

@@ -159,6 +159,35 @@ namespace ZenlaNor.ViewModels
                 item => set(item.ID == int.MinValue.ToString() ? null : item)));
         }
 
+        private readonly List<Attachment> _deletedAttachments = new List<Attachment>();
+        public System.Collections.ObjectModel.ObservableCollection<Attachment> Attachments { get; } = new System.Collections.ObjectModel.ObservableCollection<Attachment>();
+        public bool IsPhotoAttachmentVisible => !_isCheckIn && SettingHelper.PhotoAttachmentRule != (int)PhotoAttachmentRule.Off;
+        private Command _addPhotoCommand;
+        public Command AddPhotoCommand => _addPhotoCommand ?? (_addPhotoCommand = new Command(async () =>
+            await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new Views.Popups.AddAttachmentsPopup(Attachments, _deletedAttachments,
+                IsPunchedIn ? AttachmentCategoryType.PunchOut : AttachmentCategoryType.PunchIn, 0, false, SettingHelper.PhotoAttachmentRule == (int)PhotoAttachmentRule.OnCameraOnly, null, false))));
+        private Command _photoClickedCommand;
+        public Command PhotoClickedCommand => _photoClickedCommand ?? (_photoClickedCommand = new Command<Attachment>(async attachment =>
+            await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new Views.Popups.PhotoViewerPopup(Attachments, attachment, _deletedAttachments, false, null))));
+
+        /// <summary>
+        /// The photos taken for this punch are uploaded and stored with the punch log the server made.
+        /// </summary>
+        private async Task SaveAttachmentsAsync(long accountId, string accountKey, long punchLogId, AttachmentCategoryType categoryType)
+        {
+            if (Attachments.Count == 0 || punchLogId <= 0)
+                return;
+            var amazonWebService = DependencyService.Get<IAmazonWebService>();
+            foreach (var attachment in Attachments)
+            {
+                attachment.AwsKey = await amazonWebService.UploadPhoto(attachment.LocalFilePath, attachment.FileName);
+                attachment.RecordFID = punchLogId;
+                attachment.CategoryType = categoryType;
+            }
+            if (await DependencyService.Get<IAttachment>().SaveAttachmentsAsync(accountId, accountKey, Attachments.Where(a => !string.IsNullOrEmpty(a.AwsKey)).ToList()))
+                Attachments.Clear();
+        }
+
         private Command _noteCommand;
         public Command NoteCommand => _noteCommand ?? (_noteCommand = new Command(async () => await OpenPunchNoteAsync()));
 
@@ -320,6 +349,10 @@ namespace ZenlaNor.ViewModels
                     return;
                 }
 
+                if (wasPunchedIn && !isJobSwitching)
+                    await SaveAttachmentsAsync(accountId, authData.fldAccountKey, response.PunchOutPunchLogId, AttachmentCategoryType.PunchOut);
+                else
+                    await SaveAttachmentsAsync(accountId, authData.fldAccountKey, response.PunchInPunchLogId, AttachmentCategoryType.PunchIn);
                 PunchNote = "";
                 TipAmount = BonusAmount = CommissionAmount = UnitsOfWorkAmount = "";
                 PunchStatus = response.PunchStatus;

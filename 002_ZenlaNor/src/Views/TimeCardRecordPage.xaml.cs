@@ -18,6 +18,17 @@ namespace ZenlaNor.Views
             InitializeComponent();
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // The time card editor sets the flag after saving or deleting an entry; the summary
+            // beneath reads it again, so it is left set.
+            if (Helpers.SettingHelper.RefreshListItem == "True" && ViewModel != null)
+            {
+                ViewModel.LoadTimeCardSummaryAsync(ViewModel.SelectedEmployeeID, ViewModel.selectedFromDate, ViewModel.selectedThrDate);
+            }
+        }
+
         /// <summary>
         /// Built in code rather than XAML; the overlay is added after the main layout so it draws
         /// on top while IsLoading is true.

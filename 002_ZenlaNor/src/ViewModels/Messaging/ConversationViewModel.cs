@@ -38,6 +38,9 @@ namespace ZenlaNor.ViewModels.Messaging
         private Command _sendMessageCommand;
         public Command SendMessageCommand => _sendMessageCommand ??= new Command(async () => await SendMessageAsync());
 
+        private Command _loadEarlierMessagesCommand;
+        public Command LoadEarlierMessagesCommand => _loadEarlierMessagesCommand ??= new Command(async () => await LoadEarlierMessagesAsync());
+
         public override async Task<bool> BackCommandAssetCommand()
         {
             await DisconnectAsync();
@@ -72,6 +75,40 @@ namespace ZenlaNor.ViewModels.Messaging
                 await _messagingService.UpdateConversationRead(accountId, authData.fldAccountKey, authData.fldAdminPID, authData.fldAdditionalAdminPID, authData.fldManagerPID,
                     authData.fldEmployeePID, conversationId);
                 await ConnectAsync();
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+            finally
+            {
+                IsLoading = false;
+            }
+        }
+
+        /// <summary>
+        /// Puts the page of messages before the first one shown above it.
+        /// </summary>
+        public async Task LoadEarlierMessagesAsync()
+        {
+            var first = Conversation.Messages.FirstOrDefault(m => m.ConversationMessagePID > 0);
+            if (first == null || !App.IsConnected)
+            {
+                IsLoading = false;
+                return;
+            }
+
+            try
+            {
+                IsLoading = true;
+                var authData = SettingHelper.AccountAuthData[0];
+                var earlier = await _messagingService.GetConversationMessagesPage(Convert.ToInt64(authData.fldAccountPID), authData.fldAccountKey, first.ConversationID,
+                    first.ConversationMessagePID, authData.fldAdminPID, authData.fldAdditionalAdminPID, authData.fldManagerPID, authData.fldEmployeePID) ?? new List<ConversationMessage>();
+                foreach (var message in earlier.Where(m => m.ConversationMessagePID < first.ConversationMessagePID).OrderByDescending(m => m.CreatedOn))
+                {
+                    message.Incoming = message.UserID != Conversation.CurrentUser?.Id;
+                    Conversation.Messages.Insert(0, message);
+                }
             }
             catch (Exception ex)
             {

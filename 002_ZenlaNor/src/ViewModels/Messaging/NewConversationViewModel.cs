@@ -135,6 +135,8 @@ namespace ZenlaNor.ViewModels.Messaging
                     IsLoading = true;
 
                     var administrators = await _administratorService.GetAllAdministratorAsync(accountId, accountKey);
+                    // The server's list may hold the primary admin too (the Administrators page shows it); it is added below only once, and not for itself.
+                    administrators.AdministratorList.RemoveAll(x => x.IsPrimaryAdmin);
 
                     // A primary admin (no additional-admin ID) is absent from the service's list,
                     // so it is appended here; when the current user is that primary admin,
