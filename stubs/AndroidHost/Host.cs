@@ -49,6 +49,20 @@ namespace AndroidHost
             MainThread.Invoke(() => new PushMessagingService().OnNewToken(token));
         }
 
+        /// <summary>The user closes the app: OnPause, OnStop, OnDestroy.</summary>
+        public static void Finish()
+        {
+            if (Activity == null)
+                return;
+            MainThread.Invoke(() =>
+            {
+                _instrumentation.CallActivityOnPause(Activity);
+                _instrumentation.CallActivityOnStop(Activity);
+                _instrumentation.CallActivityOnDestroy(Activity);
+            });
+            Activity = null;
+        }
+
         /// <summary>Hands a running app a link, as Android does when the user opens one.</summary>
         public static void OpenLink(string link)
         {

@@ -18,6 +18,9 @@ namespace ZenlaNor.Tests
         public static void Launch(string link = null, bool keepData = false, bool fromNotification = false)
         {
             AppPlatform.EnsureStarted();
+            // the previous run closes first, and what it still had on the way settles
+            Host.Finish();
+            Thread.Sleep(300);
             if (!keepData)
                 AppPlatform.UseFreshDataFolder();
             OnMain(() => { if (PopupNavigation.Instance.PopupStack.Count > 0) PopupNavigation.Instance.PopAllAsync(false); });
