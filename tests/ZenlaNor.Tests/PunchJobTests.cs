@@ -439,6 +439,7 @@ namespace ZenlaNor.Tests
             _server.Post("test/account-features", Auth(company, new { Features = new { EmployeeAllowCheckIn = "Off", GroupPunchingEnabled = "Off" } }));
             _server.Post("test/account-plan", Auth(company, new { AccountStatusResult = "AccountSuspended" }));
             var dashboard = company.LogIn();
+            AppDriver.WaitUntil(() => Vm(dashboard).AppSettings?.EmployeeAllowCheckIn == "Off", what: "the app settings");
             var more = OpenTab<ZenlaNor.ViewModels.More.MoreViewModel>(dashboard, "More");
             AppDriver.WaitUntil(() => more.MenuItemsLeft.Concat(more.MenuItemsRight).Any(i => i.PageTitle == "Punch"), what: "the tiles");
             var tiles = AppDriver.OnMain(() => more.MenuItemsLeft.Concat(more.MenuItemsRight).Select(i => i.PageTitle).ToList());
