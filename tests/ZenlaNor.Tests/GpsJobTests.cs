@@ -9,6 +9,7 @@ using Syncfusion.XForms.TabView;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
+using ZenlaNor.Helpers;
 using ZenlaNor.Interfaces;
 using ZenlaNor.Models.Entities;
 using ZenlaNor.ViewModels;
@@ -98,7 +99,8 @@ namespace ZenlaNor.Tests
         /// <summary>Opens the Punch tab, taps Punch In and waits for the punch to be made.</summary>
         private static EmployeePunchScreenModel PunchIn(DashboardPage dashboard)
         {
-            AppDriver.WaitUntil(() => Vm(dashboard).AppSettings != null, what: "the account's settings");
+            // the dashboard shows the settings first, then keeps them in SettingHelper, which the punch reads
+            AppDriver.WaitUntil(() => Vm(dashboard).AppSettings != null && SettingHelper.GpsTracking == Vm(dashboard).AppSettings.GpsTracking, what: "the account's settings");
             var punch = OpenTab<EmployeePunchScreenModel>(dashboard, "Punch");
             AppDriver.WaitUntil(() => punch.PunchStatus == "OUT", what: "the punch status");
             TapButton(Tab(dashboard, "Punch").Content, "Punch In");
