@@ -560,7 +560,10 @@ namespace ZenlaNor.Tests
 
             var start = DateTime.UtcNow.Date.AddDays(7);
             var dates = AppDriver.OnMain(() => Tree(edit).OfType<DatePicker>().ToList());
-            AppDriver.OnMain(() => { dates[1].Date = start.AddDays(2); dates[0].Date = start; });
+            // Each date starts a fetch of the day rows; the next date waits for the last one's rows.
+            AppDriver.OnMain(() => dates[0].Date = start);
+            AppDriver.WaitUntil(() => vm.PTOrequestdetail.Count == 1 && TryConvert.ToDateTime(vm.PTOrequestdetail[0].RequestDate) == start, what: "the first day's row");
+            AppDriver.OnMain(() => dates[1].Date = start.AddDays(2));
             AppDriver.WaitUntil(() => vm.PTOrequestdetail.Count == 3, what: "one row per day");
 
             // No hours per day: refused.

@@ -1,5 +1,6 @@
 using System;
 using System.Threading.Tasks;
+using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using ZenlaNor.Interfaces;
@@ -47,6 +48,57 @@ namespace ZenlaNor.Api
         protected ApiClient GetClient()
         {
             return _client;
+        }
+
+        /// <summary>
+        /// Posts the body built by body() and returns the reply's Data when it reports success; default(T) when it is refused, does not bind or the call fails.
+        /// </summary>
+        protected async Task<T> PostForDataAsync<T>(string path, Func<object> body)
+        {
+            try
+            {
+                var response = await GetClient().PostAsync<APIResponse<T>>(path, body());
+
+                if (response.IsRemoteSuccess)
+                {
+                    if (response.Value != null)
+                    {
+                        return response.Value.Success ? response.Value.Data : default(T);
+                    }
+                    // The body did not bind to its type, so there is no data to return.
+                }
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+            return default(T);
+        }
+
+        /// <summary>
+        /// Posts the body built by body() and returns the reply's boolean Data when it reports success, else false; an unbound reply is read from its raw text.
+        /// </summary>
+        protected async Task<bool> PostForBoolAsync(string path, Func<object> body)
+        {
+            try
+            {
+                var response = await GetClient().PostAsync<APIResponse<bool>>(path, body());
+
+                if (response.IsRemoteSuccess)
+                {
+                    if (response.Value != null)
+                    {
+                        return response.Value.Success ? response.Value.Data : response.Value.Success;
+                    }
+                    var success = GetValueFromResponseSuccess(response.Content);
+                    return success ? GetValuefromResponse(response.Content) : success;
+                }
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
+            return false;
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Microsoft.AppCenter.Crashes;
 using Xamarin.Forms;
 using ZenlaNor.Api;
 using ZenlaNor.Helpers;
@@ -57,98 +56,28 @@ namespace ZenlaNor.Services
 
         public async Task<Administrators> GetAllAdministratorAsync(long accountID, string accountKey)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<Administrators>>(GetAllAdministratorPath, new { AccountID = accountID, AccountKey = accountKey, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<Administrators>(GetAllAdministratorPath, () => new { AccountID = accountID, AccountKey = accountKey, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<Administrator> GetAdministratorByIdAsync(long accountID, string accountKey, long administratorID, string currentUserEmailAddress, SELLATIXRole currentUserRole, long currentUserSupportId)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<Administrator>>(GetAdministratorByIdPath, new { AccountID = accountID, AccountKey = accountKey, AdministratorID = administratorID, CurrentUserEmailAddress = currentUserEmailAddress, CurrentUserRole = currentUserRole, CurrentUserSupportId = currentUserSupportId, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<Administrator>(GetAdministratorByIdPath, () => new { AccountID = accountID, AccountKey = accountKey, AdministratorID = administratorID, CurrentUserEmailAddress = currentUserEmailAddress, CurrentUserRole = currentUserRole, CurrentUserSupportId = currentUserSupportId, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<bool> SaveAdministratorByIdAsync(long accountID, string accountKey, long administratorID, string firstName, string lastName, string emailAddress,
            string password, string mobilePhone, bool shouldSendEmailInvite, bool shouldSendTextInvite, bool allowPersonalEdit, bool isUnlinking, string unlinkingFromUsername)
         {
-            try
+            return await PostForBoolAsync(SaveAdministratorByIdPath, () => new
             {
-                var response = await GetClient().PostAsync<APIResponse<bool>>(SaveAdministratorByIdPath, new
-                {
-                    AccountID = accountID, AccountKey = accountKey, AdministratorID = administratorID, FirstName = firstName, LastName = lastName, EmailAddress = emailAddress,
-                    Password = password, MobilePhone = mobilePhone, ShouldSendEmailInvite = shouldSendEmailInvite, ShouldSendTextInvite = shouldSendTextInvite,
-                    AllowPersonalEdit = allowPersonalEdit, IsUnlinking = isUnlinking, UnlinkingFromUsername = unlinkingFromUsername, DeviceInfo = Global.DeviceInfoJson
-                });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : response.Value.Success;
-                    }
-                    var success = GetValueFromResponseSuccess(response.Content);
-                    return success ? GetValuefromResponse(response.Content) : success;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return false;
+                AccountID = accountID, AccountKey = accountKey, AdministratorID = administratorID, FirstName = firstName, LastName = lastName, EmailAddress = emailAddress,
+                Password = password, MobilePhone = mobilePhone, ShouldSendEmailInvite = shouldSendEmailInvite, ShouldSendTextInvite = shouldSendTextInvite,
+                AllowPersonalEdit = allowPersonalEdit, IsUnlinking = isUnlinking, UnlinkingFromUsername = unlinkingFromUsername, DeviceInfo = Global.DeviceInfoJson
+            });
         }
 
         public async Task<bool> SendEmailAdministratorAsync(long accountID, string accountKey, string name, string emailAddress, string mobilePhone, string subject, string details)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<bool>>(SendEmailAdministratorPath, new { AccountID = accountID, AccountKey = accountKey, Name = name, EmailAddress = emailAddress, MobilePhone = mobilePhone, Subject = subject, Details = details, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : response.Value.Success;
-                    }
-                    var success = GetValueFromResponseSuccess(response.Content);
-                    return success ? GetValuefromResponse(response.Content) : success;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return false;
+            return await PostForBoolAsync(SendEmailAdministratorPath, () => new { AccountID = accountID, AccountKey = accountKey, Name = name, EmailAddress = emailAddress, MobilePhone = mobilePhone, Subject = subject, Details = details, DeviceInfo = Global.DeviceInfoJson });
         }
 
         /// <summary>
@@ -156,48 +85,12 @@ namespace ZenlaNor.Services
         /// </summary>
         public async Task<bool> CheckAdministratorEmailExist(string administratorID, string administratorEmail)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<bool>>(CheckAdministratorEmailExistPath, new { AdministratorID = administratorID, AdministratorEmail = administratorEmail, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : response.Value.Success;
-                    }
-                    var success = GetValueFromResponseSuccess(response.Content);
-                    return success ? GetValuefromResponse(response.Content) : success;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return false;
+            return await PostForBoolAsync(CheckAdministratorEmailExistPath, () => new { AdministratorID = administratorID, AdministratorEmail = administratorEmail, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<bool> DeleteAdministratorByIdAsync(long accountId, string accountKey, long administratorId)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<bool>>(DeleteAdministratorByIdPath, new { AccountID = accountId, AccountKey = accountKey, AdministratorID = administratorId, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : response.Value.Success;
-                    }
-                    var success = GetValueFromResponseSuccess(response.Content);
-                    return success ? GetValuefromResponse(response.Content) : success;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return false;
+            return await PostForBoolAsync(DeleteAdministratorByIdPath, () => new { AccountID = accountId, AccountKey = accountKey, AdministratorID = administratorId, DeviceInfo = Global.DeviceInfoJson });
         }
     }
 }

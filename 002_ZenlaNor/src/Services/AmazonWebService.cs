@@ -54,20 +54,7 @@ namespace ZenlaNor.Services
 
         public async Task<AwsOpenIdToken> GetOpenIdTokenForDeveloperIdentity(long accountId, string accountKey, long additionalAdminID, long managerID, long employeeID)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<AwsOpenIdToken>>(GetOpenIdTokenPath, new { AccountID = accountId, AccountKey = accountKey, AdditionalAdminID = additionalAdminID, ManagerID = managerID, EmployeeID = employeeID, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess && response.Value != null)
-                {
-                    return response.Value.Success ? response.Value.Data : null;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<AwsOpenIdToken>(GetOpenIdTokenPath, () => new { AccountID = accountId, AccountKey = accountKey, AdditionalAdminID = additionalAdminID, ManagerID = managerID, EmployeeID = employeeID, DeviceInfo = Global.DeviceInfoJson });
         }
 
         /// <summary>

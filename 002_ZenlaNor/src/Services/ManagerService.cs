@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Microsoft.AppCenter.Crashes;
 using Xamarin.Forms;
 using ZenlaNor.Api;
 using ZenlaNor.Helpers;
@@ -54,75 +53,23 @@ namespace ZenlaNor.Services
 
         public async Task<Managers> GetAllManagersAsync(long accountID, string accountKey)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<Managers>>(GetAllManagersPath, new { AccountID = accountID, AccountKey = accountKey, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<Managers>(GetAllManagersPath, () => new { AccountID = accountID, AccountKey = accountKey, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<Manager> GetManagerByIdAsync(long accountID, string accountKey, long managerid, string currentUserEmailAddress, SELLATIXRole currentUserRole, long currentUserSupportId)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<Manager>>(GetManagerByIdPath, new { AccountID = accountID, AccountKey = accountKey, ManagerID = managerid, CurrentUserEmailAddress = currentUserEmailAddress, CurrentUserRole = currentUserRole, CurrentUserSupportId = currentUserSupportId, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<Manager>(GetManagerByIdPath, () => new { AccountID = accountID, AccountKey = accountKey, ManagerID = managerid, CurrentUserEmailAddress = currentUserEmailAddress, CurrentUserRole = currentUserRole, CurrentUserSupportId = currentUserSupportId, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<bool> SaveManagerAsync(long accountID, string accountKey, long managerId, string firstname, string lastname, string email, string password, string employeepermission, string timecardpermission, string mobilePhoneNumber, bool shouldSendEmailInvite, bool shouldSendTextInvite, bool allowPersonalEdit, bool isUnlinking, string unlinkingFromUsername)
         {
-            try
+            return await PostForBoolAsync(SaveManagerPath, () => new
             {
-                var response = await GetClient().PostAsync<APIResponse<bool>>(SaveManagerPath, new
-                {
-                    AccountID = accountID, AccountKey = accountKey, ManagerID = managerId, FirstName = firstname, LastName = lastname, Email = email, Password = password,
-                    EmployeePermission = employeepermission, TimeCardPermission = timecardpermission, MobilePhoneNumber = mobilePhoneNumber,
-                    ShouldSendEmailInvite = shouldSendEmailInvite, ShouldSendTextInvite = shouldSendTextInvite, AllowPersonalEdit = allowPersonalEdit,
-                    IsUnlinking = isUnlinking, UnlinkingFromUsername = unlinkingFromUsername, DeviceInfo = Global.DeviceInfoJson
-                });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : response.Value.Success;
-                    }
-                    var success = GetValueFromResponseSuccess(response.Content);
-                    return success ? GetValuefromResponse(response.Content) : success;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return false;
+                AccountID = accountID, AccountKey = accountKey, ManagerID = managerId, FirstName = firstname, LastName = lastname, Email = email, Password = password,
+                EmployeePermission = employeepermission, TimeCardPermission = timecardpermission, MobilePhoneNumber = mobilePhoneNumber,
+                ShouldSendEmailInvite = shouldSendEmailInvite, ShouldSendTextInvite = shouldSendTextInvite, AllowPersonalEdit = allowPersonalEdit,
+                IsUnlinking = isUnlinking, UnlinkingFromUsername = unlinkingFromUsername, DeviceInfo = Global.DeviceInfoJson
+            });
         }
 
         /// <summary>
@@ -130,48 +77,12 @@ namespace ZenlaNor.Services
         /// </summary>
         public async Task<bool> CheckManagerEmailExists(string email, string managerId)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<bool>>(CheckManagerEmailExistsPath, new { Email = email, ManagerID = managerId, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : response.Value.Success;
-                    }
-                    var success = GetValueFromResponseSuccess(response.Content);
-                    return success ? GetValuefromResponse(response.Content) : success;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return false;
+            return await PostForBoolAsync(CheckManagerEmailExistsPath, () => new { Email = email, ManagerID = managerId, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<bool> DeleteManagerAsync(long accountId, string accountKey, long managerId, string firstName, string lastName)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<bool>>(DeleteManagerPath, new { AccountID = accountId, AccountKey = accountKey, ManagerID = managerId, FirstName = firstName, LastName = lastName, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : response.Value.Success;
-                    }
-                    var success = GetValueFromResponseSuccess(response.Content);
-                    return success ? GetValuefromResponse(response.Content) : success;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return false;
+            return await PostForBoolAsync(DeleteManagerPath, () => new { AccountID = accountId, AccountKey = accountKey, ManagerID = managerId, FirstName = firstName, LastName = lastName, DeviceInfo = Global.DeviceInfoJson });
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Microsoft.AppCenter.Crashes;
 using Xamarin.Forms;
 using ZenlaNor.Api;
 using ZenlaNor.Helpers;
@@ -69,24 +68,7 @@ namespace ZenlaNor.Services
 
         public async Task<List<Conversation>> GetConversations(long accountID, string accountKey, long accountUserID, long administratorID, long managerID, long employeeID)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<List<Conversation>>>(GetConversationsPath, new { AccountID = accountID, AccountKey = accountKey, AccountUserID = accountUserID, AdministratorID = administratorID, ManagerID = managerID, EmployeeID = employeeID, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<List<Conversation>>(GetConversationsPath, () => new { AccountID = accountID, AccountKey = accountKey, AccountUserID = accountUserID, AdministratorID = administratorID, ManagerID = managerID, EmployeeID = employeeID, DeviceInfo = Global.DeviceInfoJson });
         }
 
         /// <summary>
@@ -94,208 +76,52 @@ namespace ZenlaNor.Services
         /// </summary>
         public async Task<Conversation> SaveConversation(long accountID, string accountKey, long accountUserID, long administratorID, long managerID, long employeeID, Conversation conversation)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<Conversation>>(SaveConversationPath, new { AccountID = accountID, AccountKey = accountKey, AccountUserID = accountUserID, AdministratorID = administratorID, ManagerID = managerID, EmployeeID = employeeID, Conversation = conversation, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<Conversation>(SaveConversationPath, () => new { AccountID = accountID, AccountKey = accountKey, AccountUserID = accountUserID, AdministratorID = administratorID, ManagerID = managerID, EmployeeID = employeeID, Conversation = conversation, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<List<ConversationUser>> GetConversationUsers(long accountID, string accountKey, long conversationID)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<List<ConversationUser>>>(GetConversationUsersPath, new { AccountID = accountID, AccountKey = accountKey, ConversationID = conversationID, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<List<ConversationUser>>(GetConversationUsersPath, () => new { AccountID = accountID, AccountKey = accountKey, ConversationID = conversationID, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<bool> SaveConversationUsersAsync(long accountID, string accountKey, List<ConversationUser> conversationUsers)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<bool>>(SaveConversationUsersPath, new { AccountID = accountID, AccountKey = accountKey, ConversationUsers = conversationUsers, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : response.Value.Success;
-                    }
-                    var success = GetValueFromResponseSuccess(response.Content);
-                    return success ? GetValuefromResponse(response.Content) : success;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return false;
+            return await PostForBoolAsync(SaveConversationUsersPath, () => new { AccountID = accountID, AccountKey = accountKey, ConversationUsers = conversationUsers, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<ConversationUser> GetConversationUserDetails(long accountID, string accountKey, long accountUserID, long administratorID, long managerID, long employeeID, long conversationID)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<ConversationUser>>(GetConversationUserDetailsPath, new { AccountID = accountID, AccountKey = accountKey, AccountUserID = accountUserID, AdministratorID = administratorID, ManagerID = managerID, EmployeeID = employeeID, ConversationID = conversationID, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<ConversationUser>(GetConversationUserDetailsPath, () => new { AccountID = accountID, AccountKey = accountKey, AccountUserID = accountUserID, AdministratorID = administratorID, ManagerID = managerID, EmployeeID = employeeID, ConversationID = conversationID, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<List<ConversationMessage>> GetConversationMessages(long accountID, string accountKey, long conversationID, long accountUserID, long administratorID, long managerID, long employeeID)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<List<ConversationMessage>>>(GetConversationMessagesPath, new { AccountID = accountID, AccountKey = accountKey, ConversationID = conversationID, AccountUserID = accountUserID, AdministratorID = administratorID, ManagerID = managerID, EmployeeID = employeeID, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<List<ConversationMessage>>(GetConversationMessagesPath, () => new { AccountID = accountID, AccountKey = accountKey, ConversationID = conversationID, AccountUserID = accountUserID, AdministratorID = administratorID, ManagerID = managerID, EmployeeID = employeeID, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<List<ConversationMessage>> GetConversationMessagesPage(long accountID, string accountKey, long conversationID, long conversationMessageID, long accountUserID, long administratorID, long managerID, long employeeID)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<List<ConversationMessage>>>(GetConversationMessagesPagePath, new { AccountID = accountID, AccountKey = accountKey, ConversationID = conversationID, ConversationMessageID = conversationMessageID, AccountUserID = accountUserID, AdministratorID = administratorID, ManagerID = managerID, EmployeeID = employeeID, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<List<ConversationMessage>>(GetConversationMessagesPagePath, () => new { AccountID = accountID, AccountKey = accountKey, ConversationID = conversationID, ConversationMessageID = conversationMessageID, AccountUserID = accountUserID, AdministratorID = administratorID, ManagerID = managerID, EmployeeID = employeeID, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<bool> UpdateConversationRead(long accountID, string accountKey, long accountUserID, long administratorID, long managerID, long employeeID, long conversationID)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<bool>>(UpdateConversationReadPath, new { AccountID = accountID, AccountKey = accountKey, AccountUserID = accountUserID, AdministratorID = administratorID, ManagerID = managerID, EmployeeID = employeeID, ConversationID = conversationID, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : response.Value.Success;
-                    }
-                    var success = GetValueFromResponseSuccess(response.Content);
-                    return success ? GetValuefromResponse(response.Content) : success;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return false;
+            return await PostForBoolAsync(UpdateConversationReadPath, () => new { AccountID = accountID, AccountKey = accountKey, AccountUserID = accountUserID, AdministratorID = administratorID, ManagerID = managerID, EmployeeID = employeeID, ConversationID = conversationID, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<bool> SaveConversationMessage(long accountID, string accountKey, long accountUserID, long administratorID, long managerID, long employeeID, long conversationID, string message, string currentUserUniqueid, List<ConversationUser> conversationUsers, string pushNotificationtitle, string pushNotificationBody)
         {
-            try
+            return await PostForBoolAsync(SaveConversationMessagePath, () => new
             {
-                var response = await GetClient().PostAsync<APIResponse<bool>>(SaveConversationMessagePath, new
-                {
-                    AccountID = accountID, AccountKey = accountKey, AccountUserID = accountUserID, AdministratorID = administratorID, ManagerID = managerID, EmployeeID = employeeID, ConversationID = conversationID, Message = message,
-                    CurrentUserUniqueId = currentUserUniqueid, ConversationUsers = conversationUsers,
-                    PushNotificationTitle = pushNotificationtitle, PushNotificationBody = pushNotificationBody, DeviceInfo = Global.DeviceInfoJson
-                });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : response.Value.Success;
-                    }
-                    var success = GetValueFromResponseSuccess(response.Content);
-                    return success ? GetValuefromResponse(response.Content) : success;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return false;
+                AccountID = accountID, AccountKey = accountKey, AccountUserID = accountUserID, AdministratorID = administratorID, ManagerID = managerID, EmployeeID = employeeID, ConversationID = conversationID, Message = message,
+                CurrentUserUniqueId = currentUserUniqueid, ConversationUsers = conversationUsers,
+                PushNotificationTitle = pushNotificationtitle, PushNotificationBody = pushNotificationBody, DeviceInfo = Global.DeviceInfoJson
+            });
         }
 
         public async Task<string> GetUniqueUserId(long accountID, string accountKey, long administratorID, long managerID, long employeeID)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<string>>(GetUniqueUserIdPath, new { AccountID = accountID, AccountKey = accountKey, AdministratorID = administratorID, ManagerID = managerID, EmployeeID = employeeID, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<string>(GetUniqueUserIdPath, () => new { AccountID = accountID, AccountKey = accountKey, AdministratorID = administratorID, ManagerID = managerID, EmployeeID = employeeID, DeviceInfo = Global.DeviceInfoJson });
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Microsoft.AppCenter.Crashes;
 using Xamarin.Forms;
 using ZenlaNor.Api;
 using ZenlaNor.Helpers;
@@ -57,46 +56,12 @@ namespace ZenlaNor.Services
 
         public async Task<Ptos> GetAllPTO(long accountID, string accountKey, long managerId, long employeeId, bool loademployeeList, bool isRequestFromDashboard)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<Ptos>>(GetAllPTOPath, new { AccountID = accountID, AccountKey = accountKey, ManagerID = managerId, EmployeeID = employeeId, LoadEmployeeList = loademployeeList, IsRequestFromDashboard = isRequestFromDashboard, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<Ptos>(GetAllPTOPath, () => new { AccountID = accountID, AccountKey = accountKey, ManagerID = managerId, EmployeeID = employeeId, LoadEmployeeList = loademployeeList, IsRequestFromDashboard = isRequestFromDashboard, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<PtoRequest> GetPTORequestList(long accountID, string accountKey, long managerId, long employeeId, string ptotype, string ptostatus, string ptostartdate, string ptoenddate, bool isRequestFromDashboard)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<PtoRequest>>(GetPTORequestListPath, new { AccountID = accountID, AccountKey = accountKey, ManagerID = managerId, EmployeeID = employeeId, PTOType = ptotype, PTOStatus = ptostatus, PTOStartDate = ptostartdate, PTOEndDate = ptoenddate, IsRequestFromDashboard = isRequestFromDashboard, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<PtoRequest>(GetPTORequestListPath, () => new { AccountID = accountID, AccountKey = accountKey, ManagerID = managerId, EmployeeID = employeeId, PTOType = ptotype, PTOStatus = ptostatus, PTOStartDate = ptostartdate, PTOEndDate = ptoenddate, IsRequestFromDashboard = isRequestFromDashboard, DeviceInfo = Global.DeviceInfoJson });
         }
 
         /// <summary>
@@ -104,46 +69,12 @@ namespace ZenlaNor.Services
         /// </summary>
         public async Task<PtoRequestIndividual> GetPTORequest(long accountID, string accountKey, long ptoRequestID, long managerId, long employeeId)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<PtoRequestIndividual>>(GetPTORequestPath, new { AccountID = accountID, AccountKey = accountKey, PTORequestID = ptoRequestID, ManagerID = managerId, EmployeeID = employeeId, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<PtoRequestIndividual>(GetPTORequestPath, () => new { AccountID = accountID, AccountKey = accountKey, PTORequestID = ptoRequestID, ManagerID = managerId, EmployeeID = employeeId, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<PtoRequestIndividual> GetPTODetailListUsingDates(long accountID, string accountKey, long ptoRequestID, string startDate, string endDate, float hoursPerDay)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<PtoRequestIndividual>>(GetPTODetailListUsingDatesPath, new { AccountID = accountID, AccountKey = accountKey, PTORequestID = ptoRequestID, StartDate = startDate, EndDate = endDate, HoursPerDay = hoursPerDay, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<PtoRequestIndividual>(GetPTODetailListUsingDatesPath, () => new { AccountID = accountID, AccountKey = accountKey, PTORequestID = ptoRequestID, StartDate = startDate, EndDate = endDate, HoursPerDay = hoursPerDay, DeviceInfo = Global.DeviceInfoJson });
         }
 
         /// <summary>
@@ -151,53 +82,19 @@ namespace ZenlaNor.Services
         /// </summary>
         public async Task<PtoRequestIndividual> SavePTORequest(long accountID, string accountKey, long ptoRequestID, long administrator, long managerId, long employeeId, string pTOType, string status, string requestdate, string fromdate, string thrudate, string notetomanager, string notetoemployee, float hoursperday, string approveddeniedby, string approvedenieddate, List<PtoRequestDetail> ptorequestdetail, bool notifyEmployee)
         {
-            try
+            return await PostForDataAsync<PtoRequestIndividual>(SavePTORequestPath, () => new
             {
-                var response = await GetClient().PostAsync<APIResponse<PtoRequestIndividual>>(SavePTORequestPath, new
-                {
-                    AccountID = accountID, AccountKey = accountKey, PTORequestID = ptoRequestID, Administrator = administrator, ManagerID = managerId, EmployeeID = employeeId,
-                    PTOType = pTOType, Status = status, RequestDate = requestdate, FromDate = fromdate, ThruDate = thrudate,
-                    NoteToManager = notetomanager, NoteToEmployee = notetoemployee, HoursPerDay = hoursperday,
-                    ApprovedDeniedBy = approveddeniedby, ApprovedDeniedDate = approvedenieddate, PTORequestDetail = ptorequestdetail,
-                    NotifyEmployee = notifyEmployee, DeviceInfo = Global.DeviceInfoJson
-                });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+                AccountID = accountID, AccountKey = accountKey, PTORequestID = ptoRequestID, Administrator = administrator, ManagerID = managerId, EmployeeID = employeeId,
+                PTOType = pTOType, Status = status, RequestDate = requestdate, FromDate = fromdate, ThruDate = thrudate,
+                NoteToManager = notetomanager, NoteToEmployee = notetoemployee, HoursPerDay = hoursperday,
+                ApprovedDeniedBy = approveddeniedby, ApprovedDeniedDate = approvedenieddate, PTORequestDetail = ptorequestdetail,
+                NotifyEmployee = notifyEmployee, DeviceInfo = Global.DeviceInfoJson
+            });
         }
 
         public async Task<PTODashboardSummary> GetPTODashboardSummary(long accountID, string accountKey, long managerId, bool isRequestFromDashboard)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<PTODashboardSummary>>(GetPTODashboardSummaryPath, new { AccountID = accountID, AccountKey = accountKey, ManagerID = managerId, IsRequestFromDashboard = isRequestFromDashboard, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<PTODashboardSummary>(GetPTODashboardSummaryPath, () => new { AccountID = accountID, AccountKey = accountKey, ManagerID = managerId, IsRequestFromDashboard = isRequestFromDashboard, DeviceInfo = Global.DeviceInfoJson });
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Microsoft.AppCenter.Crashes;
 using Xamarin.Forms;
 using ZenlaNor.Api;
 using ZenlaNor.Helpers;
@@ -41,25 +40,7 @@ namespace ZenlaNor.Services
 
         public async Task<bool> SendTextInviteAsync(long accountID, string accountKey, long employeeID, string mobilePhoneNumber, string signedInUserName, string firstName, string userNameOrEmail, string password, string userRole)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<bool>>(SendTextInvitePath, new { AccountID = accountID, AccountKey = accountKey, EmployeeID = employeeID, MobilePhoneNumber = mobilePhoneNumber, SignedInUserName = signedInUserName, FirstName = firstName, UserNameOrEmail = userNameOrEmail, Password = password, UserRole = userRole, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : response.Value.Success;
-                    }
-                    var success = GetValueFromResponseSuccess(response.Content);
-                    return success ? GetValuefromResponse(response.Content) : success;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return false;
+            return await PostForBoolAsync(SendTextInvitePath, () => new { AccountID = accountID, AccountKey = accountKey, EmployeeID = employeeID, MobilePhoneNumber = mobilePhoneNumber, SignedInUserName = signedInUserName, FirstName = firstName, UserNameOrEmail = userNameOrEmail, Password = password, UserRole = userRole, DeviceInfo = Global.DeviceInfoJson });
         }
     }
 }

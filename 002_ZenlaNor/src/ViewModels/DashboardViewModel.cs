@@ -321,7 +321,9 @@ namespace ZenlaNor.ViewModels
                     if (isNewChatHubUrl && App.GetCurrentPage(Application.Current.MainPage) is DashboardPage)
                     {
                         await UpdateChatBadgeAsync();
-                        await RealtimeChatServiceInit();
+                        // Not once the user has left the dashboard meanwhile: its OnAppearing starts listening on the way back.
+                        if (App.GetCurrentPage(Application.Current.MainPage) is DashboardPage)
+                            await RealtimeChatServiceInit();
                     }
                     await ShowAppSettingsPromptsAsync(settings);
                 }

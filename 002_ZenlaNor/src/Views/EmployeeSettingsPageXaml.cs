@@ -1,12 +1,11 @@
 using ZenlaNor.ViewModels;
-using ZenlaNor.Views.Core;
 
 namespace ZenlaNor.Views
 {
     /// <summary>
     /// Non-generic abstract base binding the page to EmployeeSettingsViewModel, so XAML can derive from it.
     /// </summary>
-    public abstract class EmployeeSettingsPageXaml : ModelBoundContentPage<EmployeeSettingsViewModel>
+    public abstract class EmployeeSettingsPageXaml : PersonSettingPage<EmployeeSettingsViewModel>
     {
     }
 }

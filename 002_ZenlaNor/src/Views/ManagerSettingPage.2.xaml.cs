@@ -11,7 +11,7 @@ namespace ZenlaNor.Views
     /// XAML cannot name a generic base type, so the page derives through this non-generic class
     /// bound to ManagerSettingViewModel.
     /// </summary>
-    public abstract class ManagerSettingPageXaml : Core.ModelBoundContentPage<ManagerSettingViewModel>
+    public abstract class ManagerSettingPageXaml : PersonSettingPage<ManagerSettingViewModel>
     {
         protected ManagerSettingPageXaml()
         {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Microsoft.AppCenter.Crashes;
 using Xamarin.Forms;
 using ZenlaNor.Api;
 using ZenlaNor.Helpers;
@@ -53,70 +52,17 @@ namespace ZenlaNor.Services.Entities
         /// </summary>
         public async Task<bool> SaveAttachmentsAsync(long accountId, string accountKey, List<Attachment> attachments)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<bool>>(SaveAttachmentsPath, new { AccountID = accountId, AccountKey = accountKey, Attachments = attachments, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : response.Value.Success;
-                    }
-                    var success = GetValueFromResponseSuccess(response.Content);
-                    return success ? GetValuefromResponse(response.Content) : success;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return false;
+            return await PostForBoolAsync(SaveAttachmentsPath, () => new { AccountID = accountId, AccountKey = accountKey, Attachments = attachments, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<bool> DeleteAttachmentsAsync(long accountId, string accountKey, List<long> attachmentIds)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<bool>>(DeleteAttachmentsPath, new { AccountID = accountId, AccountKey = accountKey, AttachmentIDs = attachmentIds, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : response.Value.Success;
-                    }
-                    var success = GetValueFromResponseSuccess(response.Content);
-                    return success ? GetValuefromResponse(response.Content) : success;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return false;
+            return await PostForBoolAsync(DeleteAttachmentsPath, () => new { AccountID = accountId, AccountKey = accountKey, AttachmentIDs = attachmentIds, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<List<Attachment>> GetAttachments(long accountId, string accountKey, AttachmentCategoryType categoryType, long recordFID)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<List<Attachment>>>(GetAttachmentsPath, new { AccountID = accountId, AccountKey = accountKey, CategoryType = categoryType, RecordFID = recordFID, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<List<Attachment>>(GetAttachmentsPath, () => new { AccountID = accountId, AccountKey = accountKey, CategoryType = categoryType, RecordFID = recordFID, DeviceInfo = Global.DeviceInfoJson });
         }
     }
 }

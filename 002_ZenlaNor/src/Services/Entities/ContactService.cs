@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Microsoft.AppCenter.Crashes;
 using Xamarin.Forms;
 using ZenlaNor.Api;
 using ZenlaNor.Helpers;
@@ -42,25 +41,7 @@ namespace ZenlaNor.Services.Entities
 
         public async Task<bool> SaveContactUSAsync(long accountId, string accountKey, string name, string email, string phone, string subject, string details, string issueType)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<bool>>(SaveContactUsPath, new { AccountID = accountId, AccountKey = accountKey, Name = name, Email = email, Phone = phone, Subject = subject, Details = details, IssueType = issueType, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : response.Value.Success;
-                    }
-                    var success = GetValueFromResponseSuccess(response.Content);
-                    return success ? GetValuefromResponse(response.Content) : success;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return false;
+            return await PostForBoolAsync(SaveContactUsPath, () => new { AccountID = accountId, AccountKey = accountKey, Name = name, Email = email, Phone = phone, Subject = subject, Details = details, IssueType = issueType, DeviceInfo = Global.DeviceInfoJson });
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Microsoft.AppCenter.Crashes;
 using Xamarin.Forms;
 using ZenlaNor.Api;
 using ZenlaNor.Helpers;
@@ -43,25 +42,7 @@ namespace ZenlaNor.Services.Entities
 
         public async Task<bool> SaveCustomerSurveyAnswersAsync(long accountId, string accountKey, List<CustomerSurveyAnswer> answers)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<bool>>(SaveCustomerSurveyAnswersPath, new { AccountID = accountId, AccountKey = accountKey, Answers = answers, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : response.Value.Success;
-                    }
-                    var success = GetValueFromResponseSuccess(response.Content);
-                    return success ? GetValuefromResponse(response.Content) : success;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return false;
+            return await PostForBoolAsync(SaveCustomerSurveyAnswersPath, () => new { AccountID = accountId, AccountKey = accountKey, Answers = answers, DeviceInfo = Global.DeviceInfoJson });
         }
     }
 }

@@ -52,24 +52,7 @@ namespace ZenlaNor.Services.Entities
 
         public async Task<PunchMaps> GetPunchLocation(long accountId, string accountKey)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<PunchMaps>>(GetPunchLocationPath, new { AccountID = accountId, AccountKey = accountKey, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<PunchMaps>(GetPunchLocationPath, () => new { AccountID = accountId, AccountKey = accountKey, DeviceInfo = Global.DeviceInfoJson });
         }
 
         /// <summary>
@@ -77,47 +60,12 @@ namespace ZenlaNor.Services.Entities
         /// </summary>
         public async Task<PunchMaps> GetPunchMapLocationList(long accountId, string accountKey, long managerID, long employeeID, string fromDate, string thruDate, long timecardentryID, long punchlogID)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<PunchMaps>>(GetPunchMapLocationListPath, new { AccountID = accountId, AccountKey = accountKey, ManagerID = managerID, EmployeeID = employeeID, FromDate = fromDate, ThruDate = thruDate, TimeCardEntryID = timecardentryID, PunchLogID = punchlogID, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<PunchMaps>(GetPunchMapLocationListPath, () => new { AccountID = accountId, AccountKey = accountKey, ManagerID = managerID, EmployeeID = employeeID, FromDate = fromDate, ThruDate = thruDate, TimeCardEntryID = timecardentryID, PunchLogID = punchlogID, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<bool> SaveLocation(long accountId, string accountKey, PunchMap location)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<bool>>(SaveLocationPath, new { AccountID = accountId, AccountKey = accountKey, Location = location, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : response.Value.Success;
-                    }
-                    var success = GetValueFromResponseSuccess(response.Content);
-                    return success ? GetValuefromResponse(response.Content) : success;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return false;
+            return await PostForBoolAsync(SaveLocationPath, () => new { AccountID = accountId, AccountKey = accountKey, Location = location, DeviceInfo = Global.DeviceInfoJson });
         }
 
         /// <summary>

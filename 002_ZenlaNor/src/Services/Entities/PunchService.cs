@@ -154,126 +154,40 @@ namespace ZenlaNor.Services.Entities
 
         public async Task<Punch> GetPunchStatusAsync(long accountId, string accountKey, long employeeId, bool isRequestFromDashboard)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<Punch>>(GetPunchStatusPath, new { AccountID = accountId, AccountKey = accountKey, EmployeeID = employeeId, IsRequestFromDashboard = isRequestFromDashboard, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<Punch>(GetPunchStatusPath, () => new { AccountID = accountId, AccountKey = accountKey, EmployeeID = employeeId, IsRequestFromDashboard = isRequestFromDashboard, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<EmployeePunchInRule> GetValidateEmployeePunchLocation(long accountId, string accountKey, long employeeId, bool enableEmails, bool sendLocationViolationEmail, string gpsLocationDescription)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<EmployeePunchInRule>>(GetValidateEmployeePunchLocationPath, new { AccountID = accountId, AccountKey = accountKey, EmployeeID = employeeId, EnableEmails = enableEmails, SendLocationViolationEmail = sendLocationViolationEmail, GpsLocationDescription = gpsLocationDescription, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<EmployeePunchInRule>(GetValidateEmployeePunchLocationPath, () => new { AccountID = accountId, AccountKey = accountKey, EmployeeID = employeeId, EnableEmails = enableEmails, SendLocationViolationEmail = sendLocationViolationEmail, GpsLocationDescription = gpsLocationDescription, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<PunchCard> GetPunchCardAsync(long accountId, string accountKey, long adminId, long managerId, long employeeId, long punchLogId)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<PunchCard>>(GetPunchCardPath, new { AccountID = accountId, AccountKey = accountKey, AdminID = adminId, ManagerID = managerId, EmployeeID = employeeId, PunchLogID = punchLogId, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<PunchCard>(GetPunchCardPath, () => new { AccountID = accountId, AccountKey = accountKey, AdminID = adminId, ManagerID = managerId, EmployeeID = employeeId, PunchLogID = punchLogId, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<PunchCard> SavePunchCardAsync(long accountId, string accountKey, long adminId, long managerId, long signedOnEmployeeID, long punchLogId, long timeCardEntryID, long employeeId, string employeePunchInTime, string employeePunchOutTime, string selectedDepartment, string selectedJob, string punchNotes, string punchLogInIPAddress, string punchLogOutIPAddress, string inLongitude, string inLatitude, string outLongitude, string outLatitude, long inAccuracy, long outAccuracy, string punchOverrideHours, long customerid, long projectid, long taskid, string selectedCustomer, string selectedProject, string selectedTask, decimal tipAmount, decimal bonusAmount, decimal commissionAmount, decimal unitsOfWorkAmount, AttachmentLogInfo attachmentLogInfo)
         {
-            try
+            return await PostForDataAsync<PunchCard>(SavePunchCardPath, () => new
             {
-                var response = await GetClient().PostAsync<APIResponse<PunchCard>>(SavePunchCardPath, new
-                {
-                    AccountID = accountId, AccountKey = accountKey, AdminID = adminId, ManagerID = managerId, SignedOnEmployeeID = signedOnEmployeeID,
-                    PunchLogID = punchLogId, TimeCardEntryID = timeCardEntryID, EmployeeID = employeeId,
-                    EmployeePunchInTime = employeePunchInTime, EmployeePunchOutTime = employeePunchOutTime,
-                    SelectedDepartment = selectedDepartment, SelectedJob = selectedJob, PunchNotes = punchNotes,
-                    PunchLogInIPAddress = punchLogInIPAddress, PunchLogOutIPAddress = punchLogOutIPAddress,
-                    InLongitude = inLongitude, InLatitude = inLatitude, OutLongitude = outLongitude, OutLatitude = outLatitude,
-                    InAccuracy = inAccuracy, OutAccuracy = outAccuracy, PunchOverrideHours = punchOverrideHours,
-                    CustomerID = customerid, ProjectID = projectid, TaskID = taskid,
-                    SelectedCustomer = selectedCustomer, SelectedProject = selectedProject, SelectedTask = selectedTask,
-                    TipAmount = tipAmount, BonusAmount = bonusAmount, CommissionAmount = commissionAmount, UnitsOfWorkAmount = unitsOfWorkAmount,
-                    AttachmentLogInfo = attachmentLogInfo, DeviceInfo = Global.DeviceInfoJson
-                });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+                AccountID = accountId, AccountKey = accountKey, AdminID = adminId, ManagerID = managerId, SignedOnEmployeeID = signedOnEmployeeID,
+                PunchLogID = punchLogId, TimeCardEntryID = timeCardEntryID, EmployeeID = employeeId,
+                EmployeePunchInTime = employeePunchInTime, EmployeePunchOutTime = employeePunchOutTime,
+                SelectedDepartment = selectedDepartment, SelectedJob = selectedJob, PunchNotes = punchNotes,
+                PunchLogInIPAddress = punchLogInIPAddress, PunchLogOutIPAddress = punchLogOutIPAddress,
+                InLongitude = inLongitude, InLatitude = inLatitude, OutLongitude = outLongitude, OutLatitude = outLatitude,
+                InAccuracy = inAccuracy, OutAccuracy = outAccuracy, PunchOverrideHours = punchOverrideHours,
+                CustomerID = customerid, ProjectID = projectid, TaskID = taskid,
+                SelectedCustomer = selectedCustomer, SelectedProject = selectedProject, SelectedTask = selectedTask,
+                TipAmount = tipAmount, BonusAmount = bonusAmount, CommissionAmount = commissionAmount, UnitsOfWorkAmount = unitsOfWorkAmount,
+                AttachmentLogInfo = attachmentLogInfo, DeviceInfo = Global.DeviceInfoJson
+            });
         }
 
         public async Task<bool> DeletePunchCardAsync(long accountId, string accountKey, long punchLogId, long timeCardEntryID, DateTime timeCardEntryDate, long employeeID, string userName, string userRole)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<bool>>(DeletePunchCardPath, new { AccountID = accountId, AccountKey = accountKey, PunchLogID = punchLogId, TimeCardEntryID = timeCardEntryID, TimeCardEntryDate = timeCardEntryDate, EmployeeID = employeeID, UserName = userName, UserRole = userRole, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : response.Value.Success;
-                    }
-                    var success = GetValueFromResponseSuccess(response.Content);
-                    return success ? GetValuefromResponse(response.Content) : success;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return false;
+            return await PostForBoolAsync(DeletePunchCardPath, () => new { AccountID = accountId, AccountKey = accountKey, PunchLogID = punchLogId, TimeCardEntryID = timeCardEntryID, TimeCardEntryDate = timeCardEntryDate, EmployeeID = employeeID, UserName = userName, UserRole = userRole, DeviceInfo = Global.DeviceInfoJson });
         }
 
         /// <summary>
@@ -281,24 +195,7 @@ namespace ZenlaNor.Services.Entities
         /// </summary>
         public async Task<List<WhosInItem>> GetWhosInList(long accountId, string accountKey, long managerId, bool isRequestFromDashboard)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<List<WhosInItem>>>(GetWhosInPath, new { AccountID = accountId, AccountKey = accountKey, ManagerID = managerId, IsRequestFromDashboard = isRequestFromDashboard, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<List<WhosInItem>>(GetWhosInPath, () => new { AccountID = accountId, AccountKey = accountKey, ManagerID = managerId, IsRequestFromDashboard = isRequestFromDashboard, DeviceInfo = Global.DeviceInfoJson });
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Microsoft.AppCenter.Crashes;
 using Xamarin.Forms;
 using ZenlaNor.Api;
 using ZenlaNor.Helpers;
@@ -52,93 +51,22 @@ namespace ZenlaNor.Services.Entities
 
         public async Task<GetPushRegistrationIDResponse> GetPushRegistrationIdOrRequestNewOne(long accountId, string accountKey, string handle)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<GetPushRegistrationIDResponse>>(GetPushRegistrationIdOrRequestNewOnePath, new { AccountID = accountId, AccountKey = accountKey, Handle = handle, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<GetPushRegistrationIDResponse>(GetPushRegistrationIdOrRequestNewOnePath, () => new { AccountID = accountId, AccountKey = accountKey, Handle = handle, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<bool> CreateOrUpdatePushRegistration(long accountId, string accountKey, string userRole, string registrationID, long additionalAdminID, long managerID, long employeeID, DeviceRegistration deviceRegistration)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<bool>>(CreateOrUpdatePushRegistrationPath, new { AccountID = accountId, AccountKey = accountKey, UserRole = userRole, RegistrationID = registrationID, AdditionalAdminID = additionalAdminID, ManagerID = managerID, EmployeeID = employeeID, DeviceRegistration = deviceRegistration, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : response.Value.Success;
-                    }
-                    var success = GetValueFromResponseSuccess(response.Content);
-                    return success ? GetValuefromResponse(response.Content) : success;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return false;
+            return await PostForBoolAsync(CreateOrUpdatePushRegistrationPath, () => new { AccountID = accountId, AccountKey = accountKey, UserRole = userRole, RegistrationID = registrationID, AdditionalAdminID = additionalAdminID, ManagerID = managerID, EmployeeID = employeeID, DeviceRegistration = deviceRegistration, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<bool> SendPushNotification(long accountId, string accountKey, string title, string message, List<string> tags)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<bool>>(SendPushNotificationPath, new { AccountID = accountId, AccountKey = accountKey, Title = title, Message = message, Tags = tags, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : response.Value.Success;
-                    }
-                    var success = GetValueFromResponseSuccess(response.Content);
-                    return success ? GetValuefromResponse(response.Content) : success;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return false;
+            return await PostForBoolAsync(SendPushNotificationPath, () => new { AccountID = accountId, AccountKey = accountKey, Title = title, Message = message, Tags = tags, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<bool> DeletePushRegistration(long accountId, string accountKey, string registrationID)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<bool>>(DeletePushRegistrationPath, new { AccountID = accountId, AccountKey = accountKey, RegistrationID = registrationID, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : response.Value.Success;
-                    }
-                    var success = GetValueFromResponseSuccess(response.Content);
-                    return success ? GetValuefromResponse(response.Content) : success;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return false;
+            return await PostForBoolAsync(DeletePushRegistrationPath, () => new { AccountID = accountId, AccountKey = accountKey, RegistrationID = registrationID, DeviceInfo = Global.DeviceInfoJson });
         }
     }
 }

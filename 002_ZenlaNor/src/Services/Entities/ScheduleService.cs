@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Microsoft.AppCenter.Crashes;
 using Xamarin.Forms;
 using ZenlaNor.Api;
 using ZenlaNor.Helpers;
@@ -47,28 +46,11 @@ namespace ZenlaNor.Services.Entities
         public async Task<Schedules> GetAllScheduleAsync(long accountID, string accountKey, long departmentID, long adminID, long managerID, long employeeID, long locationID,
             string startDateTime, string endDateTime, bool loadEmployeeList)
         {
-            try
+            return await PostForDataAsync<Schedules>(GetAllSchedulePath, () => new
             {
-                var response = await GetClient().PostAsync<APIResponse<Schedules>>(GetAllSchedulePath, new
-                {
-                    AccountID = accountID, AccountKey = accountKey, DepartmentID = departmentID, AdminID = adminID, ManagerID = managerID, EmployeeID = employeeID, LocationID = locationID,
-                    StartDateTime = startDateTime, EndDateTime = endDateTime, LoadEmployeeList = loadEmployeeList, DeviceInfo = Global.DeviceInfoJson
-                });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+                AccountID = accountID, AccountKey = accountKey, DepartmentID = departmentID, AdminID = adminID, ManagerID = managerID, EmployeeID = employeeID, LocationID = locationID,
+                StartDateTime = startDateTime, EndDateTime = endDateTime, LoadEmployeeList = loadEmployeeList, DeviceInfo = Global.DeviceInfoJson
+            });
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Microsoft.AppCenter.Crashes;
 using Xamarin.Forms;
 using ZenlaNor.Api;
 using ZenlaNor.Helpers;
@@ -49,46 +48,12 @@ namespace ZenlaNor.Services.Entities
         /// </summary>
         public async Task<MobileStatusLogResponse> SaveStatusListAsync(MobileStatusLogs mobileStatusLogs)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<MobileStatusLogResponse>>(SaveStatusListPath, mobileStatusLogs);
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<MobileStatusLogResponse>(SaveStatusListPath, () => mobileStatusLogs);
         }
 
         public async Task<MobileStatusLogResponse> SaveStatusAsync(MobileStatusLog mobileStatusLog)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<MobileStatusLogResponse>>(SaveStatusPath, mobileStatusLog);
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<MobileStatusLogResponse>(SaveStatusPath, () => mobileStatusLog);
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Microsoft.AppCenter.Crashes;
 using Xamarin.Forms;
 using ZenlaNor.Api;
 using ZenlaNor.Helpers;
@@ -46,47 +45,12 @@ namespace ZenlaNor.Services.Entities
 
         public async Task<List<Survey>> GetSurveysForAccount(long accountId, string accountKey, long employeeId, DateTime currentDateTime)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<List<Survey>>>(GetSurveysForAccountPath, new { AccountID = accountId, AccountKey = accountKey, EmployeeID = employeeId, CurrentDateTime = currentDateTime, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<List<Survey>>(GetSurveysForAccountPath, () => new { AccountID = accountId, AccountKey = accountKey, EmployeeID = employeeId, CurrentDateTime = currentDateTime, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<bool> SaveSurveyAnswersAsync(long accountID, string accountKey, List<SurveyAnswer> surveyAnswers)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<bool>>(SaveSurveyAnswersPath, new { AccountID = accountID, AccountKey = accountKey, SurveyAnswers = surveyAnswers, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : response.Value.Success;
-                    }
-                    var success = GetValueFromResponseSuccess(response.Content);
-                    return success ? GetValuefromResponse(response.Content) : success;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return false;
+            return await PostForBoolAsync(SaveSurveyAnswersPath, () => new { AccountID = accountID, AccountKey = accountKey, SurveyAnswers = surveyAnswers, DeviceInfo = Global.DeviceInfoJson });
         }
     }
 }

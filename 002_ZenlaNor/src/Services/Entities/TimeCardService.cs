@@ -70,46 +70,12 @@ namespace ZenlaNor.Services.Entities
         /// </summary>
         public async Task<TimeCard> GetTimeSummaryList(long accountID, string accountKey, string fromDate, string thruDate, long adminid, long managerid, long employeeid, bool logEvent, bool isRequestFromDashboard)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<TimeCard>>(GetTimeSummaryListPath, new { AccountID = accountID, AccountKey = accountKey, FromDate = fromDate, ThruDate = thruDate, AdminID = adminid, ManagerID = managerid, EmployeeID = employeeid, LogEvent = logEvent, IsRequestFromDashboard = isRequestFromDashboard, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<TimeCard>(GetTimeSummaryListPath, () => new { AccountID = accountID, AccountKey = accountKey, FromDate = fromDate, ThruDate = thruDate, AdminID = adminid, ManagerID = managerid, EmployeeID = employeeid, LogEvent = logEvent, IsRequestFromDashboard = isRequestFromDashboard, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<TimecardHoursWorkedTotals> GetTimecardTotalsForDashboard(long accountID, string accountKey, string fromDate, string thruDate, long adminid, long managerid, long employeeid)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<TimecardHoursWorkedTotals>>(GetTimecardTotalsForDashboardPath, new { AccountID = accountID, AccountKey = accountKey, FromDate = fromDate, ThruDate = thruDate, AdminID = adminid, ManagerID = managerid, EmployeeID = employeeid, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<TimecardHoursWorkedTotals>(GetTimecardTotalsForDashboardPath, () => new { AccountID = accountID, AccountKey = accountKey, FromDate = fromDate, ThruDate = thruDate, AdminID = adminid, ManagerID = managerid, EmployeeID = employeeid, DeviceInfo = Global.DeviceInfoJson });
         }
 
         /// <summary>
@@ -165,116 +131,27 @@ namespace ZenlaNor.Services.Entities
 
         public async Task<EmailData> GetTimeCardEmailData(long accountID, string accountKey)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<EmailData>>(GetTimeCardEmailDataPath, new { AccountID = accountID, AccountKey = accountKey, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : null;
-                    }
-                    // The body did not bind to its type, so there is no data to return.
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return null;
+            return await PostForDataAsync<EmailData>(GetTimeCardEmailDataPath, () => new { AccountID = accountID, AccountKey = accountKey, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<bool> SendEmailTimeCard(EmailTimeCard emailTimeCard)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<bool>>(SendEmailTimeCardPath, emailTimeCard);
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : response.Value.Success;
-                    }
-                    var success = GetValueFromResponseSuccess(response.Content);
-                    return success ? GetValuefromResponse(response.Content) : success;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return false;
+            return await PostForBoolAsync(SendEmailTimeCardPath, () => emailTimeCard);
         }
 
         public async Task<bool> DeleteTimeCardAsync(long accountId, string accountKey, long timeCardId)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<bool>>(DeleteTimeCardPath, new { AccountID = accountId, AccountKey = accountKey, TimeCardID = timeCardId, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : response.Value.Success;
-                    }
-                    var success = GetValueFromResponseSuccess(response.Content);
-                    return success ? GetValuefromResponse(response.Content) : success;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return false;
+            return await PostForBoolAsync(DeleteTimeCardPath, () => new { AccountID = accountId, AccountKey = accountKey, TimeCardID = timeCardId, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<bool> SaveTimeCardApprovals(long accountId, string accountKey, List<long> employeeIds, DateTime StartDate, DateTime EndDate, string ApprovedBy, DateTime ApprovedDate, string ApprovedByRole, string UserTyped)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<bool>>(SaveTimeCardApprovalsPath, new { AccountID = accountId, AccountKey = accountKey, EmployeeIDs = employeeIds, StartDate, EndDate, ApprovedBy, ApprovedDate, ApprovedByRole, UserTyped, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : response.Value.Success;
-                    }
-                    var success = GetValueFromResponseSuccess(response.Content);
-                    return success ? GetValuefromResponse(response.Content) : success;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return false;
+            return await PostForBoolAsync(SaveTimeCardApprovalsPath, () => new { AccountID = accountId, AccountKey = accountKey, EmployeeIDs = employeeIds, StartDate, EndDate, ApprovedBy, ApprovedDate, ApprovedByRole, UserTyped, DeviceInfo = Global.DeviceInfoJson });
         }
 
         public async Task<bool> DeleteTimeCardApprovals(long accountId, string accountKey, List<long> employeeIds, DateTime StartDate, DateTime EndDate, string ApprovedByRole)
         {
-            try
-            {
-                var response = await GetClient().PostAsync<APIResponse<bool>>(DeleteTimeCardApprovalsPath, new { AccountID = accountId, AccountKey = accountKey, EmployeeIDs = employeeIds, StartDate, EndDate, ApprovedByRole, DeviceInfo = Global.DeviceInfoJson });
-
-                if (response.IsRemoteSuccess)
-                {
-                    if (response.Value != null)
-                    {
-                        return response.Value.Success ? response.Value.Data : response.Value.Success;
-                    }
-                    var success = GetValueFromResponseSuccess(response.Content);
-                    return success ? GetValuefromResponse(response.Content) : success;
-                }
-            }
-            catch (Exception ex)
-            {
-                Crashes.TrackError(ex);
-            }
-            return false;
+            return await PostForBoolAsync(DeleteTimeCardApprovalsPath, () => new { AccountID = accountId, AccountKey = accountKey, EmployeeIDs = employeeIds, StartDate, EndDate, ApprovedByRole, DeviceInfo = Global.DeviceInfoJson });
         }
 
         /// <summary>
