@@ -10,41 +10,11 @@ using Xamarin.Forms;
 
 namespace ZenlaNor.ViewModels
 {
-    public class AdministratorViewModel : BaseViewModel
+    public class AdministratorViewModel : PeopleListViewModel<Administrator, Administrators>
     {
         #region private variables
         private readonly IAdministrator _administratorService;
         #endregion
-
-
-        #region Commands
-        public ICommand EntryChanged { get; set; }
-
-        private Command _backCommand;
-        public Command BackCommand
-        {
-            get
-            {
-                return _backCommand ?? (_backCommand = new Command(async () =>
-                {
-                    await BackCommandAssetCommand();
-                }));
-            }
-        }
-        private Command _addCommand;
-        public Command AddCommand
-        {
-            get
-            {
-                return _addCommand ?? (_addCommand = new Command(async () =>
-                {
-                    await AddCommandAssetCommand();
-                }));
-            }
-        }
-        #endregion
-
-        public List<Administrator> StoreEmployees = new List<Administrator>();
 
         #region 'Properties'
 
@@ -62,19 +32,10 @@ namespace ZenlaNor.ViewModels
             }
         }
 
-        private bool _noData;
-
-        public bool NoData
+        protected override List<Administrator> People
         {
-            get
-            {
-                return _noData;
-            }
-            set
-            {
-                _noData = value;
-                OnPropertyChanged("NoData");
-            }
+            get { return AdministratorList; }
+            set { AdministratorList = value; }
         }
         #endregion
 
@@ -92,7 +53,7 @@ namespace ZenlaNor.ViewModels
                 _administratorSelectedItem = value;
                 // A null value, including the one echoed back by the binding after the reset
                 // below, opens nothing.
-                AdminsistratorListviewItemSelected(value);
+                ListviewItemSelected(value);
                 // Cleared after the push so the bound list shows no lasting selection, and so
                 // tapping the same row again arrives as a new value and reopens the settings
                 // screen.
@@ -105,119 +66,33 @@ namespace ZenlaNor.ViewModels
         #region CTOR
         public AdministratorViewModel()
         {
-            IsLoading = false;
             _administratorService = DependencyService.Get<IAdministrator>();
-            EntryChanged = new Command<string>(TextChangedAction);
         }
         #endregion
 
-
-        #region Command Actions
-        private async Task AddCommandAssetCommand()
-        {
-            if (!App.IsConnected)
-            {
-                await App.ShowNetworkConnectionAlert();
-                return;
-            }
-            try
-            {
-                // Passing null opens the settings screen in add mode; a selected administrator
-                // opens it for editing.
-                App.PushModalPage(new AdministratorSettingPage(), new AdministratorSettingViewModel(null), true, true);
-            }
-            catch (Exception ex)
-            {
-                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
-                IsLoading = false;
-                // Depending on the user's answer to the crash alert, either the top modal page is
-                // closed or the contact screen is opened.
-                if (await App.ShowCrashAlert()) await App.Current.MainPage.Navigation.PopModalAsync();
-                else App.PushModalPage(new ContactUsPage(), new ContactUsViewModel(), true, true);
-            }
-            finally
-            {
-                IsLoading = false;
-            }
-        }
-        #endregion
         public async Task LoadAdminsAsync()
         {
-            if (App.IsConnected)
-            {
-                await GetAdminAsync();
-            }
-            else
-            {
-                await App.ShowNetworkConnectionAlert();
-            }
+            await LoadPeopleAsync();
         }
-        private async Task GetAdminAsync()
+
+        protected override Task<Administrators> GetAllPeopleAsync(long userId, string accountkey)
         {
-            // Assumes AccountAuthData has at least one entry. The account ID is converted to long
-            // before being sent with the account key.
-            var userId = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAccountPID);
-            var accountkey = SettingHelper.AccountAuthData[0].fldAccountKey;
-            IsLoading = true;
-            var result = await _administratorService.GetAllAdministratorAsync(userId, accountkey);
-            IsLoading = false;
-            // A null result keeps the previously loaded lists, so the screen shows stale data
-            // rather than clearing.
-            if (result != null)
-            {
-                AdministratorList = result.AdministratorList;
-                // Both names point at the same list instance. Filtering always reads
-                // StoreEmployees and assigns a new list, so the full set is never reduced by a
-                // search.
-                StoreEmployees = result.AdministratorList;
-            }
+            return _administratorService.GetAllAdministratorAsync(userId, accountkey);
         }
-        public void TextChangedAction(string textSearch)
+
+        protected override List<Administrator> ListOf(Administrators result)
         {
-            IsLoading = true;
-            if (string.IsNullOrEmpty(textSearch)) { 
-            // Not awaited, so an empty box triggers a reload from the server while this method
-            // continues and clears IsLoading at once.
-            LoadAdminsAsync(); }
-            else
-            {
-                if (textSearch.Length <= 0)
-                {
-                    LoadAdminsAsync();
-                }
-                else
-                {
-                    FilterCollection(textSearch);
-                }
-            }
-            IsLoading = false;
+            return result.AdministratorList;
         }
-        private void FilterCollection(string textStr)
+
+        protected override string NameOf(Administrator person)
         {
-            List<Administrator> jobs = new List<Administrator>();
-            Task.Run(() =>
-            {
-                foreach (var item in StoreEmployees)
-                {
-                    // The match is case-insensitive on any part of the name, so "ann" matches
-                    // "Joanne".
-                    if (item.AdministratorName.ToLower().Contains(textStr.ToLower()))
-                    {
-                        jobs.Add(item);
-                    }
-                }
-                // The list is rebuilt on a pool thread and assigned from there, so the property
-                // change is raised off the UI thread. Each keystroke starts its own task, and the
-                // last one to finish decides what is shown.
-                AdministratorList = new List<Administrator>(jobs);
-            });
+            return person.AdministratorName;
         }
-        private void AdminsistratorListviewItemSelected(Administrator value)
+
+        protected override void PushSettingsPage(Administrator person)
         {
-            if (value != null)
-            {
-                App.PushModalPage(new AdministratorSettingPage(), new AdministratorSettingViewModel(value), true, true);
-            }
+            App.PushModalPage(new AdministratorSettingPage(), new AdministratorSettingViewModel(person), true, true);
         }
 
     }

@@ -17,22 +17,13 @@ namespace ZenlaNor.ViewModels
     /// View model for the add or edit job page. A non-null job opens it in edit mode and loads that
     /// job from the server; null opens an empty add form.
     /// </summary>
-    public class JobsSettingViewModel : BaseViewModel
+    public class JobsSettingViewModel : CodeNameSettingViewModel<Job>
     {
         private readonly IJob _jobService;
-        private Command _backCommand;
-        private Command _saveCommand;
-        private Command _deleteCommand;
-        private ValidatableObject<string> _jobName;
-        private ValidatableObject<string> _jobCode;
-        private string _pageTitle = "Job";
+        private ValidatableObject<string> _jobName = new ValidatableObject<string>();
+        private ValidatableObject<string> _jobCode = new ValidatableObject<string>();
         private long _jobID;
-        private bool _isSaveEnabled;
         private bool _isJobEdit;
-        private bool _isEditMode;
-        public Command BackCommand => _backCommand ?? (_backCommand = new Command(async () => await BackCommandAssetCommand()));
-        public Command SaveCommand => _saveCommand ?? (_saveCommand = new Command(async () => await SaveCommandAssetCommandAsync()));
-        public Command DeleteCommand => _deleteCommand ?? (_deleteCommand = new Command(async () => await DeleteCommandAssetCommandAsync()));
         public ValidatableObject<string> JobName
         {
             get => _jobName;
@@ -62,24 +53,6 @@ namespace ZenlaNor.ViewModels
                 OnPropertyChanged(nameof(JobID));
             }
         }
-        public string PageTitle
-        {
-            get => _pageTitle;
-            set
-            {
-                _pageTitle = value;
-                OnPropertyChanged(nameof(PageTitle));
-            }
-        }
-        public bool IsSaveEnabled
-        {
-            get => _isSaveEnabled;
-            set
-            {
-                _isSaveEnabled = value;
-                OnPropertyChanged(nameof(IsSaveEnabled));
-            }
-        }
 
         public bool IsJobEdit
         {
@@ -91,299 +64,43 @@ namespace ZenlaNor.ViewModels
             }
         }
 
-        public bool IsEditMode
-        {
-            get => _isEditMode;
-            set
-            {
-                _isEditMode = value;
-                OnPropertyChanged(nameof(IsEditMode));
-            }
-        }
+        protected override string KindName => "Job";
 
-        private readonly List<ValidatableObject<string>> _validatableEntries = new List<ValidatableObject<string>>();
-        private readonly List<string> _errors = new List<string>();
+        protected override ValidatableObject<string> NameEntry => JobName;
 
-        public JobsSettingViewModel(Job job) : base(null)
+        protected override ValidatableObject<string> CodeEntry => JobCode;
+
+        protected override long RecordID => JobID;
+
+        protected override bool IsEdited => IsJobEdit;
+
+        public JobsSettingViewModel(Job job)
         {
-            _jobName = new ValidatableObject<string>();
-            _jobCode = new ValidatableObject<string>();
-            AddValidations();
-            IsSaveEnabled = true;
             _jobService = DependencyService.Get<IJob>();
-            if (job != null)
-            {
-                PageTitle = "Edit Job";
-                IsEditMode = true;
-                // The constructor does not wait for this load, so JobName, JobCode and JobID keep
-                // their empty defaults until the server answers.
-                LoadJobsAsync(TryConvert.ToInt64(job.JobID));
-            }
-            else
-            {
-                PageTitle = "Add Job";
-            }
-        }
-        /// <summary>
-        /// When offline, only the network alert is shown and the form stays empty.
-        /// </summary>
-        private async Task LoadJobsAsync(long jobId)
-        {
-            if (App.IsConnected)
-            {
-                await GetJobsAsync(jobId);
-            }
-            else
-            {
-                await App.ShowNetworkConnectionAlert();
-            }
-        }
-        //adds the validation rules to the list;
-        private void AddValidations()
-        {
-            // Only the job name is required. JobCode is not in _validatableEntries, so it is never
-            // validated.
-            _jobName.Validations.Add(new IsNotNullOrEmptyRule<string>
-            {
-                ValidationMessage = "Job name is required"
-            });
-            _validatableEntries.Add(_jobName);
+            OpenRecord(job != null, () => TryConvert.ToInt64(job.JobID));
         }
 
-        // validates entire setting form.
-        public bool Validate()
+        protected override Task<Job> GetRecordByIdAsync(long companyPid, string rememberKey, long jobId)
         {
-            _errors.Clear();
-            foreach (var entry in _validatableEntries)
-            {
-                if (!entry.Validate())
-                {
-                    _errors.Add(entry.Errors.FirstOrDefault());
-                }
-            }
-            // The result is read from every entry's IsValid, while _errors keeps only the first
-            // message of each failing entry for the alert.
-            return !_validatableEntries.Any(a => !a.IsValid);
+            return _jobService.GetJobsByIdAsync(companyPid, rememberKey, jobId);
         }
 
-        private async Task GetJobsAsync(long jobId)
+        protected override void ShowRecord(Job result)
         {
-            try
-            {
-                // This assumes AccountAuthData holds at least one entry with a numeric account
-                // PID. If the index or the conversion throws, the catch below reports it.
-                var companyPid = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAccountPID);
-                var rememberKey = SettingHelper.AccountAuthData[0].fldAccountKey;
-                IsLoading = true;
-                var result = await _jobService.GetJobsByIdAsync(companyPid, rememberKey, jobId);
-                IsLoading = false;
-                if (result != null)
-                {
-                    JobName.Value = result.JobName;
-                    JobCode.Value = result.JobCode;
-                    JobID = TryConvert.ToInt64(result.JobID);
-                }
-            }
-            catch (Exception e)
-            {
-                Crashes.TrackError(e);
-                IsLoading = false;
-                // When ShowCrashAlert returns true the modal page is closed; otherwise the contact
-                // page opens over it.
-                if (await App.ShowCrashAlert())
-                {
-                    await Application.Current.MainPage.Navigation.PopModalAsync();
-                }
-                else
-                {
-                    App.PushModalPage(new ContactUsPage(), new ContactUsViewModel());
-                }
-            }
-            finally
-            {
-                // Clears the loading state on every exit path, including an exception or a null
-                // result.
-                IsLoading = false;
-            }
+            JobName.Value = result.JobName;
+            JobCode.Value = result.JobCode;
+            JobID = TryConvert.ToInt64(result.JobID);
         }
 
-        //get save task for save button.
-        private async Task SaveCommandAssetCommandAsync()
+        protected override Task<bool> SaveRecordAsync(long companyPid, string rememberKey)
         {
-            try
-            {
-                if (App.IsConnected)
-                {
-                    // Save is disabled before validation so repeated taps cannot start a second
-                    // save. The finally block turns it back on, even after the early return on
-                    // failed validation.
-                    IsSaveEnabled = false;
-                    if (!Validate())
-                    {
-                        await Application.Current.MainPage.DisplayAlert("", $"{"Looks like you missed one or more required fields."}\n\n{string.Join("\n", _errors)}", "Ok");
-                        return;
-                    }
-                    await SaveJobsAsync();
-                }
-                else
-                {
-                    await App.ShowNetworkConnectionAlert();
-                }
-            }
-            catch (Exception e)
-            {
-                Crashes.TrackError(e);
-                IsLoading = false;
-                if (await App.ShowCrashAlert())
-                {
-                    await Application.Current.MainPage.Navigation.PopModalAsync();
-                }
-                else
-                {
-                    App.PushModalPage(new ContactUsPage(), new ContactUsViewModel());
-                }
-            }
-            finally
-            {
-                IsLoading = false;
-                IsSaveEnabled = true;
-            }
+            return _jobService.SaveJobsAsync(companyPid, rememberKey, JobID, JobName.Value, JobCode.Value);
         }
 
-        //method to save jobs.
-        private async Task SaveJobsAsync()
+        protected override Task<bool> DeleteRecordAsync(long companyPid, string rememberKey)
         {
-            try
-            {
-                var companyPid = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAccountPID);
-                var rememberKey = SettingHelper.AccountAuthData[0].fldAccountKey;
-                // Job code has no validation rule and may be left blank; null is sent as an empty
-                // string.
-                if (JobCode.Value == null)
-                {
-                    JobCode.Value = "";
-                }
-                IsLoading = true;
-                var isSuccess = await _jobService.SaveJobsAsync(companyPid, rememberKey, JobID, JobName.Value, JobCode.Value);
-                IsLoading = false;
-                // JobID is only set from a loaded job, so "0" here means a new job was added. A
-                // new job gets a toast; an existing one gets the rename warning, since its name
-                // may already appear on timecards.
-                var jobReturnId = JobID.ToString();
-                if (isSuccess)
-                {
-                    if (jobReturnId == null || jobReturnId == "0")
-                    {
-                        // Tells the job list to reload once this modal page closes.
-                        SettingHelper.RefreshListItem = "True";
-                        DependencyService.Get<ICustomToast>().ShortAlert("Saved successfully.");
-                        await Application.Current.MainPage.Navigation.PopModalAsync();
-                    }
-                    else
-                    {
-                        SettingHelper.RefreshListItem = "True";
-                        await Application.Current.MainPage.DisplayAlert("Warning", "Modifying a Job name can affect your timecard reporting filters. If this Job name is currently showing up on a timecard, you may need to edit those timecards to reflect the new Job name.", "Ok");
-                        await Application.Current.MainPage.Navigation.PopModalAsync();
-                    }
-                }
-                else
-                {
-                    IsSaveEnabled = true;
-                    await Application.Current.MainPage.DisplayAlert("Save failed", "Save failed.", "Ok");
-                }
-            }
-            catch (Exception e)
-            {
-                Crashes.TrackError(e);
-                IsLoading = false;
-                if (await App.ShowCrashAlert())
-                {
-                    await Application.Current.MainPage.Navigation.PopModalAsync();
-                }
-                else
-                {
-                    App.PushModalPage(new ContactUsPage(), new ContactUsViewModel());
-                }
-            }
-            finally
-            {
-                IsLoading = false;
-            }
-        }
-
-        // runs when the delete button is clicked
-        private async Task DeleteCommandAssetCommandAsync()
-        {
-            try
-            {
-                if (App.IsConnected)
-                {
-                    var isConfirm = await Application.Current.MainPage.DisplayAlert("", "Are you sure you want to delete this record?", "Delete", "Cancel");
-                    if (!isConfirm) return;
-                    IsSaveEnabled = false;
-                    var companyPid = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAccountPID);
-                    var rememberKey = SettingHelper.AccountAuthData[0].fldAccountKey;
-                    IsLoading = true;
-                    // A null name is sent as an empty string. Cancelling the confirmation returns
-                    // before any server call, and the finally block still resets the flags.
-                    var isSuccess = await _jobService.DeleteJobsAsync(companyPid, rememberKey, JobID, JobName.Value ?? "");
-                    if (isSuccess)
-                    {
-                        // RefreshListItem is set only after a successful delete, so a failed
-                        // delete leaves the list as it was.
-                        SettingHelper.RefreshListItem = "True";
-                        DependencyService.Get<ICustomToast>().ShortAlert("Deleted successfully.");
-                        await Application.Current.MainPage.Navigation.PopModalAsync();
-                    }
-                    else
-                    {
-                        await Application.Current.MainPage.DisplayAlert("", "Unable to delete this item.", "Ok");
-                    }
-                }
-                else
-                {
-                    await App.ShowNetworkConnectionAlert();
-                }
-            }
-            catch (Exception e)
-            {
-                Crashes.TrackError(e);
-                IsLoading = false;
-                if (await App.ShowCrashAlert())
-                {
-                    await Application.Current.MainPage.Navigation.PopModalAsync();
-                }
-                else
-                {
-                    App.PushModalPage(new ContactUsPage(), new ContactUsViewModel());
-                }
-            }
-            finally
-            {
-                IsLoading = false;
-                IsSaveEnabled = true;
-            }
-        }
-        /// <summary>
-        ///  back button navigation.
-        /// </summary>
-        public override async Task<bool> BackCommandAssetCommand()
-        {
-            // Only when IsJobEdit is set does the user confirm discarding changes. Returning false
-            // keeps the page open.
-            if (IsJobEdit)
-            {
-                var check = await Application.Current.MainPage.DisplayAlert("", "Your changes have not been saved. Are you sure you want to discard them?", "Ok", "Cancel");
-                if (check)
-                    await Application.Current.MainPage.Navigation.PopModalAsync();
-                else
-                    return false;
-            }
-            else
-            {
-                await Application.Current.MainPage.Navigation.PopModalAsync();
-            }
-            return true;
+            // A null name is sent as an empty string.
+            return _jobService.DeleteJobsAsync(companyPid, rememberKey, JobID, JobName.Value ?? "");
         }
     }
 }
