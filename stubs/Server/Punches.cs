@@ -83,6 +83,16 @@ public static class PunchEndpoints
     private static EmployeeRec Employee(Account a, Req r)
         => a.Employees.FirstOrDefault(e => e.Id == r.Long("EmployeeID") && e.Active);
 
+    /// <summary>Ends the open punch at t where the request says the device was.</summary>
+    private static void Close(PunchLog open, DateTime t, Req r, HttpContext ctx)
+    {
+        open.Out = t;
+        open.OutLat = r.Dbl("Latitude");
+        open.OutLong = r.Dbl("Longitude");
+        open.OutAccuracy = r.Dbl("GpsAccuracy");
+        open.OutIP = Ip(ctx);
+    }
+
     private static Reply PunchIn(Store store, Req r, HttpContext ctx)
     {
         var a = store.Auth(r);
@@ -101,11 +111,7 @@ public static class PunchEndpoints
                 return Api.Ok(Response(a, emp.Id, StatusOf(a, emp.Id), t, "", "You are already punched in."));
             if (t < open.In)
                 return Api.Ok(Response(a, emp.Id, StatusOf(a, emp.Id), t, "", "The switch time is before the punch-in time."));
-            open.Out = t;
-            open.OutLat = r.Dbl("Latitude");
-            open.OutLong = r.Dbl("Longitude");
-            open.OutAccuracy = r.Dbl("GpsAccuracy");
-            open.OutIP = Ip(ctx);
+            Close(open, t, r, ctx);
             outId = open.Id;
         }
         var entry = TimeMath.EntryFor(store, a, emp.Id, t);
@@ -152,11 +158,7 @@ public static class PunchEndpoints
             return Api.Ok(Response(a, emp.Id, "OUT", t, "", "You are not punched in."));
         if (t < open.In)
             return Api.Ok(Response(a, emp.Id, StatusOf(a, emp.Id), t, "", "The punch-out time is before the punch-in time."));
-        open.Out = t;
-        open.OutLat = r.Dbl("Latitude");
-        open.OutLong = r.Dbl("Longitude");
-        open.OutAccuracy = r.Dbl("GpsAccuracy");
-        open.OutIP = Ip(ctx);
+        Close(open, t, r, ctx);
         open.Tip = r.Dec("TipAmount");
         open.Bonus = r.Dec("BonusAmount");
         open.Commission = r.Dec("CommissionAmount");

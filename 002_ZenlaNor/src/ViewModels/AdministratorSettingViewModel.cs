@@ -91,16 +91,7 @@ namespace ZenlaNor.ViewModels
             }
             catch (Exception ex)
             {
-                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
-                IsLoading = false;
-                if (await App.ShowCrashAlert())
-                {
-                    await Application.Current.MainPage.Navigation.PopModalAsync();
-                }
-                else
-                {
-                    App.PushModalPage(new Views.ContactUsPage(), new ContactUsViewModel(), true, true);
-                }
+                await ReportCrashAsync(ex);
             }
             finally
             {
@@ -142,16 +133,7 @@ namespace ZenlaNor.ViewModels
             }
             catch (Exception ex)
             {
-                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
-                IsLoading = false;
-                if (await App.ShowCrashAlert())
-                {
-                    await Application.Current.MainPage.Navigation.PopModalAsync();
-                }
-                else
-                {
-                    App.PushModalPage(new Views.ContactUsPage(), new ContactUsViewModel(), true, true);
-                }
+                await ReportCrashAsync(ex);
             }
             finally
             {

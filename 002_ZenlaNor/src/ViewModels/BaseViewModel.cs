@@ -24,6 +24,24 @@ namespace ZenlaNor.ViewModels
             Navigation = navigation;
         }
 
+        /// <summary>
+        /// Reports a failed load, save or delete and clears the loading state. When ShowCrashAlert
+        /// returns true the modal page is closed; otherwise the contact page opens over it.
+        /// </summary>
+        protected async Task ReportCrashAsync(Exception e)
+        {
+            Crashes.TrackError(e);
+            IsLoading = false;
+            if (await App.ShowCrashAlert())
+            {
+                await Application.Current.MainPage.Navigation.PopModalAsync();
+            }
+            else
+            {
+                App.PushModalPage(new Views.ContactUsPage(), new ContactUsViewModel());
+            }
+        }
+
         public event PropertyChangedEventHandler PropertyChanged;
 
         public INavigation Navigation { get; set; }

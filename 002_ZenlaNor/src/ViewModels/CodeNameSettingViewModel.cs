@@ -332,23 +332,6 @@ namespace ZenlaNor.ViewModels
         }
 
         /// <summary>
-        /// Reports a failed load, save or delete and clears the loading state. When ShowCrashAlert
-        /// returns true the modal page is closed; otherwise the contact page opens over it.
-        /// </summary>
-        private async Task ReportCrashAsync(Exception e)
-        {
-            Crashes.TrackError(e);
-            IsLoading = false;
-            if (await App.ShowCrashAlert())
-            {
-                await Application.Current.MainPage.Navigation.PopModalAsync();
-            }
-            else
-            {
-                App.PushModalPage(new ContactUsPage(), new ContactUsViewModel());
-            }
-        }
-        /// <summary>
         ///  back button navigation.
         /// </summary>
         public override async Task<bool> BackCommandAssetCommand()

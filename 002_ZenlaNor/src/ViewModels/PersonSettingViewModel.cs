@@ -800,16 +800,7 @@ namespace ZenlaNor.ViewModels
             }
             catch (Exception ex)
             {
-                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
-                IsLoading = false;
-                if (await App.ShowCrashAlert())
-                {
-                    await Application.Current.MainPage.Navigation.PopModalAsync();
-                }
-                else
-                {
-                    App.PushModalPage(new Views.ContactUsPage(), new ContactUsViewModel(), true, true);
-                }
+                await ReportCrashAsync(ex);
             }
             finally
             {
@@ -881,16 +872,7 @@ namespace ZenlaNor.ViewModels
             }
             catch (Exception ex)
             {
-                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
-                IsLoading = false;
-                if (await App.ShowCrashAlert())
-                {
-                    await Application.Current.MainPage.Navigation.PopModalAsync();
-                }
-                else
-                {
-                    App.PushModalPage(new Views.ContactUsPage(), new ContactUsViewModel(), true, true);
-                }
+                await ReportCrashAsync(ex);
             }
             finally
             {
@@ -941,16 +923,7 @@ namespace ZenlaNor.ViewModels
             }
             catch (Exception ex)
             {
-                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
-                IsLoading = false;
-                if (await App.ShowCrashAlert())
-                {
-                    await Application.Current.MainPage.Navigation.PopModalAsync();
-                }
-                else
-                {
-                    App.PushModalPage(new Views.ContactUsPage(), new ContactUsViewModel(), true, true);
-                }
+                await ReportCrashAsync(ex);
             }
             finally
             {
