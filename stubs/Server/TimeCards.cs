@@ -469,7 +469,10 @@ public static class TimeCardEndpoints
         var period = TimeMath.Range(a, r.Str("FromDate"), r.Str("ThruDate"));
         var report = new StringBuilder();
         report.Append($"Time cards {TimeMath.PeriodText(period)} for {a.CompanyName}.");
-        foreach (var emp in TimeMath.Covered(a, r.Long("ManagerID"), r.Long("EmployeeID"), period.From, period.Thru))
+        // As the summary asks: an administrator or manager covers their employees, an employee only themselves.
+        string role = r.Str("UserRole");
+        long employeeId = role.Contains("admin") || role.Contains("manager") ? 0 : r.Long("EmployeeID");
+        foreach (var emp in TimeMath.Covered(a, r.Long("ManagerID"), employeeId, period.From, period.Thru))
         {
             var rows = TimeMath.Days(a, emp, period.From, period.Thru);
             var s = TimeMath.Sum(rows);

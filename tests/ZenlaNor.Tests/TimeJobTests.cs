@@ -100,8 +100,9 @@ namespace ZenlaNor.Tests
             // The dashboard of this user (not one an earlier run left behind).
             AppDriver.WaitUntil(() => (AppDriver.Shown as DashboardPage)?.Content.BindingContext is DashboardViewModel vm && vm.DisplayUserName == email, what: "the dashboard of " + email);
             var dashboard = (DashboardPage)AppDriver.Shown;
-            // The account's settings have arrived (a person looks at the screen before tapping).
-            AppDriver.WaitUntil(() => ((DashboardViewModel)dashboard.Content.BindingContext).AppSettings.PunchSiteSchedule != null && SettingHelper.PunchSiteSchedule != null, what: "the app settings");
+            // The account's settings have arrived and the Dashboard tab shows its hours (a person looks at the screen before tapping).
+            AppDriver.WaitUntil(() => ((DashboardViewModel)dashboard.Content.BindingContext).AppSettings.PunchSiteSchedule != null && SettingHelper.PunchSiteSchedule != null
+                && (Tabs(dashboard).Items[0].Content.BindingContext as ViewModels.Dashboard.DashViewModel)?.HoursWorkedTotals != null, what: "the app settings");
             return dashboard;
         }
 
@@ -245,8 +246,9 @@ namespace ZenlaNor.Tests
             detail.BackCommand.Run();
             AppDriver.WaitFor<DashboardPage>();
 
-            // The previous pay period has no time; picking the current one again brings the row back.
+            // The picker shows the current period; the previous one has no time; picking the current one again brings the row back.
             var picker = One<Picker>(tab);
+            Assert.Equal(0, AppDriver.OnMain(() => picker.SelectedIndex));
             AppDriver.OnMain(() => picker.SelectedIndex = 1);
             AppDriver.WaitUntil(() => summary.NoData && summary.SummaryList.Count == 0, what: "the empty previous period");
             Assert.Equal(DateTime.Parse(summary.FromDate, Inv), day.AddDays(-7));
@@ -264,8 +266,10 @@ namespace ZenlaNor.Tests
             var dashboard = LogInAs(c.Email);
             var tab = OpenTab(dashboard, "Timecards");
             var summary = (TimeCardSummaryViewModel)AppDriver.OnMain(() => tab.BindingContext);
-            AppDriver.WaitUntil(() => summary.PayPeriodList != null, what: "the summary");
-            Vm<DashboardViewModel>(dashboard.Content).TimeCardSummaryPage_AddTimeCardEntryCommand.Run();
+            // The header "+" is usable once the summary has loaded.
+            var plus = One<ImageButton>(dashboard, b => (b.Source as FileImageSource)?.File == "plus_080808.png" && b.IsVisible);
+            AppDriver.WaitUntil(() => plus.IsEnabled, what: "the header +");
+            AppDriver.OnMain(() => ((IButtonController)plus).SendClicked());
             var edit = AppDriver.WaitFor<TimeCardEditPage>();
             var vm = Vm<TimeCardEditViewModel>(edit);
             AppDriver.WaitUntil(() => vm.Employee != null, what: "the employee list");
@@ -278,6 +282,7 @@ namespace ZenlaNor.Tests
 
             vm.EmployeeCommand.Run();
             PickFromDropDown("Ann Able");
+            Assert.NotNull(One<Button>(edit, b => b.Text == "Ann Able"));
             AppDriver.OnMain(() => One<DatePicker>(edit).Date = day);
             TypeInto(edit, "RegularHours", "6");
             TypeInto(edit, "OverTimeFirst", "1.5");
@@ -294,9 +299,9 @@ namespace ZenlaNor.Tests
             vm.SaveCommand.Run();
             WaitToast("Saved successfully.", toasts);
             AppDriver.WaitFor<DashboardPage>();
-            // Pulled down, the list reads the totals again (it also reloads by itself when it shows again).
-            AppDriver.OnMain(() => ((IListViewController)One<ListView>(tab)).SendRefreshing());
-            AppDriver.WaitUntil(() => summary.SummaryList.Count == 1 && summary.SummaryList[0].TotalSum == 7.5f, what: "the new totals on the summary");
+            // The list reloads by itself when it shows again, and the header "+" is usable once it has.
+            AppDriver.WaitUntil(() => summary.SummaryList.Count == 1 && summary.SummaryList[0].TotalSum == 7.5f && !summary.IsLoading, what: "the new totals on the summary");
+            AppDriver.WaitUntil(() => plus.IsEnabled, what: "the header + again");
             Assert.Equal((6f, 1.5f), AppDriver.OnMain(() => (summary.SummaryList[0].RegularSum, summary.SummaryList[0].OverTimeSum)));
             var entryId = (long)Post(c, "api/GetTimeSummaryList", new { FromDate = "", ThruDate = "", EmployeeID = ann })["Data"]["TimeCardSummaryList"].Single()["TimeCardEntryID"];
             var saved = Post(c, "api/GetTimeCardEntry", new { TimeCardEntryID = entryId })["Data"];
@@ -330,6 +335,7 @@ namespace ZenlaNor.Tests
             var add = AppDriver.WaitFor<EditPunchHoursPage>();
             var addVm = Vm<EditPunchHoursViewModel>(add);
             Assert.Equal("Add Hours", addVm.PageTitle);
+            AppDriver.WaitUntil(() => addVm.EmployeeName == "Bea Baker", what: "Bea's name on Add Hours");
             var today = addVm.StartDate;
             var times = AppDriver.OnMain(() => Tree(add).OfType<TimePicker>().ToList());
             AppDriver.OnMain(() => times[0].Time = new TimeSpan(9, 0, 0));
@@ -352,6 +358,12 @@ namespace ZenlaNor.Tests
             var card = AppDriver.WaitFor<TimeCardEditPage>();
             var cardVm = Vm<TimeCardEditViewModel>(card);
             AppDriver.WaitUntil(() => cardVm.PunchLogList.Count == 1, what: "the punch on the card");
+            // Add Punch opens the editor, and is usable again once the card shows again.
+            TapButton(card, "Add Punch");
+            var added = Vm<EditPunchHoursViewModel>(AppDriver.WaitFor<EditPunchHoursPage>());
+            Assert.Equal("Add Punch", added.PageTitle);
+            added.BackCommand.Run();
+            AppDriver.WaitUntil(() => AppDriver.Shown == card && cardVm.IsAddPunchEnabled, what: "the card again");
             TapPunch(card, cardVm);
             var punch = AppDriver.WaitFor<EditPunchHoursPage>();
             var punchVm = Vm<EditPunchHoursViewModel>(punch);
@@ -387,6 +399,8 @@ namespace ZenlaNor.Tests
             var c = TestCompany.Create(_server);
             var email = NewEmail("ann");
             long ann = AddEmployee(c, "Ann", "Able", email);
+            // The administrator is an employee too; the report still covers every employee.
+            AddEmployee(c, "Olive", "Owner", c.Email);
             var day = PeriodStart(c);
             Punch(c, ann, day.AddHours(8), day.AddHours(12));
 
@@ -611,11 +625,13 @@ namespace ZenlaNor.Tests
             var list = Vm<PtoRequestViewModel>(AppDriver.WaitFor<PTORequestPage>());
             AppDriver.WaitUntil(() => list.GroupListDataList.Count == 1, what: "the request");
             AppDriver.OnMain(() => list.PTORequestSelectedItem = list.GroupListDataList[0][0]);
-            var vm = Vm<PtoEditViewModel>(AppDriver.WaitFor<PTOEditPage>());
-            AppDriver.WaitUntil(() => vm.Status == "Pending" && vm.PTOrequestdetail.Count == 2, what: "the pending request");
+            var edit = AppDriver.WaitFor<PTOEditPage>();
+            var vm = Vm<PtoEditViewModel>(edit);
+            var decide = AppDriver.OnMain(() => (View)One<Button>(edit, b => b.Text == "Approve").Parent);
+            AppDriver.WaitUntil(() => vm.Status == "Pending" && vm.PTOrequestdetail.Count == 2 && decide.IsVisible, what: "the pending request with Approve / Deny / Pending");
 
             int dialogs = Dialogs.Shown.Count;
-            vm.ApproveCommand.Run();
+            TapButton(edit, "Approve");
             WaitDialog("PTO request is now approved and timecard has been created for employee.", dialogs);
             Assert.Equal("Approved", (string)PtoRequests(c, bea).Single()["Status"]);
             Assert.Equal("16.00", (string)Totals(c, bea)["TotalHours"]);
@@ -634,9 +650,9 @@ namespace ZenlaNor.Tests
             var note = AppDriver.WaitFor<PTONotePage>();
             note.Type("note", "Too many people off that week");
             Vm<PtoNoteViewModel>(note).SaveCommand.Run();
-            AppDriver.WaitUntil(() => vm.NoteToEmployee == "Too many people off that week", what: "the note to the employee");
+            AppDriver.WaitUntil(() => vm.NoteToEmployee == "Too many people off that week" && decide.IsVisible, what: "the note to the employee");
             dialogs = Dialogs.Shown.Count;
-            vm.DeniedCommand.Run();
+            TapButton(edit, "Deny");
             WaitDialog("PTO request has been denied.", dialogs);
             var denied = PtoRequests(c, bea).Single();
             Assert.Equal(("Denied", "Too many people off that week"), ((string)denied["Status"], (string)denied["NoteToEmployee"]));

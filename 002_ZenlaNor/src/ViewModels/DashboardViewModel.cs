@@ -225,6 +225,13 @@ namespace ZenlaNor.ViewModels
         private void AddTab(string title, string icon, ContentPage page, BaseViewModel viewModel)
         {
             viewModel.Navigation = Navigation;
+            // The header actions are enabled once the tab has loaded.
+            viewModel.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == nameof(IsLoading))
+                    foreach (var name in new[] { nameof(TimeCardSummaryPage_EmailTimecardIsEnabled), nameof(TimeCardSummaryPage_AddTimeCardEntryIsEnabled), nameof(PTODashboardPage_AddPTOIsEnabled) })
+                        OnPropertyChanged(name);
+            };
             page.BindingContext = viewModel;
             var content = page.Content;
             // The page's content moves into the tab; it keeps the page's view model.

@@ -33,6 +33,7 @@ namespace ZenlaNor.ViewModels
         private string _duration;
         private string _punchInNote;
         private bool _isPunchHoursEdit;
+        private string _employeeName;
 
         public EditPunchHoursViewModel(PunchLogList punchLog, string prevTimeCardEntryID, string employeeName, string employeeID, DateTime date,
             bool isReadOnlyAccess, bool isAddHours, bool isStandalone, bool isCheckIn = false) : base(null)
@@ -42,7 +43,7 @@ namespace ZenlaNor.ViewModels
             PunchLogData = punchLog;
             _prevTimeCardEntryID = punchLog?.TimeCardEntryID ?? prevTimeCardEntryID;
             EmployeeID = punchLog?.EmployeeID ?? employeeID ?? authData.fldEmployeePID.ToString();
-            EmployeeName = punchLog?.EmployeeName ?? employeeName ?? authData.UserName;
+            EmployeeName = punchLog?.EmployeeName ?? employeeName;
             IsReadOnlyAccess = isReadOnlyAccess;
             IsAddHours = isAddHours || isStandalone;
             IsStandalone = isStandalone;
@@ -60,11 +61,13 @@ namespace ZenlaNor.ViewModels
             UpdateDuration();
             IsLoading = false;
             LoadAttachmentsAsync();
+            if (EmployeeName == null)
+                LoadEmployeeNameAsync();
         }
 
         public PunchLogList PunchLogData { get; }
         public string EmployeeID { get; }
-        public string EmployeeName { get; }
+        public string EmployeeName { get => _employeeName; private set { _employeeName = value; OnPropertyChanged(); } }
         public bool IsReadOnlyAccess { get; }
         public bool IsEditable => !IsReadOnlyAccess;
         public bool IsAddHours { get; }
@@ -117,6 +120,23 @@ namespace ZenlaNor.ViewModels
         private void UpdateDuration()
         {
             Duration = DateUtil.GetTimeDifferenceString(PunchInDateTime, PunchOutDateTime);
+        }
+
+        /// <summary>
+        /// The signed-in employee's own name, as the punch screen shows it.
+        /// </summary>
+        private async Task LoadEmployeeNameAsync()
+        {
+            try
+            {
+                var authData = SettingHelper.AccountAuthData[0];
+                var punch = await _punchService.GetPunchStatusAsync(Convert.ToInt64(authData.fldAccountPID), authData.fldAccountKey, TryConvert.ToInt64(EmployeeID, 0), false);
+                EmployeeName = punch?.EmployeeName;
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
         }
 
         private async Task LoadAttachmentsAsync()

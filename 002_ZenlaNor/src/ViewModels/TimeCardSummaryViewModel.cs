@@ -46,7 +46,12 @@ namespace ZenlaNor.ViewModels
         public Command UndoApprovalCommand => _undoApprovalCommand ?? (_undoApprovalCommand = new Command(async () => await UndoApprovalAsync()));
 
         public ObservableCollection<GroupData> SummaryList { get => _summaryList; set { _summaryList = value; OnPropertyChanged(); } }
-        public List<ListItem> PayPeriodList { get => _payPeriodList; set { _payPeriodList = value; OnPropertyChanged(); } }
+        public List<ListItem> PayPeriodList { get => _payPeriodList; set { _payPeriodList = value; OnPropertyChanged(); OnPropertyChanged(nameof(SelectedPayPeriod)); } }
+
+        /// <summary>
+        /// The picker's item of SelectedPayPeriodID.
+        /// </summary>
+        public ListItem SelectedPayPeriod { get => PayPeriodList?.FirstOrDefault(x => x.ID == SelectedPayPeriodID); set { if (value != null) SelectedPayPeriodID = value.ID; } }
         public bool NoData { get => _noData; set { _noData = value; OnPropertyChanged(); } }
         public string FromDate { get; private set; }
         public string ThruDate { get; private set; }
@@ -71,6 +76,7 @@ namespace ZenlaNor.ViewModels
                     return;
                 _selectedPayPeriodID = value;
                 OnPropertyChanged();
+                OnPropertyChanged(nameof(SelectedPayPeriod));
                 var dates = SplitPayPeriod(value);
                 if (dates != null && !_isPayPeriodChanging)
                 {

@@ -28,6 +28,9 @@ namespace ZenlaNor.Views
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            // Add Punch and Add Hours turn themselves off while they open the punch editor.
+            if (ViewModel != null)
+                ViewModel.IsAddPunchEnabled = true;
             // The punch editor sets the flag after saving or deleting a punch of this entry.
             if (SettingHelper.RefreshTimeCard == "True" && ViewModel?.TimeCard != null)
             {
