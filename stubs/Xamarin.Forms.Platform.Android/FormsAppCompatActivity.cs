@@ -242,7 +242,8 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         // A renderer attached to the page makes it platform-enabled; only then does the page hand its
-        // alerts to the platform (before that Xamarin.Forms keeps them pending).
+        // alerts to the platform (before that Xamarin.Forms keeps them pending). A tabbed page's renderer
+        // renders the pages of its tabs too.
         static readonly System.Reflection.PropertyInfo IsPlatformEnabled = typeof(VisualElement).GetProperty("IsPlatformEnabled",
             System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public)!;
 
@@ -250,6 +251,9 @@ namespace Xamarin.Forms.Platform.Android
         {
             if (page != null)
                 IsPlatformEnabled.SetValue(page, true);
+            if (page is MultiPage<Page> multiPage)
+                foreach (var child in multiPage.Children)
+                    Enable(child);
         }
     }
 }

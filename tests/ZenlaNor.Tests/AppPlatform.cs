@@ -34,6 +34,8 @@ namespace ZenlaNor.Tests
             // A fresh install is a new process: the app's copies of its session and state files start empty.
             foreach (var name in new[] { "_sessionData", "_stateData" })
                 typeof(ZenlaNor.Helpers.SettingHelper).GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            // The app's GPS store (one a process) is the new folder's too, as the GPS tools pages open it by its path.
+            DependencyService.RegisterSingleton<ZenlaNor.Interfaces.IGPSBreadCrumbRepository>(new ZenlaNor.Repositories.GPSBreadCrumbRepository());
             return folder;
         }
 
