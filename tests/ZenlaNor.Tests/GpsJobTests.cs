@@ -13,7 +13,9 @@ using ZenlaNor.Helpers;
 using ZenlaNor.Interfaces;
 using ZenlaNor.Models.Entities;
 using ZenlaNor.ViewModels;
+using ZenlaNor.ViewModels.GpsBcTesting;
 using ZenlaNor.Views;
+using ZenlaNor.Views.GpsBcTesting;
 using ZenlaNor.Views.Popups;
 
 namespace ZenlaNor.Tests
@@ -237,6 +239,62 @@ namespace ZenlaNor.Tests
             Assert.Contains("Punched In, but unable to start GPS Tracking", Dialogs.Shown.Last());
             Assert.False(AppDriver.Shown is LocationDisclosurePopup);
             Assert.False(Tracking.IsLocationTrackingServiceRunning());
+        }
+
+        // ---- job 36: the GPS tools ----
+
+        private static Button GpsToolsButton(DashboardPage page) => Walk(Tab(page, "More").Content).OfType<Button>().Single(b => b.Text == "GPS Tools");
+
+        private static T TabOf<T>(HomePage tools) where T : Page => AppDriver.OnMain(() => tools.Children.OfType<T>().Single());
+
+        [Fact]
+        public void Job36_GpsToolsShowTheTrackedPunchDeleteItConfigureAndClose()
+        {
+            var (company, _) = CompanyWithTrackedOwner(gpsTracking: "Off");
+            var dashboard = company.LogIn();
+            AppDriver.WaitUntil(() => Vm(dashboard).AppSettings != null && SettingHelper.GpsTracking == "Off", what: "the account's settings");
+            OpenTab<ZenlaNor.ViewModels.More.MoreViewModel>(dashboard, "More");
+            Assert.False(AppDriver.OnMain(() => GpsToolsButton(dashboard).IsVisible));
+
+            // a tracked punch leaves its point and its upload's log line on the device
+            var (tracked, employeeId) = CompanyWithTrackedOwner();
+            dashboard = tracked.LogIn();
+            var punch = PunchIn(dashboard);
+            TapButton(AppDriver.WaitFor<LocationDisclosurePopup>(), "Turn On");
+            Eventually(() => ServerCrumbs(tracked, employeeId).Count == 1, what: "the breadcrumb uploaded");
+            PunchOut(dashboard, punch);
+            OpenTab<ZenlaNor.ViewModels.More.MoreViewModel>(dashboard, "More");
+            AppDriver.WaitUntil(() => GpsToolsButton(dashboard).IsVisible, what: "the GPS Tools button");
+            TapButton(Tab(dashboard, "More").Content, "GPS Tools");
+
+            var tools = AppDriver.WaitFor<HomePage>();
+            var points = AppDriver.OnMain(() => (LocationDataListViewModel)TabOf<LocationDataListPage>(tools).BindingContext);
+            var log = AppDriver.OnMain(() => (LogDataViewModel)TabOf<LogDataPage>(tools).BindingContext);
+            AppDriver.WaitUntil(() => points.GPSBreadCrumbList?.Count == 1 && log.LocalLogEntryList?.Count > 0, what: "the point and the log");
+            Assert.Equal(Office.Latitude, AppDriver.OnMain(() => points.GPSBreadCrumbList[0].Latitude), 5);
+            Assert.Contains(AppDriver.OnMain(() => log.LocalLogEntryList), e => e.Message.StartsWith("1 breadcrumbs uploaded"));
+
+            var settings = TabOf<SettingsPage>(tools);
+            TapButton(settings, "Delete All Locations");
+            TapButton(settings, "Delete Local Log");
+            Eventually(() => Repository.GetGpsBcLocalCopyAsync().Result.Count == 0 && Repository.GetLocalLogEntriesAsync().Result.Count == 0, what: "the points and the log deleted");
+
+            TapButton(settings, "Configure");
+            var configure = AppDriver.WaitFor<ConfigureGpsPage>();
+            var vm = AppDriver.OnMain(() => (ConfigureGPSViewModel)configure.BindingContext);
+            AppDriver.WaitUntil(() => vm.MinDistance == 280, what: "the stored settings");
+            configure.Type("minDistance", "75");
+            configure.Type("uploadFrequency", "45");
+            TapButton(configure, "Save");
+            Eventually(() => Repository.GetGPSBreadCrumbSettingsAsync().Result is { MinDistance: 75, UploadFrequency: 45 }, what: "the settings saved");
+            TapButton(configure, "Restore Default Settings");
+            Eventually(() => Repository.GetGPSBreadCrumbSettingsAsync().Result is { MinDistance: 280, UploadFrequency: 30 }, what: "the default settings");
+            AppDriver.WaitUntil(() => vm.MinDistance == 280 && vm.UploadFrequency == 30, what: "the defaults shown");
+
+            vm.BackCommand.Run();
+            AppDriver.WaitFor<HomePage>();
+            AppDriver.OnMain(() => (HomePageViewModel)tools.BindingContext).BackCommand.Run();
+            AppDriver.WaitFor<DashboardPage>();
         }
 
         // ---- job 40: the punch map ----

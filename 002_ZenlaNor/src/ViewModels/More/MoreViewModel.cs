@@ -38,6 +38,7 @@ namespace ZenlaNor.ViewModels.More
         private bool _isAdminManagerOptionsVisible;
         private bool _isHelpOptionVisible;
         private bool _isChangePasswordVisible;
+        private bool _isGpsToolsVisible;
         /// <summary>
         /// This is read only when tiles are built. Later badge changes arrive through
         /// MainDashViewModel_PropertyChanged.
@@ -151,6 +152,16 @@ namespace ZenlaNor.ViewModels.More
             {
                 _isChangePasswordVisible = value;
                 OnPropertyChanged("IsChangePasswordVisible");
+            }
+        }
+
+        public bool IsGpsToolsVisible
+        {
+            get { return _isGpsToolsVisible; }
+            set
+            {
+                _isGpsToolsVisible = value;
+                OnPropertyChanged("IsGpsToolsVisible");
             }
         }
 
@@ -299,6 +310,25 @@ namespace ZenlaNor.ViewModels.More
                             string accountId = SettingHelper.AccountAuthData[0].fldEmployeePID.ToString();
                             await App.PushModalPageAsync(new EmployeeSettingsPage(), new EmployeeSettingsViewModel(accountId, 0));
                         }
+                    }
+                    catch (Exception ex)
+                    {
+                        Crashes.TrackError(ex);
+                    }
+                }));
+            }
+        }
+
+        private Command _gpsToolsCommand;
+        public Command GpsToolsCommand
+        {
+            get
+            {
+                return _gpsToolsCommand ?? (_gpsToolsCommand = new Command(async () =>
+                {
+                    try
+                    {
+                        await App.PushModalPageAsync(new Views.GpsBcTesting.HomePage(), null);
                     }
                     catch (Exception ex)
                     {
@@ -634,6 +664,8 @@ namespace ZenlaNor.ViewModels.More
             {
                 IsChangePasswordVisible = true;
             }
+
+            IsGpsToolsVisible = dashboardVM.IsGPSBreadCrumbTrackingEnabled;
         }
 
         public void MainDashViewModel_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
