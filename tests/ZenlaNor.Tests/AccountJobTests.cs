@@ -430,7 +430,7 @@ namespace ZenlaNor.Tests
 
         // ---- 14 The older pages
         [Fact]
-        public void OlderPages_LoginPageLogsInAndItsNewCompanyLinkLeadsToSetup()
+        public void OlderPages_LoginPageLogsIn()
         {
             var company = TestCompany.Create(_server);
             FreshInstall();
@@ -444,13 +444,47 @@ namespace ZenlaNor.Tests
             AppDriver.OnMain(() => { entries[0].Text = company.Email; entries[1].Text = company.Password; });
             login.TapText("Login");
             AppDriver.WaitFor<DashboardPage>();
+        }
 
+        [Fact]
+        public void OlderPages_NewCompanyLeadsABusinessOwnerToTheOlderSignUpWithItsSurveyAndReason()
+        {
             FreshInstall();
             AppDriver.OnMain(() => Application.Current.MainPage = new NavigationPage(new LoginPage(false) { BindingContext = new LoginViewModel() }));
             AppDriver.WaitFor<LoginPage>().TapText("New Company");
             var profile = AppDriver.WaitFor<NewCompanyProfilePage>();
             Vm<NewCompanyProfileViewModel>(profile).BusinessOwnerCommand.Run();
-            Assert.True(Vm<SignupLoginViewModel>(AppDriver.WaitFor<SignupLoginPage>()).IsCreateAccountPage);
+            var page = AppDriver.WaitFor<SignUpPage>();
+            var vm = Vm<SignOnViewModel>(page);
+            AppDriver.WaitUntil(() => vm.HowDidYouHearChoices?.Count > 0 && vm.PayrollProviders?.Count > 1 && vm.Industries?.Count > 1, what: "the survey's choices");
+
+            page.TapItem("hearAboutUsListView", "Other");
+            AppDriver.OnMain(() => page.All().OfType<Syncfusion.XForms.ComboBox.SfComboBox>().ToList().ForEach(box => box.SelectedIndex = 1));
+            AppDriver.WaitUntil(() => vm.HowDidYouHearChoices.Single(c => c.IsSelected).Text == "Other" && vm.IsHearAboutUsOtherVisible, what: "the choice picked");
+            Assert.Equal(vm.PayrollProviders[1].Name, vm.PayrollProvider.Value);
+            Assert.Equal(vm.Industries[1].Name, vm.Industry.Value);
+
+            // a SignUpPage another test built (without its view model) listens for the reason until it is collected
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            page.TapText("Why are you signing up?");
+            var reason = AppDriver.WaitFor<ZenlaNor.Views.Account.SignupReasonPage>();
+            reason.Type("SignupReason", "Paper time sheets");
+            reason.TapText("Done");
+            AppDriver.WaitFor<SignUpPage>();
+            Assert.True(page.HasText("Paper time sheets"));
+
+            var email = NewEmail("older");
+            page.Type("createEmail", email);
+            page.Type("accountPhoneNumber", "5555550123");
+            page.Type("createPassword", "Secret12");
+            page.TapText("Create Account");
+            WaitForDialog("Name is required.");
+            page.Type("contactName", "Olga Older");
+            var since = _server.LineCount;
+            page.TapText("Create Account");
+            _server.WaitForLine(l => l.Contains("to=" + email) && l.Contains("complete-registration"), since);
+            AppDriver.WaitUntil(() => page.HasText("To continue, click the account confirmation link we just emailed to " + email), what: "the check-your-email text");
         }
 
         // ---- 20 Contact us

@@ -28,7 +28,7 @@ namespace ZenlaNor.ViewModels
         {
             try
             {
-                await App.PushModalPageAsync(new SignupLoginPage(false), new SignupLoginViewModel(false, isCreateAccount: true), true);
+                await App.PushModalPageAsync(new SignUpPage(), new SignOnViewModel(), true);
             }
             catch (Exception ex)
             {

@@ -840,7 +840,7 @@ namespace ZenlaNor.ViewModels
             SignupPurposeChoices.Add(new SignupSurveyChoice { Text = "My Employees", BackendValue = "Business", ChipCornerRadius = new Thickness(15, 15, 15, 15) });
         }
 
-        void InitPayrollProviders()
+        protected void InitPayrollProviders()
         {
             PayrollProviders = new ObservableCollection<PayrollProvider>();
             int i = 1;
@@ -850,7 +850,7 @@ namespace ZenlaNor.ViewModels
             }
         }
 
-        void InitHowDidYouHearChoices()
+        protected void InitHowDidYouHearChoices()
         {
             HowDidYouHearChoices = new ObservableCollection<SignupSurveyChoice>();
             foreach (var item in SignUpQuestionChoices.HearAboutSELLATIXChoices)
@@ -868,7 +868,7 @@ namespace ZenlaNor.ViewModels
             }
         }
 
-        void InitIndustries()
+        protected void InitIndustries()
         {
             Industries = new ObservableCollection<Industry>();
             int i = 1;
