@@ -52,7 +52,10 @@ public static class SettingsEndpoints
         int activeEmployees = a.Employees.Count(e => e.Active);
         bool overFreePlan = !a.HasBillingMethodOnFile && a.PaymentMode != "Annual Invoice" && activeEmployees > FreePlanEmployeeSeats;
         string baseUrl = BaseUrl(ctx);
-        var b = a.Banner;
+        // A hideable banner this user dismissed (under any of their ids) is not sent to them again.
+        var ids = new[] { ("Originator", "PrimaryAdminId"), ("AdditionalPId", "AdditionalAdminId"), ("ManagerPId", "ManagerId"), ("EmployeePId", "EmployeeId") };
+        var b = a.Banner != null && a.Banner.Hideable && a.BannerInteractions.Any(x => (long)x["BannerId"] == a.Banner.BannerPID && (string)x["InteractionType"] == "Dismiss"
+            && ids.Any(k => (long)x[k.Item1] > 0 && (long)x[k.Item1] == r.Long(k.Item2))) ? null : a.Banner;
         var settings = new Dictionary<string, object>
         {
             ["GpsTracking"] = employee?.Get("GPSTracking") is { Length: > 0 } g ? g : F("GpsTracking", "Off"),

@@ -311,6 +311,7 @@ namespace ZenlaNor.Tests
             AppDriver.WaitUntil(() => dash.HoursWorkedTotals != null, what: "the hours widget");
             Assert.Equal("3.50", AppDriver.OnMain(() => dash.HoursWorkedTotals.TotalHours));
             Assert.Equal(1, AppDriver.OnMain(() => dash.WhosInCount));
+            Assert.Contains(Descendants<Label>(Tab(dashboard, "Dashboard").Content), l => AppDriver.OnMain(() => l.Text) == "Who's In: 1");
         }
 
         [Fact]
@@ -332,6 +333,16 @@ namespace ZenlaNor.Tests
             AppDriver.OnMain(() => banner.HideCustomerBannerClickedCommand.Execute(null));
             Assert.False(AppDriver.OnMain(() => dash.IsCustomerBannerVisible));
             _server.WaitForLine(l => l.Contains($"[banner] account={company.AccountId}") && l.Contains("interaction=Dismiss"), lines);
+
+            // hidden, it stays hidden when the dashboard reloads (leaving the app and coming back) and at the next login
+            var reloaded = false;
+            AppDriver.OnMain(() => dash.PropertyChanged += (s, e) => reloaded |= e.PropertyName == nameof(dash.BannerElements));
+            AndroidHost.Host.SendToBackgroundAndBack();
+            AppDriver.WaitUntil(() => reloaded, what: "the dashboard reloaded");
+            Assert.False(AppDriver.OnMain(() => dash.IsCustomerBannerVisible));
+            dash = DashTab(company.LogIn());
+            AppDriver.WaitUntil(() => dash.HoursWorkedTotals != null, what: "the dashboard's data");
+            Assert.False(AppDriver.OnMain(() => dash.IsCustomerBannerVisible));
         }
 
         [Fact]
@@ -428,7 +439,7 @@ namespace ZenlaNor.Tests
             var dialogs = DialogCount;
             TapButton(Tab(dashboard, "Punch").Content, "Punch In");
             WaitForDialog(dialogs, "You are already punched in.");
-            Assert.Equal("OUT", AppDriver.OnMain(() => punch.PunchStatus));
+            AppDriver.WaitUntil(() => punch.PunchStatus == "IN", what: "the status as the server has it");
             Assert.Single((JArray)_server.Post("api/GetPunchMapLocationList", Auth(company, new { EmployeeID = employeeId }))["Data"]["PunchList"]);
         }
 
@@ -470,6 +481,8 @@ namespace ZenlaNor.Tests
             AppDriver.WaitUntil(() => punch.IsCostingVisible && punch.IsJobSelectionVisible, what: "the costing choices");
             var content = Tab(dashboard, "Punch").Content;
 
+            TapButton(content, "Department: Field");
+            PickFromDropDown("Office");
             TapButton(content, "Job: none");
             PickFromDropDown("Repair");
             TapButton(content, "Customer: none");
@@ -482,17 +495,19 @@ namespace ZenlaNor.Tests
             AppDriver.WaitUntil(() => punch.PunchStatus == "IN", what: "punched in");
             var first = (long)PunchStatus(company, employeeId)["PunchLogID"];
             var card = PunchCard(company, first);
-            Assert.Equal(new[] { "Repair", "Acme", "Depot", "Wiring" }, new[] { "SelectedJob", "SelectedCustomer", "SelectedProject", "SelectedTask" }.Select(k => (string)card[k]));
+            Assert.Equal(new[] { "Office", "Repair", "Acme", "Depot", "Wiring" }, new[] { "SelectedDepartment", "SelectedJob", "SelectedCustomer", "SelectedProject", "SelectedTask" }.Select(k => (string)card[k]));
 
             // a job switch while in closes this punch and opens the next
             AppDriver.WaitUntil(() => punch.IsJobSwitchVisible, what: "the switch button");
             TapButton(content, "Job: Repair");
             PickFromDropDown("Install");
+            TapButton(content, "Department: Office");
+            PickFromDropDown("Field");
             TapButton(content, "Switch Job");
             AppDriver.WaitUntil(() => (long)PunchStatus(company, employeeId)["PunchLogID"] != first, what: "the switch");
             Assert.False(string.IsNullOrEmpty((string)PunchCard(company, first)["EmployeePunchOutTime"]));
             var second = (long)PunchStatus(company, employeeId)["PunchLogID"];
-            Assert.Equal("Install", (string)PunchCard(company, second)["SelectedJob"]);
+            Assert.Equal(("Install", "Field"), ((string)PunchCard(company, second)["SelectedJob"], (string)PunchCard(company, second)["SelectedDepartment"]));
 
             // tips and units at punch out
             AppDriver.WaitUntil(() => punch.IsTipVisible && punch.IsUnitsOfWorkVisible, what: "the amount fields");

@@ -325,6 +325,7 @@ namespace ZenlaNor.ViewModels
                     // Keeps the settings that other pages read from SettingHelper (schedule mode, time card approval, labels).
                     await DependencyService.Get<IAuthentication>().GetAppSettingsAsync();
                     GetGPSBreadCrumbStatus();
+                    TabViewModel<PunchScreenViewModelBase>()?.OnAppSettingsLoaded();
                     if (isNewChatHubUrl && App.GetCurrentPage(Application.Current.MainPage) is DashboardPage)
                     {
                         await UpdateChatBadgeAsync();

@@ -69,6 +69,7 @@ namespace ZenlaNor.ViewModels
                 _selectedProject = costing?.ProjectList?.FirstOrDefault(x => x.SelectedValue);
                 _selectedTask = costing?.TaskList?.FirstOrDefault(x => x.SelectedValue);
                 foreach (var name in new[] { nameof(IsJobSelectionVisible), nameof(IsJobSwitchVisible), nameof(IsCostingVisible), nameof(SelectedJobText), nameof(CustomerText), nameof(ProjectText), nameof(TaskText),
+                    nameof(IsDepartmentSelectionVisible), nameof(SelectedDepartmentText),
                     nameof(IsTipVisible), nameof(IsBonusVisible), nameof(IsCommissionVisible), nameof(IsUnitsOfWorkVisible) })
                     OnPropertyChanged(name);
             }
@@ -107,11 +108,10 @@ namespace ZenlaNor.ViewModels
         public Command JobSwitchCommand => _jobSwitchCommand ?? (_jobSwitchCommand = new Command(async () => await PunchAsync(true)));
         private Command _jobCommand;
         public Command JobCommand => _jobCommand ?? (_jobCommand = new Command(() =>
-            App.PushModalPage(new Views.DropDownMenu(), new DropDownMenuViewModel(Punch?.JobList ?? new List<ListItem>(), DropDownTypes.Job, null, Punch?.SelectedJob, true, item =>
-            {
-                Punch.SelectedJob = item.ID == int.MinValue.ToString() ? "" : item.DisplayValue;
-                OnPropertyChanged(nameof(SelectedJobText));
-            }))));
+            PickListItem(Punch?.JobList, DropDownTypes.Job, Punch?.SelectedJob, value => Punch.SelectedJob = value, nameof(SelectedJobText))));
+        private Command _departmentCommand;
+        public Command DepartmentCommand => _departmentCommand ?? (_departmentCommand = new Command(() =>
+            PickListItem(Punch?.DepartmentList, DropDownTypes.Department, Punch?.SelectedDepartment, value => Punch.SelectedDepartment = value, nameof(SelectedDepartmentText))));
         private Command _customerCommand;
         public Command CustomerCommand => _customerCommand ?? (_customerCommand = new Command(() =>
             PickCostingItem(Punch?.ProjectCosting?.CustomerList, null, DropDownTypes.Customer, SelectedCustomer, item => { SelectedCustomer = item; SelectedProject = null; SelectedTask = null; })));
@@ -136,12 +136,14 @@ namespace ZenlaNor.ViewModels
         public string ProjectText => $"{Punch?.ProjectCosting?.ProjectLabel ?? "Project"}: {SelectedProject?.Name ?? "none"}";
         public string TaskText => $"{Punch?.ProjectCosting?.TaskLabel ?? "Task"}: {SelectedTask?.Name ?? "none"}";
         public string SelectedJobText => $"Job: {(string.IsNullOrEmpty(Punch?.SelectedJob) ? "none" : Punch.SelectedJob)}";
+        public string SelectedDepartmentText => $"Department: {(string.IsNullOrEmpty(Punch?.SelectedDepartment) ? "none" : Punch.SelectedDepartment)}";
         public string TipAmount { get => _tipAmount; set { _tipAmount = value; OnPropertyChanged(); } }
         public string BonusAmount { get => _bonusAmount; set { _bonusAmount = value; OnPropertyChanged(); } }
         public string CommissionAmount { get => _commissionAmount; set { _commissionAmount = value; OnPropertyChanged(); } }
         public string UnitsOfWorkAmount { get => _unitsOfWorkAmount; set { _unitsOfWorkAmount = value; OnPropertyChanged(); } }
         public bool IsJobSelectionVisible => !_isCheckIn && (Punch?.JobList?.Count ?? 0) > 0 && (Punch?.AllowJobSwitching ?? "").ToUpper() == AppFeatureStatus.On.ToString().ToUpper();
         public bool IsJobSwitchVisible => IsJobSelectionVisible && IsPunchedIn;
+        public bool IsDepartmentSelectionVisible => !_isCheckIn && (Punch?.DepartmentList?.Count ?? 0) > 0 && (Punch?.EmployeeDepartmentTransfering ?? "").ToUpper() == AppFeatureStatus.On.ToString().ToUpper();
         public bool IsCostingVisible => !_isCheckIn && (Punch?.AllowCustomerSelection ?? "").ToUpper() == AppFeatureStatus.On.ToString().ToUpper() && (Punch?.ProjectCosting?.CustomerList?.Count ?? 0) > 0;
         public bool IsTipVisible => IsPunchedIn && (Punch?.AllowEnteringTips ?? false);
         public bool IsBonusVisible => IsPunchedIn && (Punch?.AllowEnteringBonuses ?? false);
@@ -159,9 +161,27 @@ namespace ZenlaNor.ViewModels
                 item => set(item.ID == int.MinValue.ToString() ? null : item)));
         }
 
+        /// <summary>
+        /// Job and department are picked by name from the punch's list; "none" clears the choice.
+        /// </summary>
+        private void PickListItem(List<ListItem> items, DropDownTypes type, string selected, Action<string> set, string textName)
+        {
+            App.PushModalPage(new Views.DropDownMenu(), new DropDownMenuViewModel(items ?? new List<ListItem>(), type, null, selected, true, item =>
+            {
+                set(item.ID == int.MinValue.ToString() ? "" : item.DisplayValue);
+                OnPropertyChanged(textName);
+            }));
+        }
+
         private readonly List<Attachment> _deletedAttachments = new List<Attachment>();
         public System.Collections.ObjectModel.ObservableCollection<Attachment> Attachments { get; } = new System.Collections.ObjectModel.ObservableCollection<Attachment>();
         public bool IsPhotoAttachmentVisible => !_isCheckIn && SettingHelper.PhotoAttachmentRule != (int)PhotoAttachmentRule.Off;
+
+        /// <summary>
+        /// The account's settings have arrived (on a first login, after this screen was built).
+        /// </summary>
+        public void OnAppSettingsLoaded() => OnPropertyChanged(nameof(IsPhotoAttachmentVisible));
+
         private Command _addPhotoCommand;
         public Command AddPhotoCommand => _addPhotoCommand ?? (_addPhotoCommand = new Command(async () =>
             await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(new Views.Popups.AddAttachmentsPopup(Attachments, _deletedAttachments,
@@ -346,6 +366,9 @@ namespace ZenlaNor.ViewModels
                 if (response == null || !string.IsNullOrEmpty(response.ErrorMessage))
                 {
                     await Application.Current.MainPage.DisplayAlert("", response?.ErrorMessage ?? "The punch could not be saved. Please try again.", "OK");
+                    // A refusal may mean the status changed elsewhere: show it as the server has it.
+                    if (response != null)
+                        await LoadEmployeeAsync();
                     return;
                 }
 

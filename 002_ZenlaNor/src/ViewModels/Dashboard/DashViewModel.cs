@@ -119,6 +119,7 @@ namespace ZenlaNor.ViewModels.Dashboard
         private async Task HideCustomerBannerAsync()
         {
             IsCustomerBannerVisible = false;
+            SettingHelper.BannerElements = null;
             try
             {
                 if (BannerElements != null)
