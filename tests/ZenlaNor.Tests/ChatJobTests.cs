@@ -123,6 +123,7 @@ namespace ZenlaNor.Tests
             AppDriver.OnMain(() => Find<Entry>(page).Text = "Yes, fine");
             TapButton(page, "Send");
             AppDriver.WaitUntil(() => eveGot.Any(m => m.Message == "Yes, fine"), what: "Eve to get the reply");
+            Assert.Equal("Olive Owner", AppDriver.OnMain(() => vm.Conversation.Messages.Single(m => m.Message == "Yes, fine").UserName));
             Assert.Equal(new[] { "Can you swap Friday?", "Yes, fine" }, Messages(company, eve, conversation).Select(m => (string)m["Message"]));
             Assert.Equal(0, (int)OwnersConversations(company)[0]["RepliesSinceLastRead"]);
 
@@ -132,7 +133,9 @@ namespace ZenlaNor.Tests
             AppDriver.WaitUntil(() => (int)OwnersConversations(company)[0]["RepliesSinceLastRead"] == 0, what: "the shown message to count as read");
 
             vm.BackCommand.Run();
-            Loaded(AppDriver.WaitFor<ConversationsPage>()).BackCommand.Run();
+            // back on the list, the conversation counts as read
+            AppDriver.WaitUntil(() => AppDriver.Shown is ConversationsPage && !list.IsLoading && !list.Conversations[0].HasNewMessages, what: "the list read again");
+            list.BackCommand.Run();
             AppDriver.WaitUntil(() => AppDriver.Shown == dashboard && Vm(dashboard).ChatBadgeText == "", 5, "the dashboard, all read (badge '" + Vm(dashboard).ChatBadgeText + "')");
             var appChat = AppPlatform.Service<ZenlaNor.Interfaces.Entities.IChat>();
             AppDriver.WaitUntil(() => appChat.IsGettingConversationUpdates, what: "the dashboard to listen for conversation updates");

@@ -171,9 +171,11 @@ namespace ZenlaNor.ViewModels.Messaging
                 var authData = SettingHelper.AccountAuthData[0];
                 long conversationId = Conversation.Id ?? Conversation.ConversationPID;
                 var users = Conversation.Users?.ToList() ?? new List<ConversationUser>();
+                // The name the server keeps for this user in the conversation.
+                var userName = Conversation.CurrentUser?.UserName ?? authData.UserName;
                 var saved = await _messagingService.SaveConversationMessage(Convert.ToInt64(authData.fldAccountPID), authData.fldAccountKey, authData.fldAdminPID, authData.fldAdditionalAdminPID,
                     authData.fldManagerPID, authData.fldEmployeePID, conversationId, text, Conversation.CurrentUser?.UniqueUserID, users,
-                    Conversation.Subject, $"{authData.UserName}: {text}");
+                    Conversation.Subject, $"{userName}: {text}");
                 if (!saved)
                 {
                     await App.ShowCrashAlert();
@@ -185,7 +187,7 @@ namespace ZenlaNor.ViewModels.Messaging
                     ConversationID = conversationId,
                     Message = text,
                     UserID = Conversation.CurrentUser?.Id ?? 0,
-                    UserName = authData.UserName,
+                    UserName = userName,
                     CreatedOn = DateTime.UtcNow,
                     AccountDateTime = DateTime.Now
                 };

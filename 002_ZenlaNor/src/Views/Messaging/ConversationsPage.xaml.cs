@@ -10,6 +10,13 @@ namespace ZenlaNor.Views.Messaging
             InitializeComponent();
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // Coming back from a conversation or a new one, the counts and the list are read again.
+            RefreshPage();
+        }
+
         /// <summary>
         /// Reloads the list when the app comes back to this page.
         /// </summary>
