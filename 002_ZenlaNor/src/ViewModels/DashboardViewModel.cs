@@ -77,7 +77,9 @@ namespace ZenlaNor.ViewModels
             BuildTabs(punchTabSelected);
 
             RegisterPushNotificationAsync();
-            MessagingCenter.Subscribe<object>(this, PushTokenRefreshedMessage, sender => RegisterPushNotificationAsync());
+            // Only the newest dashboard answers: one left by a logout or an earlier start stays subscribed until it is collected.
+            _newest = this;
+            MessagingCenter.Subscribe<object>(this, PushTokenRefreshedMessage, sender => { if (_newest == this) RegisterPushNotificationAsync(); });
         }
 
         #region Properties
@@ -437,6 +439,8 @@ namespace ZenlaNor.ViewModels
         /// Sent by the platform when the device's push token (SettingHelper.PushToken) is new or changed.
         /// </summary>
         public const string PushTokenRefreshedMessage = "PushTokenRefreshed";
+
+        private static DashboardViewModel _newest;
 
         /// <summary>
         /// Creates or updates this device's push registration for the signed-in user; none while in
