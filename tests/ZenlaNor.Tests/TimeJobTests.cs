@@ -391,6 +391,23 @@ namespace ZenlaNor.Tests
             WaitDialog("Delete this punch?", dialogs);
             AppDriver.WaitUntil(() => !(AppDriver.Shown is EditPunchHoursPage), what: "the punch editor to close");
             Assert.Null(Totals(c, bea));
+
+            // A punch added on a new card shows on it, and saving the card keeps its hours.
+            cardVm.BackCommand.Run();
+            AppDriver.WaitUntil(() => AppDriver.Shown is TimeCardRecordPage, what: "the record again");
+            record.AddCommand.Run();
+            var fresh = AppDriver.WaitFor<TimeCardEditPage>();
+            var freshVm = Vm<TimeCardEditViewModel>(fresh);
+            AppDriver.OnMain(() => One<DatePicker>(fresh).Date = today);
+            TapButton(fresh, "Add Punch");
+            var newPunch = AppDriver.WaitFor<EditPunchHoursPage>();
+            AppDriver.OnMain(() => Tree(newPunch).OfType<TimePicker>().Select((p, i) => p.Time = new TimeSpan(i == 0 ? 8 : 11, 0, 0)).ToList());
+            Vm<EditPunchHoursViewModel>(newPunch).SaveCommand.Run();
+            AppDriver.WaitUntil(() => AppDriver.Shown == fresh && freshVm.PunchLogList.Count == 1 && freshVm.HoursSubtotal == "Total: 3.00 Hours", what: "the punch on the new card");
+            toasts = Android.Widget.Toast.Shown.Count;
+            freshVm.SaveCommand.Run();
+            WaitToast("Saved successfully.", toasts);
+            Assert.Equal("3.00", (string)Totals(c, bea)["TotalHours"]);
         }
 
         [Fact]

@@ -230,6 +230,8 @@ namespace ZenlaNor.ViewModels
 
                 IsPunchHoursEdit = false;
                 SettingHelper.RefreshTimeCard = "True";
+                // A standalone save belongs to no open card, so it leaves no entry for one to load.
+                SettingHelper.RefreshTimeCardId = IsStandalone ? "" : saved.TimeCardEntryID ?? "";
                 DependencyService.Get<ICustomToast>()?.ShortAlert("Saved successfully.");
                 await base.BackCommandAssetCommand();
             }

@@ -37,6 +37,12 @@ namespace ZenlaNor.Views
                 SettingHelper.RefreshTimeCard = "False";
                 ViewModel.LoadTimeCardAsync(ViewModel.TimeCard);
             }
+            // A card opened as new learns its entry from the punch editor's save.
+            else if (SettingHelper.RefreshTimeCard == "True" && ViewModel != null && TryConvert.ToInt64(SettingHelper.RefreshTimeCardId, 0) > 0)
+            {
+                SettingHelper.RefreshTimeCard = "False";
+                ViewModel.LoadTimeCardAsync(new Models.Entities.TimeCardItem { TimeCardEntryID = SettingHelper.RefreshTimeCardId });
+            }
         }
 
         /// <summary>
