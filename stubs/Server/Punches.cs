@@ -430,8 +430,6 @@ public static class PunchEndpoints
         p.Project = r.Str("SelectedProject") is { Length: > 0 } pr ? pr : ItemName(a, p.ProjectId);
         p.Task = r.Str("SelectedTask") is { Length: > 0 } tk ? tk : ItemName(a, p.TaskId);
         p.Tip = r.Dec("TipAmount"); p.Bonus = r.Dec("BonusAmount"); p.Commission = r.Dec("CommissionAmount"); p.Units = r.Dec("UnitsOfWorkAmount");
-        // Entries left without punches or hours are dropped.
-        TimeMath.PruneEmpty(a, emp.Id);
         ChatHub.DashboardChanged(store, a, "TimecardsCRUD");
         return Api.Ok(Card(store, a, emp, p, ctx));
     }
@@ -446,7 +444,6 @@ public static class PunchEndpoints
         if (p == null)
             return Api.Fail("Punch not found.", false);
         a.Punches.Remove(p);
-        TimeMath.PruneEmpty(a, p.EmployeeId);
         a.Attachments.RemoveAll(x => (x.CategoryType == 2 || x.CategoryType == 3) && x.RecordFID == id);
         Console.WriteLine($"[punch] punch {id} deleted by {r.Str("UserName")} ({r.Str("UserRole")})");
         ChatHub.DashboardChanged(store, a, "TimecardsCRUD");

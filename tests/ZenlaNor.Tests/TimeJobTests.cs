@@ -389,8 +389,8 @@ namespace ZenlaNor.Tests
             int dialogs = Dialogs.Shown.Count;
             punchVm.DeleteCommand.Run();
             WaitDialog("Delete this punch?", dialogs);
-            AppDriver.WaitUntil(() => !(AppDriver.Shown is EditPunchHoursPage), what: "the punch editor to close");
-            Assert.Null(Totals(c, bea));
+            AppDriver.WaitUntil(() => AppDriver.Shown == card && cardVm.PunchLogList.Count == 0 && cardVm.HoursSubtotal == "Total: 0.00 Hours", what: "the card without the punch");
+            Assert.Equal("0.00", (string)Totals(c, bea)["TotalHours"]);
 
             // A punch added on a new card shows on it, and saving the card keeps its hours.
             cardVm.BackCommand.Run();

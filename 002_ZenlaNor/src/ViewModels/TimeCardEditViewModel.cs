@@ -1400,6 +1400,11 @@ namespace ZenlaNor.ViewModels
 
                     }
 
+                    // Sum of the punch hours. Example: punches of 3.25 and 4.50 hours give
+                    // "Total: 7.75 Hours". The subtotal is set only here, when the card loads.
+                    double hours = PunchLogList.Sum(p => p.Hours);
+                    HoursSubtotal = string.Format("Total: {0:0.00} Hours", hours);
+
                     if (PunchLogList != null && PunchLogList.Count != 0)
                     {
                         bool isTrue = false;
@@ -1417,11 +1422,6 @@ namespace ZenlaNor.ViewModels
                         {
                             item.IsOverridden = isTrue;
                         }
-
-                        // Sum of the punch hours. Example: punches of 3.25 and 4.50 hours give
-                        // "Total: 7.75 Hours". The subtotal is set only here, when the card loads.
-                        double hours = PunchLogList.Sum(p => p.Hours);
-                        HoursSubtotal = string.Format("Total: {0:0.00} Hours", hours);                        
                     }
                     else
                     {
