@@ -143,7 +143,8 @@ namespace ZenlaNor.Controls
 				}
 
 				_label.FormattedText = text;
-				bannerContainer.Children.Add(_label);
+				if (!bannerContainer.Children.Contains(_label))
+					bannerContainer.Children.Add(_label);
 			}
 			catch (Exception e)
 			{
@@ -158,7 +159,14 @@ namespace ZenlaNor.Controls
 		/// </summary>
 		async void HandleLinkTap(string url)
 		{
-			await Launcher.OpenAsync(new Uri(url));
+			try
+			{
+				await Launcher.OpenAsync(new Uri(url));
+			}
+			catch (Exception e)
+			{
+				Crashes.TrackError(e);
+			}
 			// The click is recorded against the BannerElements current at tap time, and only after
 			// the launcher call returns.
 			await _bannerService.SaveInteractionAsync(BannerElements.BannerPID, InteractionType.Url, url);
