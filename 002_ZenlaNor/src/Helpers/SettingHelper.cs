@@ -214,8 +214,8 @@ namespace ZenlaNor.Helpers
 
         public static bool RequestedLocationPermission
         {
-            get => AppSettings.GetValueOrDefault("logout_key", SettingConstant.PERM_KEY_DEFAULT);
-            set => AppSettings.AddOrUpdateValue("logout_key", value);
+            get => AppSettings.GetValueOrDefault("requested_location_permission_key", SettingConstant.PERM_KEY_DEFAULT);
+            set => AppSettings.AddOrUpdateValue("requested_location_permission_key", value);
         }
 
         public static string GpsTrackingUploadFrequency
