@@ -370,17 +370,17 @@ namespace ZenlaNor.Helpers
         /// </summary>
         public static DateTimeOffset ToDateTimeOffset(object input, DateTimeOffset defaultValue = default(DateTimeOffset))
         {
-            return (input == null) ? defaultValue : ToDateTimeOffset(input.ToString(), defaultValue);
+            return (input == null) ? defaultValue : ToDateTimeOffset(System.Convert.ToString(input, System.Globalization.CultureInfo.InvariantCulture), defaultValue);
         }
 
         public static DateTimeOffset ToDateTimeOffset(object input, IFormatProvider formatProvider, DateTimeOffset defaultValue = default(DateTimeOffset))
         {
-            return (input == null) ? defaultValue : ToDateTimeOffset(input.ToString(), formatProvider, defaultValue);
+            return (input == null) ? defaultValue : ToDateTimeOffset(System.Convert.ToString(input, formatProvider), formatProvider, defaultValue);
         }
 
         public static DateTimeOffset ToDateTimeOffset(object input, IFormatProvider formatProvider, DateTimeStyles styles, DateTimeOffset defaultValue = default(DateTimeOffset))
         {
-            return (input == null) ? defaultValue : ToDateTimeOffset(input.ToString(), formatProvider, styles, defaultValue);
+            return (input == null) ? defaultValue : ToDateTimeOffset(System.Convert.ToString(input, formatProvider), formatProvider, styles, defaultValue);
         }
     }
 }
