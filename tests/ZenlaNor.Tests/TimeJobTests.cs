@@ -354,6 +354,10 @@ namespace ZenlaNor.Tests
             AppDriver.OnMain(() => summary.SelectedSummaryItem = summary.SummaryList[0]);
             var record = Vm<TimeCardRecordViewModel>(AppDriver.WaitFor<TimeCardRecordPage>());
             AppDriver.WaitUntil(() => record.TimeCardItemList?.Count == 2, what: "the record");
+            // The punch carries the phone's position, as one made on the punch screen does; the edit keeps it.
+            var entry = new { TimeCardEntryID = long.Parse(AppDriver.OnMain(() => record.TimeCardItemList[0].TimeCardEntryID)) };
+            var punchId = (long)Post(c, "api/GetTimeCardEntry", entry)["Data"]["PunchLogList"][0]["PunchLogID"];
+            Post(c, "api/SavePunchCard", new { PunchLogID = punchId, EmployeeID = bea, EmployeePunchInTime = today.AddHours(9).ToString("M/d/yyyy h:mm tt", Inv), EmployeePunchOutTime = today.AddHours(13).ToString("M/d/yyyy h:mm tt", Inv), InLatitude = 40.7128, InLongitude = -74.006 });
             AppDriver.OnMain(() => record.TimeCardSelectedItem = record.TimeCardItemList[0]);
             var card = AppDriver.WaitFor<TimeCardEditPage>();
             var cardVm = Vm<TimeCardEditViewModel>(card);
@@ -382,6 +386,8 @@ namespace ZenlaNor.Tests
             AppDriver.WaitUntil(() => AppDriver.Shown == card && cardVm.PunchLogList.Count == 1 && cardVm.PunchLogList[0].EmployeePunchOutTime.Contains("1:30:00 AM"), what: "the card showing the moved punch");
             Assert.Equal("5.50", (string)Totals(c, bea)["TotalHours"]);
             Assert.StartsWith(today.AddDays(1).ToString("M/d/yyyy", Inv), AppDriver.OnMain(() => cardVm.PunchLogList[0].EmployeePunchOutTime));
+            var moved = Post(c, "api/GetTimeCardEntry", entry)["Data"]["PunchLogList"][0];
+            Assert.Equal((40.7128, -74.006), ((double)moved["InLatitude"], (double)moved["InLongitude"]));
 
             // The same record is deleted.
             TapPunch(card, cardVm);

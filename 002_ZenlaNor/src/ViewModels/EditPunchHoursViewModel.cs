@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Microsoft.AppCenter.Crashes;
@@ -213,8 +214,8 @@ namespace ZenlaNor.ViewModels
                 var saved = await _punchService.SavePunchCardAsync(Convert.ToInt64(authData.fldAccountPID), authData.fldAccountKey, authData.fldAdminPID, authData.fldManagerPID,
                     authData.fldEmployeePID, TryConvert.ToInt64(punchLog.PunchLogID, 0), TryConvert.ToInt64(_prevTimeCardEntryID, 0), TryConvert.ToInt64(EmployeeID, 0),
                     PunchInDateTime.ToString("MM/dd/yyyy hh:mm tt"), PunchOutDateTime.ToString("MM/dd/yyyy hh:mm tt"), punchLog.SelectedDepartment ?? "", punchLog.SelectedJob ?? "",
-                    PunchInNote ?? "", punchLog.PunchInIPAddress ?? "", punchLog.PunchOutIPAddress ?? "", punchLog.InLongitude.ToString(), punchLog.InLatitude.ToString(),
-                    punchLog.OutLongitude.ToString(), punchLog.OutLatitude.ToString(), TryConvert.ToInt64(punchLog.InAccuracy, 0), TryConvert.ToInt64(punchLog.OutAccuracy, 0),
+                    PunchInNote ?? "", punchLog.PunchInIPAddress ?? "", punchLog.PunchOutIPAddress ?? "", punchLog.InLongitude.ToString(CultureInfo.InvariantCulture), punchLog.InLatitude.ToString(CultureInfo.InvariantCulture),
+                    punchLog.OutLongitude.ToString(CultureInfo.InvariantCulture), punchLog.OutLatitude.ToString(CultureInfo.InvariantCulture), TryConvert.ToInt64(punchLog.InAccuracy, 0), TryConvert.ToInt64(punchLog.OutAccuracy, 0),
                     punchLog.PunchOverrideHours ?? "", 0, 0, 0, "", "", "", 0, 0, 0, 0, attachmentLog);
                 if (saved == null)
                 {

@@ -60,11 +60,11 @@ namespace ZenlaNor.Models.Entities
         public string PunchNotes { get; set; }        
         public string PunchInIPAddress { get; set; }        
         public string PunchOutIPAddress { get; set; }      
-        public long InLongitude { get; set; }
-        public long InLatitude { get; set; }
+        public double InLongitude { get; set; }
+        public double InLatitude { get; set; }
         public string InAccuracy { get; set; }
-        public long OutLongitude { get; set; }
-        public long OutLatitude { get; set; }
+        public double OutLongitude { get; set; }
+        public double OutLatitude { get; set; }
         public string OutAccuracy { get; set; }
         /// <summary>
         /// Enum values are read and written through EnumJsonConverter rather than the default enum
