@@ -606,6 +606,7 @@ namespace ZenlaNor.Tests
             Pick(vm.PayPeriodTypeCommand, t => t == "Semi-Monthly");
             Pick(vm.PayPeriodFirstStartDayCommand, d => d == "1st of the Month");
             Pick(vm.PayPeriodSecondStartDayCommand, d => d == "16th of the Month");
+            Pick(vm.StartDayOfWeekCommand, d => d == "Monday");
             Pick(vm.PunchRoundingCommand, r => r == "15 Minutes");
             var entries = All<Entry>(page);
             var email = $"new-owner-{Guid.NewGuid():N}@corp.example";
@@ -630,7 +631,7 @@ namespace ZenlaNor.Tests
             Assert.True(LogsIn(email, "Owner999"));
             Assert.False(LogsIn(company.Email, company.Password));
             var saved = Post(company, "GetSettings", new { CurrentUserEmailAddress = email, CurrentUserRole = 1, CurrentUserSupportId = company.AccountId })["Data"];
-            Assert.Equal(("Semi-Monthly", "1st", "16th", "15", "Renamed Co"), ((string)saved["PayPeriodType"], (string)saved["PayPeriodFirstStartDay"], (string)saved["PayPeriodSecondStartDay"], (string)saved["PunchRounding"], (string)saved["CompanyName"]));
+            Assert.Equal(("Semi-Monthly", "1st", "16th", "Monday", "15", "Renamed Co"), ((string)saved["PayPeriodType"], (string)saved["PayPeriodFirstStartDay"], (string)saved["PayPeriodSecondStartDay"], (string)saved["PayPeriodStartDayOfWorkWeek"], (string)saved["PunchRounding"], (string)saved["CompanyName"]));
 
             // Read back through the app.
             page = OpenAccountSettings(hub, "Renamed Co");

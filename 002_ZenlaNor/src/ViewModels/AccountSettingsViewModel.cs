@@ -1661,9 +1661,9 @@ namespace ZenlaNor.ViewModels
         {
             try
             {
-                if (PunchRoundings != null)
+                if (StartDayOfWeek != null)
                 {
-                    App.PushModalPage(new DropDownMenu(), new DropDownMenuViewModel(PayPeriodFirstStartDays, DropDownTypes.StartDayOfWeek, StartDay, StartDay, false, (value) =>
+                    App.PushModalPage(new DropDownMenu(), new DropDownMenuViewModel(StartDayOfWeek, DropDownTypes.StartDayOfWeek, StartDay, StartDay, false, (value) =>
                     {
                         StartDay = value.DisplayValue;
                         IsAccountEdit = true;
