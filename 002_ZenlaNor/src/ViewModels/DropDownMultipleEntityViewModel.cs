@@ -204,14 +204,16 @@ namespace ZenlaNor.ViewModels
             get;
             set;
         }
+        private bool _itemChosen;
         /// <summary>
-        /// There is no one-shot guard here. Every non-null selection calls SetFunction and then
+        /// Only the first non-null selection is handled. It calls SetFunction and then
         /// pops the topmost modal page.
         /// </summary>
         private async void ListviewItemSelected(ZenlaNor.Models.Entities.ProjectCostingSubListItem value)
         {
-            if (value != null)
+            if (value != null && !_itemChosen)
             {
+                _itemChosen = true;
                 this.SetFunction?.Invoke(value);
                 await Application.Current.MainPage.Navigation.PopModalAsync();
             }
