@@ -183,13 +183,20 @@ namespace ZenlaNor.ViewModels
 
         private async Task LoadEmailListAsync()
         {
-            if (App.IsConnected)
+            try
             {
-                await GetTimeCardEmailListAsync();
+                if (App.IsConnected)
+                {
+                    await GetTimeCardEmailListAsync();
+                }
+                else
+                {
+                    await App.ShowNetworkConnectionAlert();
+                }
             }
-            else
+            catch (Exception ex)
             {
-                await App.ShowNetworkConnectionAlert();
+                await ReportCrashAsync(ex);
             }
         }
         private async Task GetTimeCardEmailListAsync()
@@ -265,9 +272,9 @@ namespace ZenlaNor.ViewModels
                 {
                     // A saved recipient counts as chosen only when its icon name equals this exact
                     // string. Renaming the checked icon would silently drop every ticked
-                    // recipient. If EmailTimeCardListSource is still null, this line throws and
-                    // the catch below handles it.
-                    var emailItems = string.Join(";", (EmailTimeCardListSource.Where(e => e.CheckedIcon == "check_ff621a").Select(i => i.EmailAddress)));
+                    // recipient. If EmailTimeCardListSource is still null, no saved recipients
+                    // are included.
+                    var emailItems = string.Join(";", ((EmailTimeCardListSource ?? Enumerable.Empty<EmailItem>()).Where(e => e.CheckedIcon == "check_ff621a").Select(i => i.EmailAddress)));
 
                     if (string.IsNullOrWhiteSpace(Email))
                         emailAddress = emailItems;
