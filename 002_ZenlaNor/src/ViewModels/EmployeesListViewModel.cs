@@ -669,7 +669,7 @@ namespace ZenlaNor.ViewModels
             }
             else
             {
-                IsLoading = true;
+                IsLoading = false;
             }
 
             // With ShowInactive on, the list above includes inactive employees, so a second
@@ -683,6 +683,10 @@ namespace ZenlaNor.ViewModels
                 {
                     IsLoading = false;
                     ActiveEmployeeCount = activeEmployeeCountResult.EmployeeList.Count;
+                }
+                else
+                {
+                    IsLoading = false;
                 }
             }
         }
@@ -728,11 +732,14 @@ namespace ZenlaNor.ViewModels
                         tempEmpList.Add(item);
                     }
                 }
-                EmployeesList.Clear();
-                foreach (var temp in tempEmpList)
+                MainThread.BeginInvokeOnMainThread(() =>
                 {
-                    this.EmployeesList.Add(temp);
-                }
+                    EmployeesList.Clear();
+                    foreach (var temp in tempEmpList)
+                    {
+                        this.EmployeesList.Add(temp);
+                    }
+                });
             });
         }
 
