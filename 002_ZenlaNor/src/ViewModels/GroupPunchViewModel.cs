@@ -510,8 +510,10 @@ namespace ZenlaNor.ViewModels
                 }
                 catch (Exception ex)
                 {
-                    // On an exception here, neither the entry nor the Next button is re-enabled in
-                    // this method.
+                    // On an exception here, the entry and the Next button are re-enabled before
+                    // the crash alert is shown.
+                    _parentPage?.EnableEntry();
+                    IsNextButtonEnabled = true;
                     if(await App.ShowCrashAlert())
                     {
                         await Application.Current.MainPage.Navigation.PopModalAsync();
