@@ -1179,9 +1179,8 @@ namespace ZenlaNor.ViewModels.ManageSetting
         {
             try
             {
-                // The Save button stays disabled while the request runs. It is turned back on only
-                // when the server reports failure. On success the page closes; if an exception is
-                // thrown, the button stays disabled.
+                // The Save button stays disabled while the request runs. It is turned back on when
+                // the server reports failure or an exception is thrown. On success the page closes.
                 IsSaveButtonEnable = false;
                 long accountPId = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAccountPID);
                 string accountKey = SettingHelper.AccountAuthData[0].fldAccountKey;
@@ -1225,6 +1224,8 @@ namespace ZenlaNor.ViewModels.ManageSetting
             catch (Exception e)
             {
                 Crashes.TrackError(e);
+                DependencyService.Get<ICustomToast>().ShortAlert("An error occurred.");
+                IsSaveButtonEnable = true;
             }
         }
 
@@ -1251,6 +1252,9 @@ namespace ZenlaNor.ViewModels.ManageSetting
                     CustomerTitle, ProjectTitle, TaskTitle, updatedProjectItems, true))
                 {
                     DependencyService.Get<ICustomToast>().ShortAlert("Saved successfully.");
+                    OriginalCustomerTitle = CustomerTitle;
+                    OriginalProjectTitle = ProjectTitle;
+                    OriginalTaskTitle = TaskTitle;
                 }
                 else
                 {
