@@ -634,6 +634,7 @@ namespace ZenlaNor.ViewModels
             }
             catch (Exception ex)
             {
+                IsLoading = false;
                 Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
                 return false;
             }
