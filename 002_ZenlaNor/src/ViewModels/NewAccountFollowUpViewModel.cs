@@ -222,6 +222,7 @@ namespace ZenlaNor.ViewModels
         /// the owner as an employee twice.
         /// </summary>
         bool _isEmployeeRoleCreated = false;
+        bool _isSettingsSaved = false;
         public NewAccountFollowUpViewModel() : base()
         {
             _accSettingService = DependencyService.Get<IAccountSetting>();
@@ -398,18 +399,19 @@ namespace ZenlaNor.ViewModels
                 Timezones.Add(new Timezone { ID = count++, Name = item.DisplayValue, ItemId = item.ID });
 
             // The names are compared after trimming and lowercasing. When nothing matches,
-            // SingleOrDefault returns null and reading .ID throws; when more than one matches,
+            // the current index is kept; when more than one matches,
             // SingleOrDefault throws.
-            this.TimezoneSelectedIndex = Timezones.SingleOrDefault(t => t.Name?.Trim().ToLower() == LocalUTCOffset?.Trim().ToLower()).ID;
+            this.TimezoneSelectedIndex = Timezones.SingleOrDefault(t => t.Name?.Trim().ToLower() == LocalUTCOffset?.Trim().ToLower())?.ID ?? this.TimezoneSelectedIndex;
         }
 
         async Task SaveSettings()
         {
+            _isSettingsSaved = false;
             try
             {
 
-                // Failing validation returns without throwing, so the callers still go on to
-                // create the employee and navigate.
+                // Failing validation returns without throwing; the callers check _isSettingsSaved
+                // before they create the employee and navigate.
                 if (!Validate())
                 {
 
@@ -462,6 +464,7 @@ namespace ZenlaNor.ViewModels
                     PayPeriodStartDate, StartDay, PunchRoundingId, "Off", Email,
                     Password.Value, CompanyName, employeePID, managerPID, additionalAdminPID, newEmailAddress,
                     true, false, "", SignupPurpose.Value, EmployeeCount.Value);
+                _isSettingsSaved = true;
 
 
                 IsLoading = false;
@@ -495,9 +498,11 @@ namespace ZenlaNor.ViewModels
             {
                 IsLoading = true;
 
-                // SaveSettings handles its own exceptions, so a failed save does not stop the
-                // employee step or the navigation.
+                // SaveSettings handles its own exceptions, so its saved flag decides whether the
+                // employee step and the navigation go ahead.
                 await SaveSettings();
+                if (!_isSettingsSaved)
+                    return;
 
                 if (_isEmployeeRoleCreated == false)
                 {
@@ -535,6 +540,8 @@ namespace ZenlaNor.ViewModels
                 IsLoading = true;
 
                 await SaveSettings();
+                if (!_isSettingsSaved)
+                    return;
 
                 if (_isEmployeeRoleCreated == false)
                 {
@@ -640,6 +647,8 @@ namespace ZenlaNor.ViewModels
                 IsLoading = true;
 
                 await SaveSettings();
+                if (!_isSettingsSaved)
+                    return;
 
                 // Passes false, and no employee role is created on this path.
                 App.PushModalPage(new NewAccountAddEmployeesPage(false));
