@@ -461,7 +461,7 @@ namespace ZenlaNor.ViewModels.Popups
                                     // Both streams are disposed before FileInfo reads the file, so
                                     // Length sees the fully written copy.
                                     using (var stream = await file.OpenReadAsync())
-                                    using (var newStream = System.IO.File.OpenWrite(localPath))
+                                    using (var newStream = System.IO.File.Create(localPath))
                                         await stream.CopyToAsync(newStream);
 
                                     var path = localPath;
