@@ -867,6 +867,7 @@ namespace ZenlaNor.ViewModels
                     // The server's request ID is kept, so later saves refer to it.
                     PTORequestID = ptoReqDetail.PTORequestID;
                     PTOrequestdetail.ReplaceRange(ptoReqDetail.PTORequestDetail);
+                    PTORequestDetailChanged();
 
                     if (PTOrequestdetail != null)
                     {
