@@ -253,7 +253,7 @@ namespace ZenlaNor.ViewModels
         {
             try
             {
-                await LoadPTOAsync(PTOObject,EmployeeID,Status,true);
+                await LoadPTOAsync(PTOObject,SelectedEmployeeID,Status,true);
             }
             catch(Exception ex)
             {
