@@ -149,6 +149,7 @@ namespace ZenlaNor.ViewModels
             }
             else
             {
+                IsLoading = false;
                 await App.ShowNetworkConnectionAlert();
             }
         }
