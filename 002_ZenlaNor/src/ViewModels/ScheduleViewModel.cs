@@ -578,9 +578,9 @@ namespace ZenlaNor.ViewModels
                         MonthName = "NO PUBLISHED SCHEDULES";
                     }
 
-                    // This tests the stored range list but reads the count from the new response.
+                    // This tests the range list and its count from the new response.
                     // If the response's range list is empty, IsDateRange is set to true.
-                    if (ScheduleRangeList != null && scheduleList.ScheduleRangeList.Count > 0)
+                    if (scheduleList.ScheduleRangeList != null && scheduleList.ScheduleRangeList.Count > 0)
                     {
                         IsDateRange = false;
                     }
