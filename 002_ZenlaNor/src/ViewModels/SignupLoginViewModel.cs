@@ -1144,6 +1144,8 @@ namespace ZenlaNor.ViewModels
                 {
                     AccountPhoneNumber.Value = "";
                 }
+                employeeCount = EmployeeCount.Value;
+                signupPurpose = SignupPurpose.Value;
                 RegistrationResponse resp = await AuthenticationService.BeginRegistrationAsync(Email.Value, Password.Value, ContactName.Value, AccountPhoneNumber.Value, appPlatform, HowDidYouHearAboutUs, signupPurpose, employeeCount, timeZone);
                 success = resp.Success;
                 if (success)
