@@ -299,9 +299,9 @@ namespace ZenlaNor.ViewModels
                 string punchTime = Time.Value.ToString("hh:mm tt");
                 if (_startTimeValidation != null)
                 {
-                    // Only the time of day is compared, so a punch-in from an earlier day at 10:00
-                    // PM still wins over a chosen 9:00 AM.
-                    if (_startTimeValidation.Value.TimeOfDay > Time.Value.TimeOfDay)
+                    // The full date and time are compared, so a punch-in from an earlier day at
+                    // 10:00 PM does not win over a chosen 9:00 AM.
+                    if (_startTimeValidation.Value > Time.Value)
                     {
                         // A punch-out earlier than the punch-in time is moved up to the punch-in
                         // time, e.g. a 08:30 AM choice after a 09:15 AM punch-in is sent as 09:15
