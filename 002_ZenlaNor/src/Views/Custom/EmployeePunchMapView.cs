@@ -285,7 +285,11 @@ namespace ZenlaNor.Views.Custom
                         // Polling resumes from the newest LocalDateTime among all pins. Location
                         // and punch pins have the default value, so only breadcrumbs move this
                         // start time forward.
-                        breadCrumbFrom = PunchMap.CustomPins.Max(x => x.LocalDateTime);
+                        var latestPinTime = PunchMap.CustomPins.Max(x => x.LocalDateTime);
+                        if (latestPinTime > breadCrumbFrom)
+                        {
+                            breadCrumbFrom = latestPinTime;
+                        }
                     }
 
                     var breadCrumbData = new List<GPSBreadCrumb>();
@@ -338,6 +342,7 @@ namespace ZenlaNor.Views.Custom
             }
             catch (Exception e)
             {
+                IsAutoMapRefreshRunning = false;
                 Microsoft.AppCenter.Crashes.Crashes.TrackError(e);
             }
         }
@@ -683,8 +688,8 @@ namespace ZenlaNor.Views.Custom
                 // Spherical law of cosines: degrees of arc times 60 gives nautical miles, times
                 // 1.1515 gives statute miles. One degree of latitude is about 69.09 miles, so the
                 // 0.2 mile limit is roughly 0.0029 degrees.
-                var dist = RadiansToDegrees(Math.Acos(Math.Sin(DegreesToRadians(lat1)) * Math.Sin(DegreesToRadians(lat2))
-                                    + Math.Cos(DegreesToRadians(lat1)) * Math.Cos(DegreesToRadians(lat2)) * Math.Cos(DegreesToRadians(theta)))) * 60 * 1.1515; //value in miles
+                var dist = RadiansToDegrees(Math.Acos(Math.Min(1.0, Math.Sin(DegreesToRadians(lat1)) * Math.Sin(DegreesToRadians(lat2))
+                                    + Math.Cos(DegreesToRadians(lat1)) * Math.Cos(DegreesToRadians(lat2)) * Math.Cos(DegreesToRadians(theta))))) * 60 * 1.1515; //value in miles
                 return (dist < 0.2); //true if distance are within radius.
             }
         }
