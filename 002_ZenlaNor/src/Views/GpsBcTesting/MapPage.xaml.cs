@@ -17,11 +17,18 @@ namespace ZenlaNor.Views.GpsBcTesting
             InitializeComponent();
             Device.BeginInvokeOnMainThread(async () =>
             {
+                try
+                {
                 var locator = CrossGeolocator.Current;
                 locator.DesiredAccuracy = 20;
                 var result = await locator.GetPositionAsync(TimeSpan.FromSeconds(2), null, true);
                 Map.MoveToRegion(Xamarin.Forms.Maps.MapSpan.FromCenterAndRadius(new Xamarin.Forms.Maps.Position(result.Latitude, result.Longitude), Xamarin.Forms.Maps.Distance.FromKilometers(1))
             );
+                }
+                catch (Exception)
+                {
+                    // Position unavailable; the map keeps its default region.
+                }
             });
         }
 
