@@ -31,18 +31,18 @@ namespace ZenlaNor.Views
             {
                 var entry = (Entry)sender;
                 var textLayout = (Syncfusion.XForms.TextInputLayout.SfTextInputLayout)entry.Parent;
-                ((Syncfusion.XForms.TextInputLayout.SfTextInputLayout)textLayout.Parent).HelperText = "";
+                textLayout.HelperText = "";
 
                 if (entry.StyleId == "code" && entry.Text.Length > 12)
                 {
                     entry.Text = entry.Text.Remove(12);
-                    ((Syncfusion.XForms.TextInputLayout.SfTextInputLayout)textLayout.Parent).HelperText = SELLATIXGlobal.AppResources.Label_CodeEntryLimitReached;
+                    textLayout.HelperText = SELLATIXGlobal.AppResources.Label_CodeEntryLimitReached;
                 }
 
                 if (entry.StyleId == "name" && entry.Text.Length > 25)
                 {
                     entry.Text = entry.Text.Remove(25);
-                    ((Syncfusion.XForms.TextInputLayout.SfTextInputLayout)textLayout.Parent).HelperText = SELLATIXGlobal.AppResources.Label_NameEntryLimitReached;
+                    textLayout.HelperText = SELLATIXGlobal.AppResources.Label_NameEntryLimitReached;
                 }
             }
             catch (Exception err)
