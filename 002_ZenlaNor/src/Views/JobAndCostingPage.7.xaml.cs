@@ -25,10 +25,12 @@ namespace ZenlaNor.Views
             };
 
             var nameEntry = CreateTaskEntry("fldName");
+            nameEntry.StyleId = "name";
             nameEntry.SetBinding(Entry.PlaceholderProperty, "PlaceholderText");
             fieldsGrid.Children.Add(CreateTaskInputLayout(0, nameEntry, originalPrimary));
 
             var codeEntry = CreateTaskEntry("fldCode");
+            codeEntry.StyleId = "code";
             codeEntry.Placeholder = "code";
             fieldsGrid.Children.Add(CreateTaskInputLayout(1, codeEntry, originalPrimary));
 
