@@ -6,6 +6,7 @@ using ZenlaNor.Views;
 
 using System;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Threading.Tasks;
 using System.Linq;
 
@@ -200,9 +201,9 @@ namespace ZenlaNor.ViewModels
                 _originalLocationName = LocationName.Value;
                 PunchRule.Value = Convert.ToBoolean(location.PunchRule == "1" ? true : false);
                 _originalPunchRule = PunchRule.Value;
-                Latitude.Value = Convert.ToDouble(location.Latitude);
+                Latitude.Value = Convert.ToDouble(location.Latitude, CultureInfo.InvariantCulture);
                 _originalLatitude = Latitude.Value;
-                Longitude.Value = Convert.ToDouble(location.Longitude);
+                Longitude.Value = Convert.ToDouble(location.Longitude, CultureInfo.InvariantCulture);
                 _originalLongitude = Longitude.Value;
                 Proximity.Value = Convert.ToDouble(location.Proximity);
                 _originalProximity = Proximity.Value;

@@ -1,5 +1,6 @@
 using ZenlaNor.ViewModels;
 using System;
+using System.Globalization;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -103,7 +104,7 @@ namespace ZenlaNor.Views
             await Device.InvokeOnMainThreadAsync(() =>
             {
                
-                var position = new Xamarin.Forms.Maps.Position(Convert.ToDouble(location.Latitude), Convert.ToDouble(location.Longitude));
+                var position = new Xamarin.Forms.Maps.Position(Convert.ToDouble(location.Latitude, CultureInfo.InvariantCulture), Convert.ToDouble(location.Longitude, CultureInfo.InvariantCulture));
                 if (position.Latitude != 0 && position.Longitude != 0)
                 {
                     // The view extends 100 m past the allowed radius so the whole circle stays
