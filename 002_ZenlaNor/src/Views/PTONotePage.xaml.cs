@@ -32,7 +32,8 @@ namespace ZenlaNor.Views
             string text = editor.Text; //binding not following the textchanged- manually changing it.
             if (text.Length > _maxNoteLength)
             {
-                text = text.Remove(text.Length - 1);
+                var oldText = (e as TextChangedEventArgs)?.OldTextValue;
+                text = oldText?.Length == _maxNoteLength ? oldText : text.Substring(0, _maxNoteLength);
                 editor.Text = text;
             }
         }
