@@ -311,6 +311,11 @@ namespace ZenlaNor.Views
             }
             catch (Exception ex)
             {
+                if (FrameCancelRequest.IsVisible)
+                {
+                    FrameCancelRequest.IsVisible = false;
+                    FrameDeny.IsVisible = true;
+                }
                 await DialogService.Instance.Warning(ex.Message, "");
             }
             finally
