@@ -51,9 +51,10 @@ namespace ZenlaNor.Views
 
         protected override void OnDisappearing()
         {
-            // Both subscriptions are removed here and the location one is added again in
-            // OnAppearing, so returning to the page does not stack handlers.
+            // Both subscriptions are removed here and added again in OnAppearing, so returning
+            // to the page does not stack handlers.
             MessagingCenter.Unsubscribe<PunchMapViewModel, EmployeePunchMapRefreshParameters>(this, "EmplyeePunchMap");
+            ContinueTimer = false;
             MessagingCenter.Unsubscribe<PunchMapViewModel, string>(this, "NotifyMsgLocation");
             employeePunchMapView.IsMapPageVisible = false;
             base.OnDisappearing();
@@ -68,6 +69,12 @@ namespace ZenlaNor.Views
             MessagingCenter.Subscribe<PunchMapViewModel, string>(this, "NotifyMsgLocation", (sender, arg) =>
             {
                 ShowCurrentLocation();
+            });
+            MessagingCenter.Unsubscribe<PunchMapViewModel, EmployeePunchMapRefreshParameters>(this, "EmplyeePunchMap");
+            MessagingCenter.Subscribe<PunchMapViewModel, EmployeePunchMapRefreshParameters>(this, "EmplyeePunchMap", async (sender, values) => {
+                await employeePunchMapView.RefreshMap(values);
+                await Task.Delay(2000);
+                employeePunchMapView.IsVisible = true;
             });
             employeePunchMapView.IsMapPageVisible = true;
         }
@@ -91,13 +98,29 @@ namespace ZenlaNor.Views
                         viewModel.ShowButtonDisplay = true;
                         viewModel.LatLongDisplay = false;
                         viewModel.IsLoading = false;
+                        ContinueTimer = false;
                         return;
                     }
                 }
 
                 // A two-second timeout keeps the overlay short; the first fix is read directly
                 // because a last-known position may not exist yet.
-                Position position = await locator.GetPositionAsync(timeout: TimeSpan.FromSeconds(2), null, true);                
+                Position position = null;
+                try
+                {
+                    position = await locator.GetPositionAsync(timeout: TimeSpan.FromSeconds(2), null, true);
+                }
+                catch (Exception)
+                {
+                }
+                if (position == null)
+                {
+                    ContinueTimer = false;
+                    viewModel.ShowButtonDisplay = true;
+                    viewModel.LatLongDisplay = false;
+                    viewModel.IsLoading = false;
+                    return;
+                }
                 viewModel.ShowButtonDisplay = false;
                 viewModel.LatLongDisplay = true;
                 // Accuracy is in meters with one decimal, e.g. 12.34 shows "12.3 Meters" and
@@ -105,8 +128,7 @@ namespace ZenlaNor.Views
                 viewModel.CurrantGPSAccuracy = $"Current GPS Accuracy: {position.Accuracy:0.0} Meter{(position.Accuracy==1 ? "" : "s")}";
                 viewModel.LatLong = $"Lat/Long: {position.Latitude:0.00}, {position.Longitude:0.00}";
                 // The loop polls GetLastKnownLocationAsync every five seconds until ContinueTimer
-                // is set false; nothing in this page sets it false after the first tap, so later
-                // taps skip straight to clearing IsLoading.
+                // is set false, which happens when the page disappears.
                 Task.Run(async () =>
                 {
                     while (ContinueTimer)
