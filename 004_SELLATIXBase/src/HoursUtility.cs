@@ -62,8 +62,8 @@ namespace SELLATIX.Base
                 if (int.TryParse(split[0], out int hours) && int.TryParse(split[1], out int minutes))
                 {
                     // Minutes are not limited to 0-59, so "1:90" gives 2.5. A negative hour such
-                    // as "-1:30" gives -0.5, not -1.5.
-                    return Math.Round((decimal)(hours + ((double)minutes / 60)), 2);
+                    // as "-1:30" gives -1.5.
+                    return Math.Round((decimal)(hours + (split[0].TrimStart().StartsWith("-") ? -1 : 1) * ((double)minutes / 60)), 2);
                 }
             }
 
