@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.InteropServices;
 
@@ -25,10 +26,16 @@ namespace SELLATIX.Base
         /// <returns></returns>
         public static TimeZoneInfo GetTimeZoneInfo(double localGMTOffset, bool autoAdjustDaylightSaving)
         {
-            // Throws KeyNotFoundException for any offset pair not built into Map, such as a value
-            // not listed by the system zones.
+            // Any offset pair not built into Map, such as a value not listed by the system zones,
+            // gets a fixed-offset custom zone.
             var key = new Tuple<double, bool>(localGMTOffset, autoAdjustDaylightSaving);
-            return Map[key];
+            TimeZoneInfo mapped;
+            if (Map.TryGetValue(key, out mapped))
+            {
+                return mapped;
+            }
+            var label = "(GMT " + localGMTOffset.ToString("+0.##;-0.##", CultureInfo.InvariantCulture) + ")";
+            return TimeZoneInfo.CreateCustomTimeZone(label, TimeSpan.FromHours(localGMTOffset), label, label);
         }
 
         /// <summary>

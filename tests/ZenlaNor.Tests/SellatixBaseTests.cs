@@ -39,7 +39,7 @@ namespace ZenlaNor.Tests
             Assert.True(eastern.SupportsDaylightSavingTime);
             Assert.Equal("America/Phoenix", SELLATIXTimeZone.GetTimeZoneInfo(-7, false).Id);
             Assert.Equal(TimeSpan.Zero, SELLATIXTimeZone.GetTimeZoneInfo(-100, true).BaseUtcOffset);
-            Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => SELLATIXTimeZone.GetTimeZoneInfo(-99, true));
+            Assert.Equal(TimeSpan.FromHours(2.5), SELLATIXTimeZone.GetTimeZoneInfo(2.5, true).BaseUtcOffset);
 
             var july = new DateTime(2022, 7, 1, 16, 0, 0, DateTimeKind.Utc);
             Assert.Equal(new DateTime(2022, 7, 1, 12, 0, 0), SELLATIXTimeZone.UtcToLocalDateTime(july, eastern));
