@@ -406,7 +406,9 @@ namespace ZenlaNor.Tests
             _server.Post("api/PunchIn", Auth(company, new { EmployeeID = employeeId }));
             var dashboard = company.LogIn();
             var punch = OpenTab<EmployeePunchScreenModel>(dashboard, "Punch");
-            AppDriver.WaitUntil(() => punch.PunchStatus == "IN", what: "the punch status");
+            // The screen loads the status and the pending surveys side by side; both must be in before the punch.
+            var pending = typeof(PunchScreenViewModelBase).GetField("_pendingSurveys", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            AppDriver.WaitUntil(() => punch.PunchStatus == "IN" && ((System.Collections.ICollection)pending.GetValue(punch)).Count == 1, what: "the punch status and the survey");
             TapButton(Tab(dashboard, "Punch").Content, "Punch Out");
             var surveyPage = AppDriver.WaitFor<ZenlaNor.Views.Survey.SurveyPage>();
 
