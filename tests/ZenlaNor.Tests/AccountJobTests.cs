@@ -78,7 +78,7 @@ namespace ZenlaNor.Tests
         private JToken Login(string email, string password) =>
             _server.Post("api/AccountLogin", new { EmailAddress = email, Password = password })["Data"];
 
-        // ---- 1 Welcome
+        // ---- Welcome
         [Fact]
         public void Welcome_FreshInstallShowsTheSlidesAndItsButtonsLeadToTheThreeStarts()
         {
@@ -94,7 +94,7 @@ namespace ZenlaNor.Tests
             Assert.True(Vm<SignupLoginViewModel>(OpenLogin()).IsLoginPage);
         }
 
-        // ---- 2 Change language
+        // ---- Change language
         [Fact]
         public void Language_TheToggleSwitchesToSpanishKeepsItAfterARestartAndSwitchesBack()
         {
@@ -121,7 +121,7 @@ namespace ZenlaNor.Tests
             }
         }
 
-        // ---- 6 Sign up
+        // ---- Sign up
         [Fact]
         public void SignUp_CreatesAPendingRegistrationSaysToCheckTheEmailAndResendsIt()
         {
@@ -157,7 +157,7 @@ namespace ZenlaNor.Tests
             Assert.True(Vm<SignupLoginViewModel>(page).IsCreateAccountPage);
         }
 
-        // ---- 7 Complete registration, 8 new company setup
+        // ---- Complete registration, new company setup
         [Fact]
         public void CompleteRegistration_TheEmailedLinkCreatesTheAccountLogsInAndOpensTheFollowUp()
         {
@@ -202,7 +202,7 @@ namespace ZenlaNor.Tests
             AppDriver.WaitFor<UserConsolidationReport>();
         }
 
-        // ---- 4 Log in
+        // ---- Log in
         [Fact]
         public void LogIn_WrongPasswordStaysRightOneOpensTheDashboardRememberMeAndAutoLoginOnRestart()
         {
@@ -238,7 +238,7 @@ namespace ZenlaNor.Tests
             Assert.IsType<SignupLoginPage>(AppDriver.Shown);
         }
 
-        // ---- 5 Several accounts
+        // ---- Several accounts
         [Fact]
         public void SeveralAccounts_ThePopupListsBothAndPickingOneLogsIntoIt()
         {
@@ -259,7 +259,7 @@ namespace ZenlaNor.Tests
             Assert.Equal(secondId.ToString(), SettingHelper.SessionData.AccountID);
         }
 
-        // ---- 10 Join by QR code, 11 verify e-mail access
+        // ---- Join by QR code, verify e-mail access
         private string NewInvite(TestCompany company) => (string)_server.Post("api/GetQRCodeGUID", new
         {
             accountId = company.AccountId, accountKey = company.AccountKey, password = company.Password,
@@ -359,7 +359,7 @@ namespace ZenlaNor.Tests
             Assert.True(App.VerifiedEmailEditPermission[email] > DateTime.UtcNow);
         }
 
-        // ---- 12 Forgot password, 13 reset from the link
+        // ---- Forgot password, reset from the link
         private string RequestReset(string email)
         {
             OpenLogin().TapText("Forgot password?");
@@ -428,7 +428,7 @@ namespace ZenlaNor.Tests
             Assert.Equal("This password reset link is not valid or has expired.", vm.PasswordResetResponse.ResetMessage);
         }
 
-        // ---- 14 The older pages
+        // ---- The older pages
         [Fact]
         public void OlderPages_LoginPageLogsIn()
         {
@@ -487,7 +487,7 @@ namespace ZenlaNor.Tests
             AppDriver.WaitUntil(() => page.HasText("To continue, click the account confirmation link we just emailed to " + email), what: "the check-your-email text");
         }
 
-        // ---- 20 Contact us
+        // ---- Contact us
         private static void FillContactForm(ContactUsPage page, string subject)
         {
             page.Type("nameEntry", "Pat Person");
@@ -547,7 +547,7 @@ namespace ZenlaNor.Tests
             WaitForDialog("Your request has been submitted.");
         }
 
-        // ---- 28 Telemetry
+        // ---- Telemetry
         [Fact]
         public void Telemetry_SessionStartedAndOpenedAppReachTheEventLogWithUserAndAccount()
         {

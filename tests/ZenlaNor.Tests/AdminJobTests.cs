@@ -12,7 +12,7 @@ using ZenlaNor.Views;
 
 namespace ZenlaNor.Tests
 {
-    /// <summary>The administrator's settings (jobs 9, 54-66 of gaps/jobs.md), driven through the app against the server.</summary>
+    /// <summary>The administrator's settings, driven through the app against the server.</summary>
     [Collection("app")]
     public class AdminJobTests : IDisposable
     {
@@ -138,10 +138,10 @@ namespace ZenlaNor.Tests
             AppDriver.OnMain(() => view.SelectedItem = vm.EmployeesList.First(e => e.EmployeeName == name));
         }
 
-        // ---- 54 settings hub -------------------------------------------------------------------
+        // ---- settings hub -------------------------------------------------------------------
 
         [Fact]
-        public void Job54_TheGearOpensTheSettingsHubWithTheOwnersItemsAndEachOpensItsPage()
+        public void TheGearOpensTheSettingsHubWithTheOwnersItemsAndEachOpensItsPage()
         {
             var company = TestCompany.Create(_server);
             var hub = OpenSettings(company.LogIn());
@@ -166,10 +166,10 @@ namespace ZenlaNor.Tests
             Assert.Equal(8, opened.Count);
         }
 
-        // ---- 55 employee list ------------------------------------------------------------------
+        // ---- employee list ------------------------------------------------------------------
 
         [Fact]
-        public void Job55_TheEmployeeListShowsTheServersEmployeesFiltersAndShowsInactiveOnes()
+        public void TheEmployeeListShowsTheServersEmployeesFiltersAndShowsInactiveOnes()
         {
             var company = TestCompany.Create(_server);
             AddEmployee(company, "101", "Ann", "Archer");
@@ -197,10 +197,10 @@ namespace ZenlaNor.Tests
             AppDriver.WaitUntil(() => Names(vm).Any(n => n.Contains("Bob")), 20, "Bob among the inactive");
         }
 
-        // ---- 56 add one employee ---------------------------------------------------------------
+        // ---- add one employee ---------------------------------------------------------------
 
         [Fact]
-        public void Job56_AddOneSavesTheEmployeeWithNumberNamesEmailPasswordAndDepartment()
+        public void AddOneSavesTheEmployeeWithNumberNamesEmailPasswordAndDepartment()
         {
             var company = TestCompany.Create(_server);
             Post(company, "SaveDepartment", new { DepartmentID = 0, DepartmentName = "Kitchen" });
@@ -226,7 +226,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job56_AnEmptyNameAndATakenNumberAreRefusedAndTheFreePlanStopsAtTwoEmployees()
+        public void AnEmptyNameAndATakenNumberAreRefusedAndTheFreePlanStopsAtTwoEmployees()
         {
             var company = TestCompany.Create(_server);
             AddEmployee(company, "101", "Ann", "Archer");
@@ -258,10 +258,10 @@ namespace ZenlaNor.Tests
             Assert.IsType<EmployeesListPage>(AppDriver.Shown);
         }
 
-        // ---- 9 add employees in bulk ------------------------------------------------------------
+        // ---- add employees in bulk ------------------------------------------------------------
 
         [Fact]
-        public void Job9_AddMultipleSavesSeveralInARowAndListsThem()
+        public void AddMultipleSavesSeveralInARowAndListsThem()
         {
             var company = TestCompany.Create(_server);
             AddEmployee(company, "101", "Ann", "Archer");
@@ -301,10 +301,10 @@ namespace ZenlaNor.Tests
             Assert.Equal(new[] { "301", "302", "101" }.OrderBy(x => x), ServerEmployees(company).Select(e => (string)e["EmployeeNumber"]).OrderBy(x => x));
         }
 
-        // ---- 58 invite by QR code ---------------------------------------------------------------
+        // ---- invite by QR code ---------------------------------------------------------------
 
         [Fact]
-        public void Job58_AddUsingQRCodeShowsTheServersCodeAndDoneDeletesIt()
+        public void AddUsingQRCodeShowsTheServersCodeAndDoneDeletesIt()
         {
             var company = TestCompany.Create(_server);
             var list = OpenEmployeeList(company, 0);
@@ -322,7 +322,7 @@ namespace ZenlaNor.Tests
             AppDriver.WaitUntil(() => !(bool)_server.Post("api/GetAccountInfoFromQRCode", new { qRCodeGuid = code })["Success"], 20, "the code deleted");
         }
 
-        // ---- 57 edit an employee -----------------------------------------------------------------
+        // ---- edit an employee -----------------------------------------------------------------
 
         private static EmployeeSettingsPage OpenEmployee(EmployeesListPage list, string name, string first)
         {
@@ -334,7 +334,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job57_EditingSavesProfileRulesPtoAndPayRatesAndDeactivateReactivateChangeTheList()
+        public void EditingSavesProfileRulesPtoAndPayRatesAndDeactivateReactivateChangeTheList()
         {
             var company = TestCompany.Create(_server);
             AddEmployee(company, "401", "Gil", "Grant", $"gil-{Guid.NewGuid():N}@corp.example");
@@ -378,7 +378,7 @@ namespace ZenlaNor.Tests
             Assert.True((bool)ServerEmployees(company).Single()["IsActive"]);
         }
 
-        // ---- 62 departments, 63 jobs ---------------------------------------------------------------
+        // ---- departments, jobs ---------------------------------------------------------------
 
         private static object Prop(object target, string name) => AppDriver.OnMain(() => target.GetType().GetProperty(name).GetValue(target));
 
@@ -438,7 +438,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job62_DepartmentsAreAddedRenamedAndDeleted()
+        public void DepartmentsAreAddedRenamedAndDeleted()
         {
             var company = TestCompany.Create(_server);
             AddRenameDelete<DepartmentsListPage, DepartmentSettingPage>(company, vm => vm.DepartmentsCommand, "DepartmentList", "DepartmentName",
@@ -446,14 +446,14 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job63_JobsAreAddedRenamedAndDeleted()
+        public void JobsAreAddedRenamedAndDeleted()
         {
             var company = TestCompany.Create(_server);
             AddRenameDelete<JobsListPage, JobSetting>(company, vm => vm.JobsCommand, "JobList", "JobName",
                 () => Post(company, "GetJobList", new { })["Data"]["JobList"].Select(d => (string)d["JobName"]).ToList());
         }
 
-        // ---- 60 administrators, 61 managers ---------------------------------------------------------
+        // ---- administrators, managers ---------------------------------------------------------
 
         /// <summary>True when the server on the port is this run's own (another helper's run may hold it), so its log can be read.</summary>
         private bool OwnServer => !((System.Diagnostics.Process)typeof(ServerFixture).GetField("_process", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(_server)).HasExited;
@@ -531,7 +531,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job60_AdministratorsAreAddedWithInvitesEditedGivenANewPasswordAndDeletedButNotThePrimary()
+        public void AdministratorsAreAddedWithInvitesEditedGivenANewPasswordAndDeletedButNotThePrimary()
         {
             var company = TestCompany.Create(_server);
             var list = AddEditDeletePerson<AdministratorListPage, AdministratorSettingPage>(company, vm => vm.AdministratorCommand, "AdministratorList", "AdministratorName",
@@ -549,7 +549,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job61_ManagersAreAddedWithTheirPermissionsEditedAndDeleted()
+        public void ManagersAreAddedWithTheirPermissionsEditedAndDeleted()
         {
             var company = TestCompany.Create(_server);
             List<JToken> managers() => Post(company, "GetAllManagers", new { })["Data"]["ManagerList"].ToList();
@@ -570,7 +570,7 @@ namespace ZenlaNor.Tests
             });
         }
 
-        // ---- 59 account settings ------------------------------------------------------------------
+        // ---- account settings ------------------------------------------------------------------
 
         private static AccountSettingsPage OpenAccountSettings(ManageSettingsPage hub, string company)
         {
@@ -594,7 +594,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job59_AccountSettingsAreSavedAndReadBackAndTheOwnersNewEmailAndPasswordLogIn()
+        public void AccountSettingsAreSavedAndReadBackAndTheOwnersNewEmailAndPasswordLogIn()
         {
             var company = TestCompany.Create(_server);
             var hub = OpenSettings(company.LogIn());
@@ -640,7 +640,7 @@ namespace ZenlaNor.Tests
                 AppDriver.OnMain(() => (vm.LocalUTCOffset, vm.PayPeriodType, vm.PayPeriodFirstStartDay, vm.PayPeriodSecondStartDay, vm.PunchRounding, vm.Email.Value)));
         }
 
-        // ---- 64 job & project costing -----------------------------------------------------------------
+        // ---- job & project costing -----------------------------------------------------------------
 
         private static JobAndCostingPage OpenCosting(ManageSettingsPage hub)
         {
@@ -669,7 +669,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job64_CustomersProjectsAndTasksAndTheirLabelsAreSavedRenamedDeactivatedAndReadBack()
+        public void CustomersProjectsAndTasksAndTheirLabelsAreSavedRenamedDeactivatedAndReadBack()
         {
             var company = TestCompany.Create(_server);
             var hub = OpenSettings(company.LogIn());
@@ -712,10 +712,10 @@ namespace ZenlaNor.Tests
             Assert.Contains(Items(), i => (string)i["fldName"] == "Bridge" && !(bool)i["fldActive"]);
         }
 
-        // ---- 65 locations ---------------------------------------------------------------------------
+        // ---- locations ---------------------------------------------------------------------------
 
         [Fact]
-        public void Job65_ALocationIsSavedWithNamePositionRadiusAndPunchRuleAndThenArchived()
+        public void ALocationIsSavedWithNamePositionRadiusAndPunchRuleAndThenArchived()
         {
             var company = TestCompany.Create(_server);
             var hub = OpenSettings(company.LogIn());
@@ -762,7 +762,7 @@ namespace ZenlaNor.Tests
             Assert.Empty(Post(company, "GetPunchLocation", new { })["Data"]["LocationList"]);
         }
 
-        // ---- 66 change password, by role -------------------------------------------------------------
+        // ---- change password, by role -------------------------------------------------------------
 
         private static DashboardPage LogInAs(string email, string password)
         {
@@ -804,7 +804,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job66_EachRoleChangesItsOwnPasswordFromMoreAndItWorksAtTheNextLogin()
+        public void EachRoleChangesItsOwnPasswordFromMoreAndItWorksAtTheNextLogin()
         {
             var company = TestCompany.Create(_server);
             var button = ChangePasswordButton(company.LogIn());
@@ -826,7 +826,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job66_AnEmployeeWhoseAccountForbidsItIsNotOfferedAPasswordChange()
+        public void AnEmployeeWhoseAccountForbidsItIsNotOfferedAPasswordChange()
         {
             var company = TestCompany.Create(_server);
             var employee = $"emp-{Guid.NewGuid():N}@corp.example";

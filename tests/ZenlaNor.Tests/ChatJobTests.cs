@@ -22,7 +22,7 @@ using ZenlaNor.Views.Messaging;
 namespace ZenlaNor.Tests
 {
     /// <summary>
-    /// Messages and push (issue 14): the conversation list, a new conversation, reading and sending
+    /// Messages and push: the conversation list, a new conversation, reading and sending
     /// in real time over the server's hub, and the device's push registration. The other user is
     /// an employee of the same account, acting through the server and a second ChatService.
     /// </summary>

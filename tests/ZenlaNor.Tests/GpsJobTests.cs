@@ -140,7 +140,7 @@ namespace ZenlaNor.Tests
         // ---- jobs ----
 
         [Fact]
-        public void Job35_BreadcrumbsAreTrackedWhilePunchedInAndUploaded()
+        public void BreadcrumbsAreTrackedWhilePunchedInAndUploaded()
         {
             var (company, employeeId) = CompanyWithTrackedOwner();
             var dashboard = company.LogIn();
@@ -169,7 +169,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job35_DecliningTheDisclosureLeavesTrackingOffAndLogoutStopsIt()
+        public void DecliningTheDisclosureLeavesTrackingOffAndLogoutStopsIt()
         {
             var (company, employeeId) = CompanyWithTrackedOwner();
             var dashboard = company.LogIn();
@@ -193,7 +193,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job35_OnlyAccurateFarEnoughPositionsAreKeptAndTheyWaitForTheUploadTime()
+        public void OnlyAccurateFarEnoughPositionsAreKeptAndTheyWaitForTheUploadTime()
         {
             // uploads once an hour: the breadcrumbs wait on the device until the punch out
             var (company, employeeId) = CompanyWithTrackedOwner(uploadFrequency: "3600", minDistance: "200", minAccuracy: "100");
@@ -221,7 +221,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job35_WithoutGpsTrackingOrLocationAPunchInStartsNoTracking()
+        public void WithoutGpsTrackingOrLocationAPunchInStartsNoTracking()
         {
             var (company, _) = CompanyWithTrackedOwner(gpsTracking: "Off");
             var dashboard = company.LogIn();
@@ -241,14 +241,14 @@ namespace ZenlaNor.Tests
             Assert.False(Tracking.IsLocationTrackingServiceRunning());
         }
 
-        // ---- job 36: the GPS tools ----
+        // ---- the GPS tools ----
 
         private static Button GpsToolsButton(DashboardPage page) => Walk(Tab(page, "More").Content).OfType<Button>().Single(b => b.Text == "GPS Tools");
 
         private static T TabOf<T>(HomePage tools) where T : Page => AppDriver.OnMain(() => tools.Children.OfType<T>().Single());
 
         [Fact]
-        public void Job36_GpsToolsShowTheTrackedPunchDeleteItConfigureAndClose()
+        public void GpsToolsShowTheTrackedPunchDeleteItConfigureAndClose()
         {
             var (company, _) = CompanyWithTrackedOwner(gpsTracking: "Off");
             var dashboard = company.LogIn();
@@ -297,7 +297,7 @@ namespace ZenlaNor.Tests
             AppDriver.WaitFor<DashboardPage>();
         }
 
-        // ---- job 40: the punch map ----
+        // ---- the punch map ----
 
         private static ZenlaNor.Controls.CustomMap MapOf(Page page) => AppDriver.OnMain(() => Walk(page).OfType<ZenlaNor.Controls.CustomMap>().Single());
 
@@ -330,7 +330,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job40_PunchMapShowsTheDayAndItsFilterNarrowsIt()
+        public void PunchMapShowsTheDayAndItsFilterNarrowsIt()
         {
             var (company, _) = CompanyWithADayOnTheMap();
             var dashboard = company.LogIn();

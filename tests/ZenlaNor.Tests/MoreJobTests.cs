@@ -178,7 +178,7 @@ namespace ZenlaNor.Tests
             return Launcher.Opened[before].OriginalString;
         }
 
-        // ---- 3 Help and links
+        // ---- Help and links
 
         [Fact]
         public void Help_TheHelpSheetAboutUsContactUsAndTheLoginPageOpenTheirLinks()
@@ -228,7 +228,7 @@ namespace ZenlaNor.Tests
             Assert.DoesNotContain("Employees", Tiles(more));
         }
 
-        // ---- 21 Open the web app
+        // ---- Open the web app
 
         [Fact]
         public void LaunchInBrowser_OpensTheLoginUrlWithANewSignOnShortcut()
@@ -252,7 +252,7 @@ namespace ZenlaNor.Tests
             Assert.Equal(Config("ZenlaNorLoginUrl"), Opens(() => button.Command.Run()));
         }
 
-        // ---- 22 Web-only features
+        // ---- Web-only features
 
         [Fact]
         public void WebOnlyFeatures_EachLinkOpensItsPageThroughTheShortcutAndIsLogged()
@@ -296,7 +296,7 @@ namespace ZenlaNor.Tests
             Assert.Equal(Enum.GetValues(typeof(ZenlaNor.Interfaces.LaunchEventKey)).Length - 1, LaunchEventMappings.Mappings.Count);
         }
 
-        // ---- 23 Log out
+        // ---- Log out
 
         [Fact]
         public void Logout_ClearsTheSessionOpensTheLoginPageAndTheNextStartDoesNotLogIn()
@@ -336,7 +336,7 @@ namespace ZenlaNor.Tests
             Assert.Equal(company.Email, SettingHelper.SessionData.Email);
         }
 
-        // ---- 25 App update
+        // ---- App update
 
         [Fact]
         public void AppUpdate_RecommendedShowsTheUpdatePopupWhoseButtonOpensTheStore()
@@ -374,7 +374,7 @@ namespace ZenlaNor.Tests
             Assert.IsType<DashboardPage>(AppDriver.Shown);
         }
 
-        // ---- 26 Free-plan upgrade prompt
+        // ---- Free-plan upgrade prompt
 
         [Fact]
         public void FreePlan_UpgradePromptOpensBillingAndCloseAccountAndThePlanStaysUnpaid()
@@ -411,7 +411,7 @@ namespace ZenlaNor.Tests
             Assert.Same(popup, AppDriver.Shown);
         }
 
-        // ---- 27 Merged-users report
+        // ---- Merged-users report
 
         [Fact]
         public void MergedUsers_TheReportListsThemAndEditOpensTheMergedUsersSettings()
@@ -469,7 +469,7 @@ namespace ZenlaNor.Tests
             return WaitForPopup<UserConsolidationReport>();
         }
 
-        // ---- 67 Payroll page
+        // ---- Payroll page
 
         [Fact]
         public void Payroll_ThePayrollTileLoadsTheEmployeeSiteThroughTheSignOnShortcut()

@@ -165,7 +165,7 @@ namespace ZenlaNor.Tests
         // ---- jobs ----
 
         [Fact]
-        public void Job15_DashboardShowsTheTabsTheRoleAllows()
+        public void DashboardShowsTheTabsTheRoleAllows()
         {
             var (company, _) = CompanyWithPunchingOwner();
             var dashboard = company.LogIn();
@@ -175,7 +175,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job29_PunchInThenOut()
+        public void PunchInThenOut()
         {
             var (company, employeeId) = CompanyWithPunchingOwner();
             var dashboard = company.LogIn();
@@ -200,7 +200,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job30_CheckInRecordsACheckInWithThePosition()
+        public void CheckInRecordsACheckInWithThePosition()
         {
             var (company, employeeId) = CompanyWithPunchingOwner();
             var dashboard = company.LogIn();
@@ -221,7 +221,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job38_39_WhosInListsThePunchedInAndAManagerPunchesAnEmployeeIn()
+        public void WhosInListsThePunchedInAndAManagerPunchesAnEmployeeIn()
         {
             var (company, ownerId) = CompanyWithPunchingOwner();
             var workerId = AddEmployee(company, "Wes", "77");
@@ -252,7 +252,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job37_KioskModePunchesByNumberAndExitsWithTheAdminPassword()
+        public void KioskModePunchesByNumberAndExitsWithTheAdminPassword()
         {
             var (company, _) = CompanyWithPunchingOwner();
             var workerId = AddEmployee(company, "Kim", "42");
@@ -299,7 +299,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job16_DashboardWidgetsShowTheServersNumbers()
+        public void DashboardWidgetsShowTheServersNumbers()
         {
             var (company, ownerId) = CompanyWithPunchingOwner();
             AddEmployee(company, "Wes", "77");
@@ -315,7 +315,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job17_CustomerBannerLinkAndHide()
+        public void CustomerBannerLinkAndHide()
         {
             var (company, _) = CompanyWithPunchingOwner();
             _server.Post("test/banner", Auth(company, new { Message = "Try the new reports", Url = "http://127.0.0.1:5080/reports", Hideable = true }));
@@ -346,7 +346,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job18_NpsScoreIsSavedAndTheSurveyNoLongerShows()
+        public void NpsScoreIsSavedAndTheSurveyNoLongerShows()
         {
             var (company, ownerId) = CompanyWithPunchingOwner();
             _server.Post("test/account-features", Auth(company, new { Features = new { IsNPSSurveyEnabled = "On" } }));
@@ -363,7 +363,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job19_ProfilePictureIsStoredAndShown()
+        public void ProfilePictureIsStoredAndShown()
         {
             var (company, _) = CompanyWithPunchingOwner();
             var dashboard = company.LogIn();
@@ -380,7 +380,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job32_TheNotePagesTextGoesWithThePunch()
+        public void TheNotePagesTextGoesWithThePunch()
         {
             var (company, employeeId) = CompanyWithPunchingOwner();
             var dashboard = company.LogIn();
@@ -399,7 +399,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job34_TheAccountSurveyIsShownAtPunchOutAndItsAnswersSaved()
+        public void TheAccountSurveyIsShownAtPunchOutAndItsAnswersSaved()
         {
             var (company, employeeId) = CompanyWithPunchingOwner();
             _server.Post("test/survey", Auth(company, new { Title = "Safety check", Questions = new[] { new { QuestionText = "Any incident today?", QuestionTypeId = 0, Required = true, PotentialAnswers = "", FlaggedAnswers = "" } } }));
@@ -468,7 +468,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job31_CostingAtPunchJobSwitchAndAmountsAtPunchOut()
+        public void CostingAtPunchJobSwitchAndAmountsAtPunchOut()
         {
             var (company, employeeId) = CompanyWithPunchingOwner();
             _server.Post("api/SaveJob", Auth(company, new { jobName = "Install" }));
@@ -523,7 +523,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job33_UpToFourPhotosAreStoredWithThePunchAndTheFifthIsRefused()
+        public void UpToFourPhotosAreStoredWithThePunchAndTheFifthIsRefused()
         {
             var (company, employeeId) = CompanyWithPunchingOwner();
             Plugin.Media.CrossMedia.PhotoFile = PhotoFile();

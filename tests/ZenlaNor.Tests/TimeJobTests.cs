@@ -21,7 +21,7 @@ using ZenlaNor.Views.Popups;
 namespace ZenlaNor.Tests
 {
     /// <summary>
-    /// Time cards, PTO and schedules (jobs 41-50), through the app as MainActivity starts it,
+    /// Time cards, PTO and schedules, through the app as MainActivity starts it,
     /// against the server replacement.
     /// </summary>
     [Collection("app")]
@@ -213,7 +213,7 @@ namespace ZenlaNor.Tests
         #endregion
 
         [Fact]
-        public void Job41_TimecardsTabListsTotalsPerEmployeeWithRecordDetailAndPeriods()
+        public void TimecardsTabListsTotalsPerEmployeeWithRecordDetailAndPeriods()
         {
             var c = TestCompany.Create(_server);
             long ann = AddEmployee(c, "Ann", "Able");
@@ -257,7 +257,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job42_TimeCardEntrySavedWithHoursAmountsAndNoteThenDeleted()
+        public void TimeCardEntrySavedWithHoursAmountsAndNoteThenDeleted()
         {
             var c = TestCompany.Create(_server);
             long ann = AddEmployee(c, "Ann", "Able");
@@ -324,7 +324,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job43_AddHoursThenEditThePunchAcrossMidnightAndDeleteIt()
+        public void AddHoursThenEditThePunchAcrossMidnightAndDeleteIt()
         {
             var c = TestCompany.Create(_server);
             var email = NewEmail("bea");
@@ -417,7 +417,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job44_EmailTimeCardsToAChosenRecipient()
+        public void EmailTimeCardsToAChosenRecipient()
         {
             var c = TestCompany.Create(_server);
             var email = NewEmail("ann");
@@ -462,7 +462,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job45_EmployeeApprovesOwnTimeCardWithTypedNameAndUndoesIt()
+        public void EmployeeApprovesOwnTimeCardWithTypedNameAndUndoesIt()
         {
             var c = TestCompany.Create(_server);
             var email = NewEmail("bea");
@@ -503,7 +503,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job46_PtoTabShowsAllottedUsedAndRemainingPerType()
+        public void PtoTabShowsAllottedUsedAndRemainingPerType()
         {
             var c = TestCompany.Create(_server);
             var email = NewEmail("bea");
@@ -523,7 +523,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job47_PtoRequestListFiltersByEmployeeTypeAndDates()
+        public void PtoRequestListFiltersByEmployeeTypeAndDates()
         {
             var c = TestCompany.Create(_server);
             long ann = AddEmployee(c, "Ann", "Able");
@@ -571,7 +571,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job48_EmployeeRequestsPtoForThreeDaysWithANote()
+        public void EmployeeRequestsPtoForThreeDaysWithANote()
         {
             var c = TestCompany.Create(_server);
             var email = NewEmail("bea");
@@ -632,7 +632,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job49_ManagerApprovesUndoesDeniesWithNoteAndResetsPto()
+        public void ManagerApprovesUndoesDeniesWithNoteAndResetsPto()
         {
             var c = TestCompany.Create(_server);
             long bea = AddEmployee(c, "Bea", "Baker");
@@ -687,7 +687,7 @@ namespace ZenlaNor.Tests
         }
 
         [Fact]
-        public void Job50_ScheduleListsAnEmployeesShiftsByPeriodAndLinksToTheWebSite()
+        public void ScheduleListsAnEmployeesShiftsByPeriodAndLinksToTheWebSite()
         {
             var c = TestCompany.Create(_server);
             long ann = AddEmployee(c, "Ann", "Able");
