@@ -98,7 +98,7 @@ namespace ZenlaNor.Services
         {
             try
             {
-                var selectedAccountId = (long)0;
+                long selectedAccountId = 0;
                 if (!string.IsNullOrWhiteSpace(SettingHelper.SelectedAccountId))
                 {
                     selectedAccountId = Convert.ToInt64(SettingHelper.SelectedAccountId);
@@ -267,7 +267,7 @@ namespace ZenlaNor.Services
                 var accountId = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAccountPID);
                 var accountKey = SettingHelper.AccountAuthData[0].fldAccountKey;
                 var additionalAdminID = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAdditionalAdminPID);
-                var primaryAdminId = (long)0;
+                long primaryAdminId = 0;
                 long managerId;
                 long employeeId;
                 if (SettingHelper.AccountAuthData[0].UserRole.Contains(UserRoles.Admin.ToString().ToLower()))

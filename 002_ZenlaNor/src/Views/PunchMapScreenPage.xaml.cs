@@ -136,7 +136,7 @@ namespace ZenlaNor.Views
                         // Label updates and the map move touch UI state, so they run on the main
                         // thread; the loop does not await this delegate, so ticks can overlap if a
                         // move takes longer than five seconds.
-                        Action coninueTimer = async delegate
+                        Action updateLocation = async delegate
                         {
                             Position newPosition;
                             newPosition = await locator.GetLastKnownLocationAsync();
@@ -150,7 +150,7 @@ namespace ZenlaNor.Views
                             }
                             await employeePunchMapView.MoveToCurrentLocationAsync();
                         };
-                        MainThread.BeginInvokeOnMainThread(coninueTimer);
+                        MainThread.BeginInvokeOnMainThread(updateLocation);
                         if (ContinueTimer)
                             await Task.Delay(TimeSpan.FromSeconds(5));
                     }

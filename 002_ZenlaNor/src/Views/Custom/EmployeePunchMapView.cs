@@ -56,8 +56,8 @@ namespace ZenlaNor.Views.Custom
                 var accountId = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAccountPID);
                 var accountKey = SettingHelper.AccountAuthData[0].fldAccountKey;
                 string startDate = "", endDate = "";
-                var empID = (long)0;
-                var mngrID = (long)0;
+                long empID = 0;
+                long mngrID = 0;
 
                 if (param.EmployeeId != null)
                 {
@@ -566,19 +566,19 @@ namespace ZenlaNor.Views.Custom
         {
             try
             {
-                Plugin.Geolocator.Abstractions.Position locationss;
+                Plugin.Geolocator.Abstractions.Position currentPosition;
                 if (await Location.CheckAvailable(false, false))
                 {
                     var locator = CrossGeolocator.Current;
                     locator.DesiredAccuracy = 20;
                     // The two-second timeout keeps the map from waiting long; a timeout or denied
                     // permission ends up in the catch, which still makes the map visible.
-                    locationss = await locator.GetPositionAsync(TimeSpan.FromSeconds(2), null, true);
+                    currentPosition = await locator.GetPositionAsync(TimeSpan.FromSeconds(2), null, true);
                     Device.BeginInvokeOnMainThread(() =>
                     {
                         PunchMap.MoveToRegion(
                             MapSpan.FromCenterAndRadius(
-                                new Position(locationss.Latitude, locationss.Longitude),
+                                new Position(currentPosition.Latitude, currentPosition.Longitude),
                                 Distance.FromMiles(1)));
                         PunchMap.IsVisible = true;
                     });
