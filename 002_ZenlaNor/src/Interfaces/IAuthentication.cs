@@ -14,7 +14,7 @@ namespace ZenlaNor.Interfaces
         /// LoginResponse.
         /// </summary>
         Task<bool> AuthenticateAsync(string email, string password, bool isReAuthorizing);
-        Task<LoginResponse> AuthenticateAsync(string email, string password, bool isReAuthorizing, long selectedAccountId, bool checkMutliAccount, bool shouldLogAppOpened);
+        Task<LoginResponse> AuthenticateAsync(string email, string password, bool isReAuthorizing, long selectedAccountId, bool checkMultiAccount, bool shouldLogAppOpened);
         Task<bool> CheckAccountExists(string email, long accountid = 0);
         Task<bool> CheckAdministratorPasswordExists(long accountid, string accountkey, string password);
         /// <summary>

@@ -169,7 +169,7 @@ namespace ZenlaNor.Services
         }
 
         public async Task<LoginResponse> AuthenticateAsync(string email, string password, bool isReAuthorizing,
-            long selectedAccountId, bool checkMutliAccount, bool shouldLogAppOpened)
+            long selectedAccountId, bool checkMultiAccount, bool shouldLogAppOpened)
         {
             var loginResponse = new LoginResponse();
             loginResponse.LoginResult = LoginResult.InvalidUserNamePassword;
@@ -212,7 +212,7 @@ namespace ZenlaNor.Services
 
                     var accountAuthData = response.Value.Data[0];
 
-                    if (checkMutliAccount && accountAuthData.ShouldDisplayMultiAccountList &&
+                    if (checkMultiAccount && accountAuthData.ShouldDisplayMultiAccountList &&
                         accountAuthData.UserAcounts.Count > 1)
                     {
                         loginResponse.LoginResult = LoginResult.MultiAccountSelect;

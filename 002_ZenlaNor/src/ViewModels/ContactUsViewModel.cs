@@ -347,10 +347,10 @@ namespace ZenlaNor.ViewModels
                 // Convert.ToInt64 throws on non-numeric text.
                 // Before login (the crash alert's "Report Issue") there is no account to name.
                 var authData = SettingHelper.AccountAuthData?.FirstOrDefault();
-                var accuontId = authData == null ? 0 : Convert.ToInt64(authData.fldAccountPID);
+                var accountId = authData == null ? 0 : Convert.ToInt64(authData.fldAccountPID);
                 var sessionToken = authData?.fldAccountKey ?? "";
                 
-                var response = await _contactService.SaveContactUSAsync(accuontId, sessionToken, Name.Value, Email.Value, Phone.Value, Subject.Value, Description.Value, IssueType.Value);
+                var response = await _contactService.SaveContactUSAsync(accountId, sessionToken, Name.Value, Email.Value, Phone.Value, Subject.Value, Description.Value, IssueType.Value);
 
                 // The page closes only on success; on failure the user stays so they can retry.
                 if (response)

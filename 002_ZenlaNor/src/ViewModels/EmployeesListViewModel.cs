@@ -777,7 +777,7 @@ namespace ZenlaNor.ViewModels
                 var accountId = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAccountPID);
                 var accountKey = SettingHelper.AccountAuthData[0].fldAccountKey;
                 var password = SettingHelper.SessionData.Password;
-                var emailAddresss = SettingHelper.SessionData.Email;
+                var emailAddress = SettingHelper.SessionData.Email;
                 var managerId = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldManagerPID);
                 var employeeId = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldEmployeePID);
 
@@ -803,7 +803,7 @@ namespace ZenlaNor.ViewModels
                 if (_authenticationService != null)
                 {
                     var getSignOnShortCutResult = await _authenticationService.GetSignOnShortCut
-                        (accountId, accountKey, password, emailAddresss, managerId, employeeId, roleName);
+                        (accountId, accountKey, password, emailAddress, managerId, employeeId, roleName);
 
                     signOnShortCut = getSignOnShortCutResult.SignOnShortCut;
 

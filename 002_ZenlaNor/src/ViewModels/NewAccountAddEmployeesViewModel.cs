@@ -571,7 +571,7 @@ namespace ZenlaNor.ViewModels
                 long accountID = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAccountPID);
                 long employeeID = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldEmployeePID);
                 long managerID = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldManagerPID);
-                long additionaladminID = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAdditionalAdminPID);
+                long additionalAdminId = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAdditionalAdminPID);
                 string myusername = SettingHelper.AccountAuthData[0].UserName;
                 string accessKey = SettingHelper.AccountAuthData[0].fldAccountKey;
 
@@ -599,7 +599,7 @@ namespace ZenlaNor.ViewModels
 
                 IsLoading = true;
                 // Both invite flags are passed separately, as well as being set on the record.
-                var isSaveSuccess = await _employeeService.SaveEmployeeAsync(accountID, accessKey, CurrentEmployee, employeeID, managerID, additionaladminID, myusername, IsSendEmailInviteChecked, IsSendTextInviteChecked);
+                var isSaveSuccess = await _employeeService.SaveEmployeeAsync(accountID, accessKey, CurrentEmployee, employeeID, managerID, additionalAdminId, myusername, IsSendEmailInviteChecked, IsSendTextInviteChecked);
                 IsLoading = false;
 
                 if (isSaveSuccess)

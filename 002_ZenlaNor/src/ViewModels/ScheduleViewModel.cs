@@ -528,7 +528,7 @@ namespace ZenlaNor.ViewModels
             }
         }
 
-        public async Task GetScheduleAsyncByEmployeeIDAndRange(string strFromThruDdate)
+        public async Task GetScheduleAsyncByEmployeeIDAndRange(string fromThruDate)
         {
             if (!App.IsConnected)
             {
@@ -539,7 +539,7 @@ namespace ZenlaNor.ViewModels
             {
 
                 // An empty or whitespace range returns without a request.
-                if (string.IsNullOrWhiteSpace(strFromThruDdate))
+                if (string.IsNullOrWhiteSpace(fromThruDate))
                 {
                     return;
                 }
@@ -551,7 +551,7 @@ namespace ZenlaNor.ViewModels
                 // rather than throw.
                 var employeePID = Convert.ToInt64(SelectedEmployeeID);
 
-                var payPeriods = strFromThruDdate.Split(new[] { " thru " }, StringSplitOptions.None);
+                var payPeriods = fromThruDate.Split(new[] { " thru " }, StringSplitOptions.None);
                 // A range text that does not split into exactly two parts returns without updating
                 // the dates or making a request.
                 if (payPeriods.Length != 2) return;

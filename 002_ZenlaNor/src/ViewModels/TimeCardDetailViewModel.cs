@@ -355,11 +355,11 @@ namespace ZenlaNor.ViewModels
                     // CurrentWorkPeriod is expected as "<from> thru <to>". Any other shape returns
                     // early, and that return skips setting GroupListDataList, so the previous
                     // groups stay on screen.
-                    var strSlectedDates = SelectedPayPeriodID.Split(new string[] { " thru " }, StringSplitOptions.None);
-                    if (strSlectedDates.Length != 2)
+                    var selectedDates = SelectedPayPeriodID.Split(new string[] { " thru " }, StringSplitOptions.None);
+                    if (selectedDates.Length != 2)
                         return;
-                    SelectedFromDate = strSlectedDates[0];
-                    SelectedThruDate = strSlectedDates[1];
+                    SelectedFromDate = selectedDates[0];
+                    SelectedThruDate = selectedDates[1];
                     TimeCardSummaryList = timecard.TimeCardSummaryList;
 
                     // A sum is taken per employee. Text hours that fail to parse count as 0. The

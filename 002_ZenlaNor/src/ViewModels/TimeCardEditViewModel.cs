@@ -1407,20 +1407,20 @@ namespace ZenlaNor.ViewModels
 
                     if (PunchLogList != null && PunchLogList.Count != 0)
                     {
-                        bool isTrue = false;
+                        bool isOverridden = false;
 
                         // On load, any total that parses to zero or more counts as an override
                         // when punches exist. UpdateStrikeOutFont, by contrast, needs a positive
                         // total.
                         if (TryConvert.TryParseFloat(TotalHours, out float value) && value >= 0 )
                         {
-                            isTrue = true;
+                            isOverridden = true;
                             holiday = false;
                             _containsOverrides = true;
                         }
                         foreach (var item in PunchLogList)
                         {
-                            item.IsOverridden = isTrue;
+                            item.IsOverridden = isOverridden;
                         }
                     }
                     else

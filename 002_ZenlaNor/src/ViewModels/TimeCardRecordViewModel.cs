@@ -164,12 +164,12 @@ namespace ZenlaNor.ViewModels
                     {
                         // Other hours are vacation + sick + personal + holiday from the first
                         // grand-total row, e.g. 8 + 4 + 0 + 0 = 12 shown as "12.00".
-                        float otherhrs = timeCard.TimeCardGrandTotalList[0].VacationHours + timeCard.TimeCardGrandTotalList[0].SickHours + timeCard.TimeCardGrandTotalList[0].Personalhours + timeCard.TimeCardGrandTotalList[0].HolidayHours;
-                        OtherHours = FormatHours(otherhrs);
+                        float otherHours = timeCard.TimeCardGrandTotalList[0].VacationHours + timeCard.TimeCardGrandTotalList[0].SickHours + timeCard.TimeCardGrandTotalList[0].Personalhours + timeCard.TimeCardGrandTotalList[0].HolidayHours;
+                        OtherHours = FormatHours(otherHours);
                         // Overtime is the sum of the three overtime tiers, e.g. 1.5 + 1 + 0 = 2.5
                         // shown as "2.50".
-                        float othrs = timeCard.TimeCardGrandTotalList[0].OverTime1Hours + timeCard.TimeCardGrandTotalList[0].OverTime2Hours + timeCard.TimeCardGrandTotalList[0].OverTime3Hours;
-                        OTHours = FormatHours(othrs);
+                        float overtimeHours = timeCard.TimeCardGrandTotalList[0].OverTime1Hours + timeCard.TimeCardGrandTotalList[0].OverTime2Hours + timeCard.TimeCardGrandTotalList[0].OverTime3Hours;
+                        OTHours = FormatHours(overtimeHours);
                         TotalHours = FormatHours(timeCard.TimeCardGrandTotalList[0].TotalHours);
                         RegularHours = FormatHours(timeCard.TimeCardGrandTotalList[0].RegularHours);
                     }

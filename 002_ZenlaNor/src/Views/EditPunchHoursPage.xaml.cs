@@ -124,22 +124,22 @@ namespace ZenlaNor.Views
 
             var punchIn = new DataTemplate(() =>
             {
-                var backgroungGrid = new Grid();
+                var backgroundGrid = new Grid();
 
-                backgroungGrid.HeightRequest = 60;
-                backgroungGrid.WidthRequest = 60;
+                backgroundGrid.HeightRequest = 60;
+                backgroundGrid.WidthRequest = 60;
 
-                backgroungGrid.Padding = new Thickness(0, 0, 5, 0);
+                backgroundGrid.Padding = new Thickness(0, 0, 5, 0);
 
                 var tapGesture = new TapGestureRecognizer();
                 tapGesture.Tapped += TapGestureRecognizer_Tapped;
                 // The binding passes each item's own binding context, the attachment, to the tap
                 // handler as the command parameter.
                 tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
-                backgroungGrid.GestureRecognizers.Add(tapGesture);
+                backgroundGrid.GestureRecognizers.Add(tapGesture);
 
-                backgroungGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
-                backgroungGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                backgroundGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+                backgroundGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
 
                 var wrapperFrame = new Frame
                 {
@@ -161,9 +161,9 @@ namespace ZenlaNor.Views
 
                 wrapperFrame.Content = image;
 
-                backgroungGrid.Children.Add(wrapperFrame, 0, 0);
+                backgroundGrid.Children.Add(wrapperFrame, 0, 0);
 
-                return backgroungGrid;
+                return backgroundGrid;
             });
 
             // Add-hours mode and punch-edit mode lay out the attachments in different flex
@@ -181,20 +181,20 @@ namespace ZenlaNor.Views
 
             var punchOut = new DataTemplate(() =>
             {
-                var backgroungGrid = new Grid();
+                var backgroundGrid = new Grid();
 
-                backgroungGrid.HeightRequest = 60;
-                backgroungGrid.WidthRequest = 60;
+                backgroundGrid.HeightRequest = 60;
+                backgroundGrid.WidthRequest = 60;
 
-                backgroungGrid.Padding = new Thickness(0, 0, 5, 0);
+                backgroundGrid.Padding = new Thickness(0, 0, 5, 0);
 
                 var tapGesture = new TapGestureRecognizer();
                 tapGesture.Tapped += TapGestureRecognizer_Tapped;
                 tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, ".");
-                backgroungGrid.GestureRecognizers.Add(tapGesture);
+                backgroundGrid.GestureRecognizers.Add(tapGesture);
 
-                backgroungGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
-                backgroungGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
+                backgroundGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
+                backgroundGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
 
                 var wrapperFrame = new Frame
                 {
@@ -216,9 +216,9 @@ namespace ZenlaNor.Views
 
                 wrapperFrame.Content = image;
 
-                backgroungGrid.Children.Add(wrapperFrame, 0, 0);
+                backgroundGrid.Children.Add(wrapperFrame, 0, 0);
 
-                return backgroungGrid;
+                return backgroundGrid;
             });
 
             if (viewModel.IsAddHours)

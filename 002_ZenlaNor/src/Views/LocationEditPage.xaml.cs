@@ -155,8 +155,8 @@ namespace ZenlaNor.Views
                         return;
                     }
 
-                    var geolocalizer = new Xamarin.Forms.Maps.Geocoder();
-                    var locationPositions = await geolocalizer.GetPositionsForAddressAsync(mapEntry.Text);
+                    var geocoder = new Xamarin.Forms.Maps.Geocoder();
+                    var locationPositions = await geocoder.GetPositionsForAddressAsync(mapEntry.Text);
                     var count = locationPositions.ToList().Count;
 
                     var position = locationPositions.FirstOrDefault();

@@ -25,9 +25,9 @@ namespace ZenlaNor.Views
         /// <summary>
         /// Initializes a new instance of the <see cref="LoginPage"/> class.
         /// </summary>
-        public LoginPage(bool isFromPushNotifcation)
+        public LoginPage(bool isFromPushNotification)
         {
-            _isFromPushNotification = isFromPushNotifcation;
+            _isFromPushNotification = isFromPushNotification;
             Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
             // Cleared so that a newly built login page may try one automatic sign-in in
             // CallLoginAsync.
@@ -98,8 +98,8 @@ namespace ZenlaNor.Views
         {
             if (!SettingHelper.OneTimeRefresh)
             {
-                LoginViewModel dd = (LoginViewModel)this.Content.BindingContext;
-                dd.IsLoading = true;
+                LoginViewModel viewModel = (LoginViewModel)this.Content.BindingContext;
+                viewModel.IsLoading = true;
                 SettingHelper.OneTimeRefresh = true;
                 // Stays null when there is no saved session or authentication fails, and then no
                 // page is opened and the login form stays visible.
@@ -109,7 +109,7 @@ namespace ZenlaNor.Views
                 var previousStateData = SettingHelper.StateData;
                 if (previousSessionData != null && !string.IsNullOrWhiteSpace(previousSessionData.AccountID))
                 {
-                    var isAuthenticated = await dd.AuthenticationService.AuthenticateAsync(previousSessionData.Email, previousSessionData.Password, true);
+                    var isAuthenticated = await viewModel.AuthenticationService.AuthenticateAsync(previousSessionData.Email, previousSessionData.Password, true);
                     if (isAuthenticated)
                     {
                         // Goes to the group clock-in screen only when the saved state has
@@ -143,7 +143,7 @@ namespace ZenlaNor.Views
                             App.PushModalPage(new GroupPunchPage(), new GroupPunchViewModel(), true);
                         }
                     }
-                    dd.IsLoading = false;
+                    viewModel.IsLoading = false;
                 });
             }
         }

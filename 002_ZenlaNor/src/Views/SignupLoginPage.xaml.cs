@@ -25,12 +25,12 @@ namespace ZenlaNor.Views
 
         /// <summary>
         /// isLoginPage decides whether OnAppearing tries to log in with the stored session.
-        /// isFromPushNotifcation is passed on to the dashboard view model.
+        /// isFromPushNotification is passed on to the dashboard view model.
         /// </summary>
-        public SignupLoginPage(bool isFromPushNotifcation = false, bool isLoginPage = false)
+        public SignupLoginPage(bool isFromPushNotification = false, bool isLoginPage = false)
         {
 
-            _isFromPushNotification = isFromPushNotifcation;
+            _isFromPushNotification = isFromPushNotification;
             _isLoginPage = isLoginPage;
 
             NavigationPage.SetHasNavigationBar(this, false);

@@ -59,7 +59,7 @@ namespace ZenlaNor.Services.Entities
             {
                 long accountPid = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAccountPID);
                 string accountKey = SettingHelper.AccountAuthData[0].fldAccountKey;
-                long additionId = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAdditionalAdminPID);
+                long additionalAdminId = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAdditionalAdminPID);
                 long originator = 0;
                 long managerPid;
                 long employeePid;
@@ -90,7 +90,7 @@ namespace ZenlaNor.Services.Entities
 
                 // Only a primary admin, one with no additional admin identifier (zero or
                 // negative), is sent as its own originator; all others send zero.
-                if (SettingHelper.AccountAuthData[0].UserRole.Contains(UserRoles.Admin.ToString().ToLower()) && additionId <= 0)
+                if (SettingHelper.AccountAuthData[0].UserRole.Contains(UserRoles.Admin.ToString().ToLower()) && additionalAdminId <= 0)
                 {
                     originator = accountPid;
                 }
@@ -101,7 +101,7 @@ namespace ZenlaNor.Services.Entities
                     AccountPId = accountPid.ToString(),
                     AccountKey = accountKey,
                     Originator = originator,
-                    AdditionalPId = additionId,
+                    AdditionalPId = additionalAdminId,
                     ManagerPId = managerPid,
                     EmployeePId = employeePid,
                     BannerId = bannerId,

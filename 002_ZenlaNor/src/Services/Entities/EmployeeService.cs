@@ -33,7 +33,7 @@ namespace ZenlaNor.Services.Entities
         private string _checkEmployeeNumberPath;
         private string _checkEmployeeEmailPath;
         private string _setEmployeeActivePath;
-        private string _setEmployeeInctivePath;
+        private string _setEmployeeInactivePath;
 
         /// <summary>
         /// Full URLs are built on each read, so a BaseUrl that changes later is picked up without
@@ -47,7 +47,7 @@ namespace ZenlaNor.Services.Entities
         private string CheckEmployeeNumberPath => BaseUrl + _checkEmployeeNumberPath;
         private string GetEmployeeByNumberPath => BaseUrl + _getEmployeeByNumber;
         private string SetEmployeeActivePath => BaseUrl + _setEmployeeActivePath;
-        private string SetEmployeeInactivePath => BaseUrl + _setEmployeeInctivePath;
+        private string SetEmployeeInactivePath => BaseUrl + _setEmployeeInactivePath;
         /// <summary>
         /// Initialize is started but not awaited, so the constructor returns before the paths are
         /// loaded. A request sent straight after construction may go out with a path that is still
@@ -85,7 +85,7 @@ namespace ZenlaNor.Services.Entities
             _setEmployeeActivePath = await _configFetcher.GetAsync("SetEmployeeActive");
             // The config key is spelled "InActive" with a capital A, and it must match the stored
             // key exactly.
-            _setEmployeeInctivePath = await _configFetcher.GetAsync("SetEmployeeInActive");
+            _setEmployeeInactivePath = await _configFetcher.GetAsync("SetEmployeeInActive");
         }
 
         /// <summary>

@@ -102,7 +102,7 @@ namespace ZenlaNor.ViewModels.Messaging
                 var accountId = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAccountPID);
                 var accountKey = SettingHelper.AccountAuthData[0].fldAccountKey;
                 var userRole = SettingHelper.AccountAuthData[0].UserRole;
-                var isAdditionalAdmin = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAdditionalAdminPID);
+                var additionalAdminId = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAdditionalAdminPID);
 
                 long accountUserId = 0;
                 long administratorId = 0;
@@ -112,9 +112,9 @@ namespace ZenlaNor.ViewModels.Messaging
                 // treated as admin here and in the other loaders.
                 if (SettingHelper.AccountAuthData[0].UserRole.Contains(UserRoles.Admin.ToString().ToLower()))
                 {
-                    if (isAdditionalAdmin > 0)
+                    if (additionalAdminId > 0)
                     {
-                        administratorId = isAdditionalAdmin;
+                        administratorId = additionalAdminId;
                     }
                     else
                     {
@@ -191,13 +191,13 @@ namespace ZenlaNor.ViewModels.Messaging
                 var accountId = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAccountPID);
                 var accountKey = SettingHelper.AccountAuthData[0].fldAccountKey;
                 var userRole = SettingHelper.AccountAuthData[0].UserRole;
-                var isAdditionalAdmin = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAdditionalAdminPID);
+                var additionalAdminId = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAdditionalAdminPID);
 
                 long managerId = 0;
 
                 if (SettingHelper.AccountAuthData[0].UserRole.Contains(UserRoles.Admin.ToString().ToLower()))
                 {
-                    if (isAdditionalAdmin > 0)
+                    if (additionalAdminId > 0)
                     {
                     }
                 }
@@ -251,13 +251,13 @@ namespace ZenlaNor.ViewModels.Messaging
                 var accountId = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAccountPID);
                 var accountKey = SettingHelper.AccountAuthData[0].fldAccountKey;
                 var userRole = SettingHelper.AccountAuthData[0].UserRole;
-                var isAdditionalAdmin = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAdditionalAdminPID);
+                var additionalAdminId = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAdditionalAdminPID);
 
                 long employeeId = 0;
 
                 if (SettingHelper.AccountAuthData[0].UserRole.Contains(UserRoles.Admin.ToString().ToLower()))
                 {
-                    if (isAdditionalAdmin > 0)
+                    if (additionalAdminId > 0)
                     {
                     }
                 }
@@ -315,12 +315,12 @@ namespace ZenlaNor.ViewModels.Messaging
                 var accountId = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAccountPID);
                 var accountKey = SettingHelper.AccountAuthData[0].fldAccountKey;
                 var userRole = SettingHelper.AccountAuthData[0].UserRole;
-                var isAdditionalAdmin = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAdditionalAdminPID);
+                var additionalAdminId = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldAdditionalAdminPID);
 
                 long accountUserId = 0;
                 long administratorId = 0;
                 long managerId = 0;
-                long empolyeeId = 0;
+                long employeeId = 0;
 
                 // Counted before validation, but only used after the subject passes, so the
                 // subject error is reported first.
@@ -328,9 +328,9 @@ namespace ZenlaNor.ViewModels.Messaging
 
                 if (SettingHelper.AccountAuthData[0].UserRole.Contains(UserRoles.Admin.ToString().ToLower()))
                 {
-                    if (isAdditionalAdmin > 0)
+                    if (additionalAdminId > 0)
                     {
-                        administratorId = isAdditionalAdmin;
+                        administratorId = additionalAdminId;
                     }
                     else
                     {
@@ -343,7 +343,7 @@ namespace ZenlaNor.ViewModels.Messaging
                 }
                 else if (SettingHelper.AccountAuthData[0].UserRole.Contains(UserRoles.Employee.ToString().ToLower()))
                 {
-                    empolyeeId = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldEmployeePID);
+                    employeeId = Convert.ToInt64(SettingHelper.AccountAuthData[0].fldEmployeePID);
                 }
 
                 // Only the first error decides the alert wording; with a single validatable entry
@@ -375,7 +375,7 @@ namespace ZenlaNor.ViewModels.Messaging
 
                     // The creator goes first with exactly one of its four IDs nonzero, chosen by
                     // role above; for example a manager with manager ID 42 becomes (0, 0, 42, 0).
-                    Conversation.Users.Add(new ConversationUser { AccountID = accountUserId, AdministratorID = administratorId, ManagerID = managerId, EmployeeID = empolyeeId });
+                    Conversation.Users.Add(new ConversationUser { AccountID = accountUserId, AdministratorID = administratorId, ManagerID = managerId, EmployeeID = employeeId });
 
                     foreach (var item in ConversationParticipants.Where(cp => cp.IsSelected == true).ToList())
                     {
@@ -406,7 +406,7 @@ namespace ZenlaNor.ViewModels.Messaging
 
                     // The creator's IDs are passed separately as well as inside Users, so the
                     // service gets the same identity both ways.
-                    Conversation newConversation = await _messagingService.SaveConversation(accountId, accountKey, accountUserId, administratorId, managerId, empolyeeId, Conversation);
+                    Conversation newConversation = await _messagingService.SaveConversation(accountId, accountKey, accountUserId, administratorId, managerId, employeeId, Conversation);
 
                     // On a null result the page stays open and no alert is shown.
                     if (newConversation != null)

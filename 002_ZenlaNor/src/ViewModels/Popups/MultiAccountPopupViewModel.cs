@@ -72,16 +72,16 @@ namespace ZenlaNor.ViewModels.Popups
             }
         }
 
-        public MultiAccountPopupViewModel(List<MultiAccountItem> userAcounts, Action setFunction) : base(null)
+        public MultiAccountPopupViewModel(List<MultiAccountItem> userAccounts, Action setFunction) : base(null)
         {
             SetFunction = setFunction;
 
             // The collection is new at this point, so Clear has no effect here; the items are
             // copied one by one to keep the same bound collection instance.
             UserAccounts.Clear();
-            foreach (var userAccount in userAcounts)
+            foreach (var userAccount in userAccounts)
             {
-                UserAccounts.Add((MultiAccountItem)userAccount);
+                UserAccounts.Add(userAccount);
             }
         }
 

@@ -9,7 +9,7 @@ namespace ZenlaNor.Views.Payroll
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class EmployeePayrollPage : EmployeePayrollPageXaml
     {
-        private bool _isPageInitialed = false;
+        private bool _isPageInitialized = false;
         public EmployeePayrollPage()
         {
             InitializeComponent();
@@ -30,10 +30,10 @@ namespace ZenlaNor.Views.Payroll
             try
             {
                 var vm = ((EmployeePayrollViewModel)Content.BindingContext);
-                if(vm != null && !_isPageInitialed)
+                if(vm != null && !_isPageInitialized)
                 {
                     vm.SetEmployeePayrollWebViewSource();
-                    _isPageInitialed = true;
+                    _isPageInitialized = true;
                 }
                 
             }

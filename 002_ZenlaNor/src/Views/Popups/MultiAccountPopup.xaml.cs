@@ -12,10 +12,10 @@ namespace ZenlaNor.Views.Popups
     public partial class MultiAccountPopup : PopupPage
     {
 
-        public MultiAccountPopup(List<MultiAccountItem> userAcounts, Action setFunction)
+        public MultiAccountPopup(List<MultiAccountItem> userAccounts, Action setFunction)
         {
             InitializeComponent();
-            BindingContext = new ViewModels.Popups.MultiAccountPopupViewModel(userAcounts, setFunction);
+            BindingContext = new ViewModels.Popups.MultiAccountPopupViewModel(userAccounts, setFunction);
         }
 
         //***************************** STANDARD METHODS *****************************/
