@@ -47,8 +47,7 @@ namespace SELLATIX.Base
         {
             // Case-insensitive substring match on the display name, so the first zone containing
             // the text wins; a null name throws.
-            var tz = TimeZoneInfo.GetSystemTimeZones().FirstOrDefault(cTimeZone => cTimeZone.DisplayName.ToLower().Contains(name.ToLower()));
-            return tz;
+            return TimeZoneInfo.GetSystemTimeZones().FirstOrDefault(cTimeZone => cTimeZone.DisplayName.ToLower().Contains(name.ToLower()));
         }
 
         private static Dictionary<Tuple<double, bool>, TimeZoneInfo> BuildTimezoneMap()

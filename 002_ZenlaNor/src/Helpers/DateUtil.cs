@@ -97,8 +97,7 @@ namespace ZenlaNor.Helpers
             try
             {
                 var dt = TryConvert.ToDateTime(date);
-                var day = dt.DayOfWeek;
-                return day.ToString();
+                return dt.DayOfWeek.ToString();
             }
             catch
             { }

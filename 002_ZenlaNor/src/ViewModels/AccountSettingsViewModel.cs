@@ -966,8 +966,7 @@ namespace ZenlaNor.ViewModels
                     _errors.Add(entry.Errors.FirstOrDefault());
                 }
             }
-            bool isValid = _validatableEntries.All(entry => entry.IsValid);
-            return isValid;
+            return _validatableEntries.All(entry => entry.IsValid);
         }
 
         /// <summary>

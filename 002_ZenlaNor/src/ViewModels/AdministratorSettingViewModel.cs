@@ -108,8 +108,7 @@ namespace ZenlaNor.ViewModels
 
             var administratorID = Convert.ToInt64(AdministratorID);
             IsLoading = true;
-            var result = await _administratorService.SaveAdministratorByIdAsync(accountPID, accountKey, administratorID, FirstName.Value, LastName.Value, Email.Value, Password.Value, MobilePhoneNumber.Value, IsSendEmailInviteChecked, IsSendTextInviteChecked, IsPersonalFieldsEnabled, IsUnlinking, OldEmailAddress);
-            return result;
+            return await _administratorService.SaveAdministratorByIdAsync(accountPID, accountKey, administratorID, FirstName.Value, LastName.Value, Email.Value, Password.Value, MobilePhoneNumber.Value, IsSendEmailInviteChecked, IsSendTextInviteChecked, IsPersonalFieldsEnabled, IsUnlinking, OldEmailAddress);
         }
 
         protected override async Task<bool> DeleteRecordAsync(long accountPID, string accountKey)

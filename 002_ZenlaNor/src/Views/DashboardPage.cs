@@ -435,8 +435,7 @@ namespace ZenlaNor.Views
             this.flyoutMenuView.SelectionMode = global::Syncfusion.ListView.XForms.SelectionMode.None;
             this.flyoutMenuView.Padding = new global::Xamarin.Forms.Thickness(25,20,0,0);
             // The template gets a reference back to this page through root.
-            var dataTemplate = CreateFlyoutMenuItemTemplate();
-            this.flyoutMenuView.ItemTemplate = dataTemplate;
+            this.flyoutMenuView.ItemTemplate = CreateFlyoutMenuItemTemplate();
             drawerContentView.Children.Add(this.flyoutMenuView);
             var betaLayout = new StackLayout
             {

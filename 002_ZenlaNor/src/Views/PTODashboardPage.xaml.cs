@@ -142,8 +142,7 @@ namespace ZenlaNor.Views
                 };
 
                 // The colour set here is used as the row's highlight when it is selected.
-                var cell = new ExtendedViewCell { View = content, SelectedBackgroundColor = Color.FromRgb(240, 240, 240) }; 
-                return cell;
+                return new ExtendedViewCell { View = content, SelectedBackgroundColor = Color.FromRgb(240, 240, 240) };
             });
         }
  	}

@@ -33,9 +33,7 @@ namespace ZenlaNor.Droid.Services
                 XDocument doc = XDocument.Parse(content);
                 // Expects a root "config" element with a direct child of this name; a missing
                 // child makes Element return null and Value throw.
-                string installationId = doc.Element("config").Element(configElementName).Value;
-
-                return installationId;
+                return doc.Element("config").Element(configElementName).Value;
             }
         }
 
@@ -46,12 +44,9 @@ namespace ZenlaNor.Droid.Services
         /// </summary>
         public string GetInstallGuid()
         {
-            string installId;
             var dir = DependencyService.Get<IDirectory>();
 
-            installId = dir.ReadFile(_installationFile);
-
-            return (installId);
+            return dir.ReadFile(_installationFile);
         }
 
         /// <summary>

@@ -204,7 +204,7 @@ namespace ZenlaNor.ViewModels.Popups
             else
             {
                 IsCapturePickButtonsVisible = true;
-                IsPickPhotoVisible = attachmentRule == 2 ? false : true;
+                IsPickPhotoVisible = attachmentRule == (int)PhotoAttachmentRule.OnCameraOnly ? false : true;
             }
             
 

@@ -628,9 +628,7 @@ namespace ZenlaNor.Views.Custom
             // Haversine distance in kilometres on a sphere of radius 6367 km. Math.Min(1, ...)
             // keeps rounding error from pushing Asin outside its domain. One degree of latitude is
             // about 111 km.
-            var dist = 6367 * 2 * Math.Asin(Math.Min(1, Math.Sqrt((Math.Pow(Math.Sin((DiffRadian(lat1, lat2)) / 2.0), 2.0) + Math.Cos(DegreesToRadians(lat1)) * Math.Cos(DegreesToRadians(lat2)) * Math.Pow(Math.Sin((DiffRadian(lng1, lng2)) / 2.0), 2.0)))));
-
-            return dist;
+            return 6367 * 2 * Math.Asin(Math.Min(1, Math.Sqrt((Math.Pow(Math.Sin((DiffRadian(lat1, lat2)) / 2.0), 2.0) + Math.Cos(DegreesToRadians(lat1)) * Math.Cos(DegreesToRadians(lat2)) * Math.Pow(Math.Sin((DiffRadian(lng1, lng2)) / 2.0), 2.0)))));
         }
 
         /// Convert degrees to Radians  

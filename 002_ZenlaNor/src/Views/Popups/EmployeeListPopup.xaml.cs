@@ -18,7 +18,7 @@ namespace ZenlaNor.Views.Popups
 
         protected override bool OnBackButtonPressed()
         {
-            ((EmployeeListPopupViewModel)((BindableObject)Content).BindingContext).BackCommandAssetCommand();
+            ((EmployeeListPopupViewModel)Content.BindingContext).BackCommandAssetCommand();
 
             return true;
         }

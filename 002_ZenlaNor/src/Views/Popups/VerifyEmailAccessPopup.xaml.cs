@@ -26,7 +26,7 @@ namespace ZenlaNor.Views.Popups
         /// </summary>
         protected override bool OnBackButtonPressed()
         {
-            ((VerifyEmailAccessPopupViewModel)((BindableObject)Content).BindingContext).Cancel();
+            ((VerifyEmailAccessPopupViewModel)Content.BindingContext).Cancel();
             // True stops the default back handling, so only Cancel runs.
             return true;
         }
