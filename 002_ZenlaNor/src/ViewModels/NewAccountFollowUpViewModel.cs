@@ -222,7 +222,6 @@ namespace ZenlaNor.ViewModels
         /// the owner as an employee twice.
         /// </summary>
         bool _isEmployeeRoleCreated = false;
-        bool _isSettingsSaved = false;
         public NewAccountFollowUpViewModel() : base()
         {
             _accSettingService = DependencyService.Get<IAccountSetting>();
@@ -404,19 +403,21 @@ namespace ZenlaNor.ViewModels
             this.TimezoneSelectedIndex = Timezones.SingleOrDefault(t => t.Name?.Trim().ToLower() == LocalUTCOffset?.Trim().ToLower())?.ID ?? this.TimezoneSelectedIndex;
         }
 
-        async Task SaveSettings()
+        /// <summary>
+        /// Returns true once the settings are sent; false when validation or the save fails.
+        /// </summary>
+        async Task<bool> SaveSettings()
         {
-            _isSettingsSaved = false;
             try
             {
 
-                // Failing validation returns without throwing; the callers check _isSettingsSaved
-                // before they create the employee and navigate.
+                // Failing validation returns false without throwing; the callers check it before
+                // they create the employee and navigate.
                 if (!Validate())
                 {
 
                     await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("", $"{"Looks like you missed one or more required fields."}\n\n{string.Join("\n", _errors)}", "Ok");
-                    return;
+                    return false;
                 }
                 // Copies the selected chips into the entries after validation, so validation sees
                 // the values from before this copy.
@@ -464,11 +465,10 @@ namespace ZenlaNor.ViewModels
                     PayPeriodStartDate, StartDay, PunchRoundingId, "Off", Email,
                     Password.Value, CompanyName, employeePID, managerPID, additionalAdminPID, newEmailAddress,
                     true, false, "", SignupPurpose.Value, EmployeeCount.Value);
-                _isSettingsSaved = true;
 
 
                 IsLoading = false;
-
+                return true;
             }
             catch (Exception exp)
             {
@@ -484,8 +484,8 @@ namespace ZenlaNor.ViewModels
                 {
                     App.PushModalPage(new ContactUsPage(), new ContactUsViewModel(), true, true);
                 }
+                return false;
             }
-
         }
         async Task OnNextClicked()
         {
@@ -498,10 +498,9 @@ namespace ZenlaNor.ViewModels
             {
                 IsLoading = true;
 
-                // SaveSettings handles its own exceptions, so its saved flag decides whether the
+                // SaveSettings handles its own exceptions, so its result decides whether the
                 // employee step and the navigation go ahead.
-                await SaveSettings();
-                if (!_isSettingsSaved)
+                if (!await SaveSettings())
                     return;
 
                 if (_isEmployeeRoleCreated == false)
@@ -539,8 +538,7 @@ namespace ZenlaNor.ViewModels
             {
                 IsLoading = true;
 
-                await SaveSettings();
-                if (!_isSettingsSaved)
+                if (!await SaveSettings())
                     return;
 
                 if (_isEmployeeRoleCreated == false)
@@ -646,8 +644,7 @@ namespace ZenlaNor.ViewModels
             {
                 IsLoading = true;
 
-                await SaveSettings();
-                if (!_isSettingsSaved)
+                if (!await SaveSettings())
                     return;
 
                 // Passes false, and no employee role is created on this path.

@@ -24,12 +24,15 @@ namespace ZenlaNor.Views
             employeePunchMapView.IsVisible = false;
             // Map stays hidden until the refreshed data has had two seconds to render, which
             // avoids showing a half-drawn map.
-            MessagingCenter.Subscribe<PunchMapViewModel, EmployeePunchMapRefreshParameters>(this, "EmplyeePunchMap", async (sender, values) => {
-                await employeePunchMapView.RefreshMap(values);
-                await Task.Delay(2000);
-                employeePunchMapView.IsVisible = true;
-            });
+            MessagingCenter.Subscribe<PunchMapViewModel, EmployeePunchMapRefreshParameters>(this, "EmplyeePunchMap", OnMapRefreshRequested);
             employeePunchMapView.IsMapPageVisible = true;
+        }
+
+        private async void OnMapRefreshRequested(PunchMapViewModel sender, EmployeePunchMapRefreshParameters values)
+        {
+            await employeePunchMapView.RefreshMap(values);
+            await Task.Delay(2000);
+            employeePunchMapView.IsVisible = true;
         }
 
         public async Task RefreshMap(EmployeePunchMapRefreshParameters values)
@@ -71,11 +74,7 @@ namespace ZenlaNor.Views
                 ShowCurrentLocation();
             });
             MessagingCenter.Unsubscribe<PunchMapViewModel, EmployeePunchMapRefreshParameters>(this, "EmplyeePunchMap");
-            MessagingCenter.Subscribe<PunchMapViewModel, EmployeePunchMapRefreshParameters>(this, "EmplyeePunchMap", async (sender, values) => {
-                await employeePunchMapView.RefreshMap(values);
-                await Task.Delay(2000);
-                employeePunchMapView.IsVisible = true;
-            });
+            MessagingCenter.Subscribe<PunchMapViewModel, EmployeePunchMapRefreshParameters>(this, "EmplyeePunchMap", OnMapRefreshRequested);
             employeePunchMapView.IsMapPageVisible = true;
         }
 
