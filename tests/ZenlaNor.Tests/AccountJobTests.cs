@@ -221,8 +221,18 @@ namespace ZenlaNor.Tests
             Assert.Equal("admin", SettingHelper.SessionData.UserRole);
             Assert.Contains("Who's In", DashboardTabs());
 
+            // the restart's sign-in sets the page's spinner on the main thread only
+            var loadingOffMainThread = false;
+            Action<Page> watchLoading = shown =>
+            {
+                if (shown is SignupLoginPage)
+                    ((SignupLoginViewModel)shown.BindingContext).PropertyChanged += (s, e) => loadingOffMainThread |= e.PropertyName == "IsLoading" && !MainThread.IsMainThread;
+            };
+            AndroidHost.Host.PageShown += watchLoading;
             AppDriver.Launch(keepData: true);
             AppDriver.WaitFor<DashboardPage>();
+            AndroidHost.Host.PageShown -= watchLoading;
+            Assert.False(loadingOffMainThread);
 
             SettingHelper.IsLogout = true;
             AppDriver.Launch(keepData: true);
@@ -434,8 +444,13 @@ namespace ZenlaNor.Tests
         {
             var company = TestCompany.Create(_server);
             FreshInstall();
-            AppDriver.OnMain(() => Application.Current.MainPage = new NavigationPage(new LoginPage(false) { BindingContext = new LoginViewModel() }));
+            var vm = AppDriver.OnMain(() => new LoginViewModel());
+            var loadingOffMainThread = false;
+            vm.PropertyChanged += (s, e) => loadingOffMainThread |= e.PropertyName == "IsLoading" && !MainThread.IsMainThread;
+            AppDriver.OnMain(() => Application.Current.MainPage = new NavigationPage(new LoginPage(false) { BindingContext = vm }));
             var login = AppDriver.WaitFor<LoginPage>();
+            AppDriver.WaitUntil(() => SettingHelper.OneTimeRefresh && !vm.IsLoading, what: "the stored-session check");
+            Assert.False(loadingOffMainThread);
 
             login.TapText("Login");
             Assert.True(Vm<LoginViewModel>(login).EmailHasError);

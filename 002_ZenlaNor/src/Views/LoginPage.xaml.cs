@@ -74,9 +74,10 @@ namespace ZenlaNor.Views
             {
                 if (App.IsConnected)
                 {
-                    // Runs on a background task and is not awaited, so OnAppearing returns at once
-                    // and any exception from the task is not observed here.
-                    Task.Run(async () => await CallLoginAsync());
+                    // Runs on the UI thread, which its awaits come back to, and is not awaited, so
+                    // OnAppearing returns at its first await and any exception from the task is not
+                    // observed here.
+                    CallLoginAsync();
                 }
             }
             else
@@ -127,9 +128,7 @@ namespace ZenlaNor.Views
                         }
                     }
                 }
-                // The awaits above may have finished on a background thread, since the method is
-                // started through Task.Run. Navigation and the IsLoading change are therefore
-                // marshalled onto the UI thread.
+                // Navigation and the IsLoading change are marshalled onto the UI thread.
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     if (gotoDashboard != null)

@@ -115,12 +115,9 @@ namespace ZenlaNor.Views
                     {
                         Device.BeginInvokeOnMainThread(async () =>
                         {
-                            // Authentication runs off the UI thread. CallLoginAsync switches back
-                            // to the main thread itself for UI work.
-                            await Task.Run(async () =>
-                            {
-                                await CallLoginAsync();
-                            });
+                            // Authentication runs on the UI thread, which its awaits come back to,
+                            // so CallLoginAsync touches the page and view model only there.
+                            await CallLoginAsync();
                         });
                     }
                 }
@@ -174,8 +171,8 @@ namespace ZenlaNor.Views
                     }
                 }
 
-                // Navigation and IsLoading changes touch the UI, so they are marshalled back from
-                // the Task.Run thread in OnAppearing.
+                // Navigation and IsLoading changes touch the UI, so they are marshalled onto the
+                // main thread.
                 Device.BeginInvokeOnMainThread(() =>
                 {
                     if (gotoDashboard != null)
